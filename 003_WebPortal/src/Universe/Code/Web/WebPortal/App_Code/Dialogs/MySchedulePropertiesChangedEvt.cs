@@ -1,0 +1,8 @@
+namespace NortaZo.TC.WebPortal
+{
+    public enum OverrideType : uint
+    {
+        Immediate = 0,
+        Scheduled = 1
+    }
+}
