@@ -1,0 +1,9 @@
+namespace NortaZo.TC.DAL
+{
+    /// <summary>
+    /// The audit log of the site database.
+    /// </summary>
+    public interface IAuditDal
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace NortaZo.TC.DAL
+{
+    /// <summary>
+    /// Devices and networks of the site database.
+    /// </summary>
+    public interface IDeviceNetworkData
+    {
+    }
+}

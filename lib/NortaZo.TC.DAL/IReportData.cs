@@ -1,0 +1,9 @@
+namespace NortaZo.TC.DAL
+{
+    /// <summary>
+    /// Report data of the site database.
+    /// </summary>
+    public interface IReportData
+    {
+    }
+}

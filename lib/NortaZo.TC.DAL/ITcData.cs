@@ -1,0 +1,9 @@
+namespace NortaZo.TC.DAL
+{
+    /// <summary>
+    /// The site database as the portal sees it: every part the pages cast it to.
+    /// </summary>
+    public interface ITcData : ISecurityData, ISiteData, IReportData, IDeviceNetworkData, IAuditDal
+    {
+    }
+}
