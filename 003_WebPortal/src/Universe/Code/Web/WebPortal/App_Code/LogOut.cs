@@ -62,6 +62,13 @@ namespace NortaZo.TC.WebPortal
             }
         }
 
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            // "?typ=user|reason" (time-out, licence) or "?logout=user|page" (anonymous mode); the menu's "Log Off" has neither.
+            string[] query = (Request.QueryString["typ"] ?? Request.QueryString["logout"] ?? UserName).Split('|');
+            logout(query[0], Request.UserHostAddress, Request.QueryString["typ"] != null && query.Length > 1 ? query[1] : string.Empty);
+        }
+
         /// <summary>
         /// LogOutFromSystemMonitor will log the user out both from the website and the
         /// System Monitor (if it is running).

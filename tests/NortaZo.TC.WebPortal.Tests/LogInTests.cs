@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using Xunit;
+
+namespace NortaZo.TC.WebPortal.Tests
+{
+    /// <summary>The portal's start: log-in page, log-in, log-out, anonymous and kiosk modes, the master page.</summary>
+    public class LogInTests
+    {
+        private static PortalResponse LogIn(string user, string password)
+        {
+            PortalResponse page = Portal.Host.Get("Default.aspx");
+            return Portal.Host.Post("Default.aspx", page, new Dictionary<string, string> { { "ctl00$ContentPlaceHolder1$tUser", user }, { "ctl00$ContentPlaceHolder1$tPassword", password }, { "ctl00$ContentPlaceHolder1$bSubmit", "Log On" } });
+        }
+
+        [Fact]
+        public void LoginPageOpensWithTheSiteNameFromTheDatabase()
+        {
+            PortalResponse page = Portal.Host.Get("Default.aspx");
+
+            Assert.Equal(200, page.Status);
+            Assert.Equal("Log on to Web Test Site", page.Text("ContentPlaceHolder1_lblSignInHeader"));
+            Assert.Contains("ContentPlaceHolder1_tUser", page.Body);
+        }
+
+        [Fact]
+        public void WrongPasswordIsTold()
+        {
+            Assert.Equal("The username and password are incorrect.", LogIn("admin", "wrong").Text("ContentPlaceHolder1_lblError"));
+        }
+
+        [Fact]
+        public void RightPasswordReachesTheLicenceCheckWhichRefuses()
+        {
+            Assert.Equal("No web licenses are available.", LogIn("admin", "tcadmin").Text("ContentPlaceHolder1_lblError"));
+        }
+
+        [Fact]
+        public void LogOutClearsTheSessionAndReturnsToTheLoginPageWithItsReason()
+        {
+            PortalResponse loggedIn = Portal.Host.Get("Default.aspx", session: Portal.AdminSession());
+
+            PortalResponse logout = Portal.Host.Get("Logout.aspx", "typ=admin|Web session timed out.", cookie: loggedIn.Cookie);
+            Assert.Equal(302, logout.Status);
+            Assert.EndsWith("Default.aspx?typ=Web session timed out.", logout.Location);
+
+            PortalResponse login = Portal.Host.Get("Default.aspx", "typ=Web session timed out.", cookie: loggedIn.Cookie);
+            Assert.Equal("Web session timed out.", login.Text("ContentPlaceHolder1_lblError"));
+            Assert.Contains(">Log On</a>", login.Body);
+        }
+
+        [Fact]
+        public void MasterPageShowsTheUserTheSiteAndTheFooter()
+        {
+            Portal.Sql("UPDATE site SET anonymous_access = true");
+            try
+            {
+                PortalResponse page = Portal.Host.Get("Default.aspx", session: Portal.AdminSession());
+
+                Assert.Equal("Logged in as 'admin'", page.Text("lLogInStatus"));
+                Assert.Equal("Web Test Site", page.Text("lblSiteInfo"));
+                Assert.Equal("Web Test Site", page.Text("lblFooterSiteName"));
+                Assert.Contains("TORDAVEX Controls, all rights reserved", page.Text("LabelCopyright"));
+                Assert.StartsWith("TotalControl v", page.Text("lblTCVersion"));
+            }
+            finally
+            {
+                Portal.Sql("UPDATE site SET anonymous_access = false");
+            }
+        }
+    
+        [Fact]
+        public void AnonymousModeStopsAtTheLicenceCheck()
+        {
+            Portal.Sql("UPDATE site SET anonymous_access = true");
+            try
+            {
+                PortalResponse page = Portal.Host.Get("Default.aspx");
+
+                Assert.Equal("No web licenses are available.", page.Text("ContentPlaceHolder1_lblError"));
+                Assert.Contains("ContentPlaceHolder1_tUser", page.Body);
+            }
+            finally
+            {
+                Portal.Sql("UPDATE site SET anonymous_access = false");
+            }
+        }
+
+        [Fact]
+        public void KioskAddressIsRefusedItsPagesBehindTheLicence()
+        {
+            Portal.Sql("INSERT INTO page (id, title) VALUES (7, 'Lobby'); INSERT INTO kiosk (address) VALUES ('127.0.0.1'); INSERT INTO kiosk_page SELECT id, 7 FROM kiosk");
+            try
+            {
+                PortalResponse page = Portal.Host.Get("Default.aspx");
+
+                Assert.Equal("There are no graphic pages assigned to this kiosk location.", page.Text("ContentPlaceHolder1_lblError"));
+                Assert.Equal("Kiosk Mode", page.Text("lLogInStatus"));
+            }
+            finally
+            {
+                Portal.Sql("DELETE FROM kiosk; DELETE FROM page");
+            }
+        }
+    }
+}

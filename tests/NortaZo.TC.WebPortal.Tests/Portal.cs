@@ -1,0 +1,52 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Net;
+using System.Net.Sockets;
+using NortaZo.TC.Tests;
+using TordavexService;
+
+namespace NortaZo.TC.WebPortal.Tests
+{
+    /// <summary>
+    /// The portal as the tests run it: a fresh site database, the TORDAVEX stand-in on a free port that the database's
+    /// service rows point at, and the site hosted in its own ASP.NET runtime.
+    /// </summary>
+    public static class Portal
+    {
+        public const string DbName = "tc_web_tests";
+        private static PortalHost host;
+
+        public static PortalHost Host
+        {
+            get
+            {
+                if (host == null)
+                {
+                    TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                    probe.Start();
+                    int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                    probe.Stop();
+                    TestDatabase.Create(DbName);
+                    TestDatabase.Execute(DbName, "UPDATE service SET port = " + port + "; UPDATE site SET site_name = 'Web Test Site'");
+                    new TordavexServer(new NameValueCollection { { "SiteName", string.Empty }, { "Ports", port.ToString() } }).Start();
+                    host = PortalHost.For(DbName);
+                }
+                return host;
+            }
+        }
+
+        public static void Sql(string sql)
+        {
+            Host.ToString();
+            TestDatabase.Execute(DbName, sql);
+        }
+
+        /// <summary>What a successful log-in of the site's administrator leaves in the session.</summary>
+        public static Dictionary<string, object> AdminSession()
+        {
+            return new Dictionary<string, object> { { "loggedin", true }, { "RefID", 1 }, { "rk", 3 }, { "Grp", new ArrayList { 1 } }, { "User", "admin" } };
+        }
+    }
+}
