@@ -3,7 +3,7 @@ namespace NortaZo.TC.DAL
     /// <summary>
     /// The audit log of the site database.
     /// </summary>
-    public interface IAuditDal
+    public partial interface IAuditDal
     {
     }
 }

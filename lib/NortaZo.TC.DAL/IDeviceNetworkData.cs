@@ -3,7 +3,7 @@ namespace NortaZo.TC.DAL
     /// <summary>
     /// Devices and networks of the site database.
     /// </summary>
-    public interface IDeviceNetworkData
+    public partial interface IDeviceNetworkData
     {
     }
 }

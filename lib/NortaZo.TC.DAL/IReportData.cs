@@ -3,7 +3,7 @@ namespace NortaZo.TC.DAL
     /// <summary>
     /// Report data of the site database.
     /// </summary>
-    public interface IReportData
+    public partial interface IReportData
     {
     }
 }

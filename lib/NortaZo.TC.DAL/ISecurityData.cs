@@ -7,7 +7,7 @@ namespace NortaZo.TC.DAL
     /// <summary>
     /// Users, security groups, module permissions, allowed pages and the site's access settings (anonymous, kiosk, inactivity).
     /// </summary>
-    public interface ISecurityData
+    public partial interface ISecurityData
     {
         bool login(string userName, byte[] passwordHash);
         bool getPwdExpirationDate(string userName, out DateTime expirationDate);

@@ -5,7 +5,7 @@ namespace NortaZo.TC.DAL
     /// <summary>
     /// The site: its name and display settings and the TORDAVEX services registered for it.
     /// </summary>
-    public interface ISiteData
+    public partial interface ISiteData
     {
         string DBName { get; }
         string getSiteName();

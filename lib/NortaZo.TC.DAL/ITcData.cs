@@ -3,7 +3,7 @@ namespace NortaZo.TC.DAL
     /// <summary>
     /// The site database as the portal sees it: every part the pages cast it to.
     /// </summary>
-    public interface ITcData : ISecurityData, ISiteData, IReportData, IDeviceNetworkData, IAuditDal
+    public partial interface ITcData : ISecurityData, ISiteData, IReportData, IDeviceNetworkData, IAuditDal
     {
     }
 }

@@ -15,7 +15,8 @@ namespace NortaZo.TC.WebPortal.Tests
     /// </summary>
     public static class Portal
     {
-        public const string DbName = "tc_web_tests";
+        /// <summary>The test run's own site database.</summary>
+        public static readonly string DbName = "tc_web_tests_" + System.Diagnostics.Process.GetCurrentProcess().Id;
         private static PortalHost host;
 
         public static PortalHost Host
@@ -29,6 +30,7 @@ namespace NortaZo.TC.WebPortal.Tests
                     int port = ((IPEndPoint)probe.LocalEndpoint).Port;
                     probe.Stop();
                     TestDatabase.Create(DbName);
+                    AppDomain.CurrentDomain.ProcessExit += (sender, e) => TestDatabase.Execute("postgres", "DROP DATABASE \"" + DbName + "\" WITH (FORCE)");
                     TestDatabase.Execute(DbName, "UPDATE service SET port = " + port + "; UPDATE site SET site_name = 'Web Test Site'");
                     new TordavexServer(new NameValueCollection { { "SiteName", string.Empty }, { "Ports", port.ToString() } }).Start();
                     host = PortalHost.For(DbName);

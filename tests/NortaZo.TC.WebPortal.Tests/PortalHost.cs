@@ -96,22 +96,37 @@ namespace NortaZo.TC.WebPortal.Tests
             }
         }
 
-        /// <summary>The one host of this test run, on the site database named.</summary>
+        /// <summary>
+        /// The one host of this test run, on the site database named. It runs a copy of the site folder, so that a build
+        /// or another test run meanwhile does not restart it.
+        /// </summary>
         public static PortalHost For(string dbName)
         {
             lock (gate)
             {
                 if (instance == null)
                 {
-                    string bin = Path.Combine(SiteFolder, "bin");
-                    foreach (string file in new[] { typeof(PortalHost).Assembly.Location })
-                    {
-                        File.Copy(file, Path.Combine(bin, Path.GetFileName(file)), true);
-                    }
-                    instance = (PortalHost)ApplicationHost.CreateApplicationHost(typeof(PortalHost), "/", SiteFolder);
+                    string site = Path.Combine(Path.GetTempPath(), "totalcontrol-site-" + Guid.NewGuid().ToString("N"));
+                    copy(SiteFolder, site);
+                    AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(site, true);
+                    File.Copy(typeof(PortalHost).Assembly.Location, Path.Combine(site, "bin", Path.GetFileName(typeof(PortalHost).Assembly.Location)), true);
+                    instance = (PortalHost)ApplicationHost.CreateApplicationHost(typeof(PortalHost), "/", site);
                 }
                 instance.UseDatabase(dbName);
                 return instance;
+            }
+        }
+
+        private static void copy(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from))
+            {
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+            }
+            foreach (string folder in Directory.GetDirectories(from))
+            {
+                copy(folder, Path.Combine(to, Path.GetFileName(folder)));
             }
         }
 
