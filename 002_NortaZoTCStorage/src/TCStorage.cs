@@ -35,11 +35,11 @@ namespace NortaZo.TC.Storage {
                         return false;
                     }
                 }
-                if (progressIndicator.Canceled) {
+                if (progressIndicator != null && progressIndicator.Canceled) {
                     errorMessage = "Export " + itemName + " was canceled";
                     return false;
                 }
-                progressIndicator.Step(0, "Writing " + itemName + " to " + exportPath);
+                progressIndicator?.Step(0, "Writing " + itemName + " to " + exportPath);
                 if (!Archive(tempDS, propertiesMatchFileData, exportPath, storageMethod, out errorMessage)) {
                     return false;
                 }
@@ -79,7 +79,7 @@ namespace NortaZo.TC.Storage {
         public static bool ParseObjects(string path, out object value, out string errorMessage) {
             value = null;
             try {
-                string ext = System.IO.Path.GetExtension(path);
+                string ext = System.IO.Path.GetExtension(path).ToLower();
 
                 if (ext == ".bnd" || ext == ".bndx") {
                     bool isUTFTable;

@@ -109,3 +109,161 @@ INSERT INTO web_user (user_name, first_name, last_name, pwd_hash, pwd_expires)
     VALUES ('admin', 'Site', 'Administrator', decode('cf066aaed5c63a21998dd9f7abfd854e83b7a89d79f5f0b09a529a294dcc3f57', 'hex'), '2099-12-31');
 
 INSERT INTO user_group SELECT u.id, g.id FROM web_user u, web_group g WHERE u.user_name = 'admin' AND g.name = 'Administrators';
+
+-- audit log
+-- Audit log entries (parent_id NULL) and their details (parent_id: the entry); module is TordavexModule; service_id is
+-- the service an entry is about (NULL for the portal's own). Details keep the time of their entry.
+CREATE TABLE audit_log (
+    id serial PRIMARY KEY,
+    parent_id integer REFERENCES audit_log ON DELETE CASCADE,
+    log_time timestamp NOT NULL,
+    module integer NOT NULL,
+    user_name text NOT NULL,
+    service_id integer REFERENCES service ON DELETE SET NULL,
+    device_name text,
+    object_name text,
+    message text NOT NULL
+);
+CREATE INDEX audit_log_time ON audit_log (log_time, id);
+CREATE INDEX audit_log_parent ON audit_log (parent_id);
+
+-- user administration
+-- A web user's security question (question_id: its index in the portal's question list) and answer (hashed as pwd_hash).
+ALTER TABLE web_user ADD COLUMN question_id integer, ADD COLUMN answer_hash bytea;
+
+-- The groups whose users the web administrators of a group may manage.
+CREATE TABLE permitted_group (
+    group_id integer NOT NULL REFERENCES web_group ON DELETE CASCADE,
+    permitted_group_id integer NOT NULL REFERENCES web_group ON DELETE CASCADE,
+    PRIMARY KEY (group_id, permitted_group_id)
+);
+
+-- reports: all-point snapshots and report export settings
+-- Where the all-point snapshot of each protocol data service stands (state: AllPointReportState) and when it is taken:
+-- schedule_weekly true with schedule_day the day of the week (0 Sunday), false with the day of the month; NULL: no schedule.
+CREATE TABLE all_point_report (
+    service_id integer PRIMARY KEY REFERENCES service,
+    state integer NOT NULL DEFAULT 0,
+    error text NOT NULL DEFAULT '',
+    percent integer NOT NULL DEFAULT 0,
+    report_date timestamp,
+    schedule_weekly boolean,
+    schedule_day integer,
+    schedule_hour integer,
+    schedule_minute integer
+);
+
+-- The BACnet objects of a service's last snapshot: object_id is the mnemonic (AV1), priority_array the 16 command
+-- priorities (NULL where relinquished), run_time the elapsed active time in seconds (NULL where not kept).
+CREATE TABLE bacnet_all_point (
+    service_id integer NOT NULL,
+    device_instance integer NOT NULL,
+    device_name text NOT NULL,
+    object_id text NOT NULL,
+    object_name text NOT NULL,
+    present_value text,
+    out_of_service boolean NOT NULL DEFAULT false,
+    priority_array text[],
+    run_time integer
+);
+
+-- The KMD points of a service's last snapshot: point_type is KMDObjectType (35 input, 36 output, 37 variable, ...),
+-- point_id the mnemonic (INPUT1).
+CREATE TABLE kmd_all_point (
+    service_id integer NOT NULL,
+    device_instance integer NOT NULL,
+    device_name text NOT NULL,
+    point_type integer NOT NULL,
+    point_id text NOT NULL,
+    point_name text NOT NULL,
+    present_value text,
+    units text,
+    manual boolean NOT NULL DEFAULT false,
+    decommissioned boolean NOT NULL DEFAULT false
+);
+
+-- What may be exported from each report: flags is ReportExportFlags (1 Excel, 2 PDF, 4 Word, 8 CSV, 16 trend viewer).
+CREATE TABLE report_export (
+    report text PRIMARY KEY,
+    flags integer NOT NULL
+);
+
+INSERT INTO report_export VALUES ('Alarm', 7), ('Audit Log', 15), ('BACnet All Point', 7), ('BACnet Out of Service', 7),
+    ('BACnet Override', 7), ('BACnet Runtime', 7), ('KMD All Point', 7), ('KMD Decommission', 7), ('KMD Manual', 7), ('Trend', 23);
+
+-- trends
+-- Trends: trend_type is TORDAVEXTrendType, value_type BACstac_Data_Type of the samples (0 not set), property_type the
+-- BACstac_Property_ID trended. Trends logged in a device (types 2, 4, 6, 8) are uploaded from the trend log object
+-- device_trend_object_id of device device_trend_device_id through the protocol data service service_id.
+CREATE TABLE ts_trend (
+    trend_id serial PRIMARY KEY,
+    name text NOT NULL,
+    service_id integer NOT NULL REFERENCES service,
+    device_id bigint NOT NULL DEFAULT 0,
+    device_trend_device_id integer NOT NULL DEFAULT 0,
+    device_trend_object_id integer NOT NULL DEFAULT 0,
+    trend_type smallint NOT NULL,
+    property_type integer NOT NULL DEFAULT 85,
+    value_type integer NOT NULL DEFAULT 0,
+    store_cov boolean NOT NULL DEFAULT false,
+    enabled boolean NOT NULL DEFAULT true
+);
+
+CREATE TABLE ts_group_category (
+    id serial PRIMARY KEY,
+    category_name text NOT NULL UNIQUE
+);
+
+-- Trend groups; their trends share the y axis from low_value to high_value (equal values: fitted to the data).
+CREATE TABLE ts_group (
+    group_id serial PRIMARY KEY,
+    name text NOT NULL,
+    title text NOT NULL,
+    high_value double precision NOT NULL,
+    low_value double precision NOT NULL,
+    cat_id integer NOT NULL REFERENCES ts_group_category ON DELETE CASCADE
+);
+
+-- The trends of a group, drawn in color (ARGB); with use_custom_y a trend has its own y axis and title.
+CREATE TABLE ts_group_trend (
+    group_id integer NOT NULL REFERENCES ts_group ON DELETE CASCADE,
+    trend_id integer NOT NULL REFERENCES ts_trend ON DELETE CASCADE,
+    color integer NOT NULL,
+    use_custom_y boolean NOT NULL,
+    title text,
+    high_value double precision,
+    low_value double precision,
+    PRIMARY KEY (group_id, trend_id)
+);
+
+-- Trend groups hidden from the users of a security group.
+CREATE TABLE ts_trend_user_group (
+    trend_group_id integer NOT NULL REFERENCES ts_group ON DELETE CASCADE,
+    group_id integer NOT NULL REFERENCES web_group ON DELETE CASCADE,
+    PRIMARY KEY (trend_group_id, group_id)
+);
+
+-- The samples by value type: analog, enumerated and binary (the state's number), integer, bit strings ("1,0,0,1").
+CREATE TABLE ts_data_analog (trend_id integer NOT NULL REFERENCES ts_trend ON DELETE CASCADE, time_stamp timestamp NOT NULL, value double precision NOT NULL);
+CREATE TABLE ts_data_enum (trend_id integer NOT NULL REFERENCES ts_trend ON DELETE CASCADE, time_stamp timestamp NOT NULL, value integer NOT NULL);
+CREATE TABLE ts_data_integer (trend_id integer NOT NULL REFERENCES ts_trend ON DELETE CASCADE, time_stamp timestamp NOT NULL, value integer NOT NULL);
+CREATE TABLE ts_data_data (trend_id integer NOT NULL REFERENCES ts_trend ON DELETE CASCADE, time_stamp timestamp NOT NULL, value text NOT NULL);
+CREATE INDEX ts_data_analog_time ON ts_data_analog (trend_id, time_stamp);
+CREATE INDEX ts_data_enum_time ON ts_data_enum (trend_id, time_stamp);
+CREATE INDEX ts_data_integer_time ON ts_data_integer (trend_id, time_stamp);
+CREATE INDEX ts_data_data_time ON ts_data_data (trend_id, time_stamp);
+
+-- The devices the protocol data services reach, as the services found them (service_id: the BACnet service or KMD network).
+CREATE TABLE device (
+    service_id integer NOT NULL REFERENCES service,
+    instance_id bigint NOT NULL,
+    name text,
+    vendor_id integer NOT NULL DEFAULT 0,
+    model text,
+    firmware text,
+    apdu_size integer NOT NULL DEFAULT 480,
+    PRIMARY KEY (service_id, instance_id)
+);
+
+-- The trend viewer's time axis shows 24-hour times.
+ALTER TABLE site ADD COLUMN trend_time_24h boolean NOT NULL DEFAULT false;

@@ -24,6 +24,7 @@ namespace TordavexService
         {
             Settings = settings;
             SystemMonitor.AddHandlers(this);
+            AuditLog.AddHandlers(this);
         }
 
         public NameValueCollection Settings { get; }

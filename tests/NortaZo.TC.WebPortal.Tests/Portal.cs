@@ -32,7 +32,7 @@ namespace NortaZo.TC.WebPortal.Tests
                     TestDatabase.Create(DbName);
                     AppDomain.CurrentDomain.ProcessExit += (sender, e) => TestDatabase.Execute("postgres", "DROP DATABASE \"" + DbName + "\" WITH (FORCE)");
                     TestDatabase.Execute(DbName, "UPDATE service SET port = " + port + "; UPDATE site SET site_name = 'Web Test Site'");
-                    new TordavexServer(new NameValueCollection { { "SiteName", string.Empty }, { "Ports", port.ToString() } }).Start();
+                    new TordavexServer(new NameValueCollection { { "SiteName", string.Empty }, { "Ports", port.ToString() }, { "dbServer", TestDatabase.Server }, { "dbName", DbName } }).Start();
                     host = PortalHost.For(DbName);
                 }
                 return host;

@@ -164,8 +164,8 @@ namespace NortaZo.TC.WebPortal.Tests
             return Run(page, query, null, session, cookie);
         }
 
-        /// <summary>Postback to the page that gave the previous response: its form fields, changed by the values given.</summary>
-        public PortalResponse Post(string page, PortalResponse previous, Dictionary<string, string> values, string eventTarget = null, Dictionary<string, object> session = null)
+        /// <summary>Postback to the page that gave the previous response: its form fields, changed by the values given (query: the page's own).</summary>
+        public PortalResponse Post(string page, PortalResponse previous, Dictionary<string, string> values, string eventTarget = null, Dictionary<string, object> session = null, string query = "")
         {
             Dictionary<string, string> fields = previous.Fields();
             foreach (KeyValuePair<string, string> value in values)
@@ -177,7 +177,7 @@ namespace NortaZo.TC.WebPortal.Tests
                 fields["__EVENTTARGET"] = eventTarget;
             }
             string body = string.Join("&", fields.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value)));
-            return Run(page, string.Empty, body, session, previous.Cookie);
+            return Run(page, query, body, session, previous.Cookie);
         }
 
         private PortalResponse Run(string page, string query, string body, Dictionary<string, object> session, string cookie)

@@ -7,7 +7,6 @@ namespace NortaZo.TC.Storage {
     public partial class BACStageObjectProperty : System.IComparable {
         public const uint INVALIDUINT = 1000000000;
 
-        protected object m_PropertyValue;
         protected void getBactStageData() {
             if(this.ThePropertySupport == NortaZo.TC.Globals.PropertySupport.NOT_ACCESSIBLE) return;
             if(this.TheTORDAVEXPropertyId is NortaZo.TC.Globals.TORDAVEXPropertyIdentifier) {

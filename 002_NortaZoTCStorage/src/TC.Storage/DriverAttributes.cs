@@ -15,7 +15,8 @@ namespace NortaZo.TC.Storage
         InputTable,           // LOn.2
         Others,               // LOn.3
         ProgramSource,        // LOn.4
-        Status                // LOn.5
+        Status,               // LOn.5
+        ControlPoint, Calendar, None = NetSensor
     }
 
 	#endregion Local Object Type
@@ -112,7 +113,8 @@ namespace NortaZo.TC.Storage
 		SingleDate = 1,
 		RangeDate = 2,
 		WeekDay = 3,
-		Calendar = 4
+		Calendar = 4,
+		NONE = None
 	};
 
 	#endregion CalendarEntrySelection
@@ -301,7 +303,8 @@ namespace NortaZo.TC.Storage
 	/// </summary>
     public enum TORDAVEXLocalProperty
     {
-        RelinquishDefault   //LOn.2.1.104
+        RelinquishDefault,  //LOn.2.1.104
+        Value = RelinquishDefault
     }
 
 	#endregion Property

@@ -111,6 +111,7 @@ namespace NortaZo.TC.WebPortal
                         if (!found)
                         {
                             invalidUserRedirect();
+                            return;
                         }
                     
                     }

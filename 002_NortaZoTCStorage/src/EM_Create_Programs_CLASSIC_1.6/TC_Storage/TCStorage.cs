@@ -248,7 +248,7 @@ namespace NortaZo.TC.Storage
 
                                     row.ObjectInstance = bacObjListRow.ObjectInstance;
                                     row.ObjectType = bacObjListRow.ObjectType;
-                                    row.PropertyID = bacStageProp.TheTORDAVEXPropertyId;
+                                    row.PropertyID = (ValueType)bacStageProp.TheTORDAVEXPropertyId;
                                     row.PropertyValue = bacStageProp.ThePropertyValue;
                                     row.DataType = bacStageProp.TheDataType;
                                     row.PropertySupport = Convert.ToByte(bacStageProp.ThePropertySupport);

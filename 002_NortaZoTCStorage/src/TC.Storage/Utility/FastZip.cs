@@ -34,7 +34,7 @@ namespace NortaZo.TC.Storage
 
             //Dynamically load the SharpZipLib dll and its required method
             string dllPath = System.AppDomain.CurrentDomain.BaseDirectory;
-            string path = dllPath + "ICSharpCode.SharpZipLib.New.dll";
+            string path = Path.Combine(dllPath, "ICSharpCode.SharpZipLib.dll");
             Assembly a = Assembly.LoadFile(path);
 
             Type c = a.GetType("ICSharpCode.SharpZipLib.Zip.FastZip");
@@ -76,7 +76,7 @@ namespace NortaZo.TC.Storage
 
             //Dynamically load the SharpZipLib dll and its required method
             string dllPath = System.AppDomain.CurrentDomain.BaseDirectory;
-            string path = dllPath + "ICSharpCode.SharpZipLib.New.dll";
+            string path = Path.Combine(dllPath, "ICSharpCode.SharpZipLib.dll");
             if (!File.Exists(path))
             {
                 throw new Exception("FastZip.ExtractZip(): " + path + " not found");
@@ -124,7 +124,7 @@ namespace NortaZo.TC.Storage
                 ExtractZip(zipFileName, tempPath);
                 // Check if the archive contains the specified file
                 var files = new List<string>(Directory.GetFiles(tempPath));
-                var specifiedFile = tempPath + "\\" + fileName;
+                var specifiedFile = Path.Combine(tempPath, fileName);
                 if (!files.Contains(specifiedFile))
                 {
                     errorMessage = "The archive does not contain a file named '" + fileName + "'";
@@ -136,7 +136,7 @@ namespace NortaZo.TC.Storage
                     Directory.CreateDirectory(targetFolder);
                 }
                 //Copy the file to the destination
-                File.Copy(specifiedFile, targetFolder + "\\" + fileName, true);
+                File.Copy(specifiedFile, Path.Combine(targetFolder, fileName), true);
             }
             catch (Exception ex)
             {

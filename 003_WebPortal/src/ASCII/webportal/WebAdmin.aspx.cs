@@ -289,7 +289,7 @@ namespace NortaZo.TC.WebPortal
                     if (_dal.checkPermissions((int)Session["RefID"], UserID))
                     {
                         _dal.removeUser(delName, modName, TordavexModule.Web_Administration);
-                        Response.Redirect("webadmin.aspx", false);
+                        Response.Redirect("WebAdmin.aspx", false);
                         Context.ApplicationInstance.CompleteRequest();
                     }
                     else

@@ -2850,7 +2850,7 @@ public partial class TrendViewer : PageBase
       dv.Sort = "TimeStamp, RowNumber";
 
       int c = 0;
-      for (int i = 1; i < dv.Count - 1; i++)
+      for (int i = 1; i < dv.Count; i++)
       {
         System.Data.DataRowView myRow = dv[i];
 

@@ -318,7 +318,7 @@ namespace NortaZo.TC.Storage
                 base((BACstac_Object_Type)BACstac_Object_Type_OrionVendorProprietary.BOT_ENOCEAN_SENSOR, objectInstance, deviceObject, propertyRows) { }
         }
 
-        protected class TCStorageBACnetDeviceObject :
+        protected partial class TCStorageBACnetDeviceObject :
             TCStorageBACnetObject,
             IBACnetDeviceObject
         {

@@ -8,7 +8,7 @@ using System.Threading;
 using System.Web;
 using System.Web.UI.WebControls;
 using NortaZo.TC.DAL;
-using NortaZo.TC.DAL.TrendDS;
+using static NortaZo.TC.DAL.TrendDS;
 using NortaZo.TC.BACGlobals;
 using Microsoft.Reporting.WebForms;
 using NortaZo.TC.Utility;
@@ -428,7 +428,7 @@ namespace NortaZo.TC.WebPortal
       ViewMain.Sort = "TimeStamp, RowNumber";
       int columnNumber = 0;
 
-      for (int i = 1; i < ViewMain.Count - 1; i++)
+      for (int i = 1; i < ViewMain.Count; i++)
       {
         DataRowView nextRow = ViewMain[i];
         for (int j = 0; j < MAXTRENDS; j++)
@@ -641,6 +641,8 @@ namespace NortaZo.TC.WebPortal
       ClearTrendIDs();
 
       m_trendIDs = GetTrendIDs( groupID );
+      if (m_trendIDs.Count > MAXTRENDS)
+        m_trendIDs.RemoveRange(MAXTRENDS, m_trendIDs.Count - MAXTRENDS);
 
       CultureInfo culture = Common.GetBrowserCulture( Request );
 

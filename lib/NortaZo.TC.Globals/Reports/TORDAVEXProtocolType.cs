@@ -1,0 +1,14 @@
+namespace NortaZo.TC.Globals
+{
+    /// <summary>
+    /// The protocol a protocol data service speaks (the site database keeps it as a number); BACnet and Bacnet are one.
+    /// </summary>
+    public enum TORDAVEXProtocolType
+    {
+        BACnet = 1,
+        Bacnet = BACnet,
+        KMD = 2,
+        PG_BACNET = 3,
+        PG_OT = 4
+    }
+}
