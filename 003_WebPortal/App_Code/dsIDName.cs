@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Data;
 using NortaZo.TC.DAL;
 
@@ -8,11 +9,18 @@ namespace NortaZo.TC.WebPortal.App_Code
     /// </summary>
     public class dsIDName : DataSet
     {
-        public class dtIDNameDataTable : DalTable<dtIDNameRow>
+        public class dtIDNameDataTable : DalTable<dtIDNameRow>, IEnumerable
         {
             public dtIDNameDataTable()
                 : base("dtIDName", b => new dtIDNameRow(b), "ID", typeof(int), "Name", typeof(string), "RoleTypeID", typeof(int))
             {
+            }
+
+            // Data binding sees the table's default view, as on .NET (Mono binds any IEnumerable before an IListSource,
+            // which would enumerate the rows, deleted ones too).
+            IEnumerator IEnumerable.GetEnumerator()
+            {
+                return DefaultView.GetEnumerator();
             }
         }
 

@@ -1,5 +1,4 @@
 <%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="~/TCPortalMas.master" Inherits="NortaZo.TC.WebPortal.NewUser" %>
-<%@ Register TagPrefix="telerik" Namespace="Telerik.Web.UI" Assembly="Telerik.Web.UI" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <h2><telerik:RadLabel ID="lblHeader" runat="server" /></h2>
     <asp:UpdatePanel ID="updValidationSummary" runat="server" UpdateMode="Conditional">

@@ -9,7 +9,7 @@ namespace NortaZo.TC.BACGlobals
     /// Files 13 (net sensors), 101-120 (Control-BASIC programs), 121-125 (input tables) and 126-130 (Control-BASIC tables)
     /// exist on TORDAVEX (vendor 28) and NMX (vendor 1020) controllers.
     /// </summary>
-    public static class BACnetDeviceKnowledgeBase
+    public static partial class BACnetDeviceKnowledgeBase
     {
         private const uint TORDAVEX_VENDOR_ID = 28;
         private const uint NMX_VENDOR_ID = 1020;

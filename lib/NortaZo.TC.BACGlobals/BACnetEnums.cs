@@ -149,7 +149,25 @@ namespace NortaZo.TC.BACGlobals
         OBJECT_BINARY_LIGHTING_OUTPUT = BINARY_LIGHTING_OUTPUT,
         BACstac_Object_Type_BINARY_LIGHTING_OUTPUT = BINARY_LIGHTING_OUTPUT,
         PRIVATE_TRANSFER_EX = FILE,
-        OBJECT_PERSISTENT = 1023
+        OBJECT_PERSISTENT = 1023,
+        BACOT_Analog_Input = ANALOG_INPUT,
+        BACOT_Analog_Output = ANALOG_OUTPUT,
+        BACOT_Analog_Value = ANALOG_VALUE,
+        BACOT_Binary_Input = BINARY_INPUT,
+        BACOT_Binary_Output = BINARY_OUTPUT,
+        BACOT_Binary_Value = BINARY_VALUE,
+        BACOT_Calendar = CALENDAR,
+        BACOT_Command = COMMAND,
+        BACOT_Group = GROUP,
+        BACOT_Loop = LOOP,
+        BACOT_Multi_State_Input = MULTISTATE_INPUT,
+        BACOT_Multi_State_Output = MULTISTATE_OUTPUT,
+        BACOT_Multi_State_Value = MULTISTATE_VALUE,
+        BACOT_Schedule = SCHEDULE,
+        BACOT_Life_Safety_Point = LIFE_SAFETY_POINT,
+        BACOT_Life_Safety_Zone = LIFE_SAFETY_ZONE,
+        BACOT_Accumulator = ACCUMULATOR,
+        BACOT_Pulse_Converter = PULSE_CONVERTER
     }
 
     public enum BACnetObjectType
@@ -293,6 +311,7 @@ namespace NortaZo.TC.BACGlobals
         PID_PRESENT_VALUE = PROP_PRESENT_VALUE,
         PRESENT_VALUE = PROP_PRESENT_VALUE,
         PRIORITY = 86,
+        PRIORITY_ARRAY = 87,
         PROP_PRIORITY_FOR_WRITING = 88,
         PID_PRIORITY_FOR_WRITING = PROP_PRIORITY_FOR_WRITING,
         PRIORITY_FOR_WRITING = PROP_PRIORITY_FOR_WRITING,
@@ -318,6 +337,7 @@ namespace NortaZo.TC.BACGlobals
         RECIPIENT_LIST = 102,
         PROP_RELINQUISH_DEFAULT = 104,
         PID_RELINQUISH_DEFAULT = PROP_RELINQUISH_DEFAULT,
+        RELINQUISH_DEFAULT = PROP_RELINQUISH_DEFAULT,
         PID_RESOLUTION = 106,
         PROP_SEGMENTATION_SUPPORTED = 107,
         PID_SEGMENTATION_SUPPORTED = PROP_SEGMENTATION_SUPPORTED,
@@ -379,6 +399,7 @@ namespace NortaZo.TC.BACGlobals
         PID_MAX_SEGMENTS_ACCEPTED = PROP_MAX_SEGMENTS_ACCEPTED,
         PROP_LAST_NOTIFY_RECORD = 173,
         PID_LAST_NOTIFY_RECORD = PROP_LAST_NOTIFY_RECORD,
+        SCHEDULE_DEFAULT = 174,
         PID_ACCEPTED_MODES = 175,
         PROP_LIMIT_MONITORING_INTERVAL = 182,
         PID_LIMIT_MONITORING_INTERVAL = PROP_LIMIT_MONITORING_INTERVAL,
@@ -390,7 +411,21 @@ namespace NortaZo.TC.BACGlobals
         PID_INTERVAL_OFFSET = PROP_INTERVAL_OFFSET,
         PROP_TIME_SYNCHRONIZATION_INTERVAL = 204,
         PID_TIME_SYNCHRONIZATION_INTERVAL = PROP_TIME_SYNCHRONIZATION_INTERVAL,
-        PROP_RECORDS = 5000
+        PROP_RECORDS = 5000,
+        BACprop_Active_Text = PROP_ACTIVE_TEXT,
+        BACprop_Effective_Period = EFFECTIVE_PERIOD,
+        BACprop_Exception_Schedule = EXCEPTION_SCHEDULE,
+        BACprop_Inactive_Text = PROP_INACTIVE_TEXT,
+        BACprop_List_Of_Object_Property_References = LIST_OF_OBJECT_PROPERTY_REFERENCES,
+        BACprop_Number_Of_States = 74,
+        BACprop_Out_Of_Service = PROP_OUT_OF_SERVICE,
+        BACprop_Polarity = PROP_POLARITY,
+        BACprop_Present_Value = PROP_PRESENT_VALUE,
+        BACprop_Program_Change = PROP_PROGRAM_CHANGE,
+        BACprop_Schedule_Default = SCHEDULE_DEFAULT,
+        BACprop_State_Text = 110,
+        BACprop_Units = PROP_UNITS,
+        BACprop_Weekly_Schedule = WEEKLY_SCHEDULE
     }
 
     public enum BACstac_Engineering_Units
@@ -784,27 +819,42 @@ namespace NortaZo.TC.BACGlobals
         BACNET_NULL = 0x00,
         BAC_NULL = BACNET_NULL,
         BACstac_Data_Type_NOT_SET = BACNET_NULL,
+        BACNET_APPLICATION_TAG_NULL = BACNET_NULL,
+        BACNET_DATATYPE_NULL = BACNET_NULL,
+        BACstac_Data_Type_Null = BACNET_NULL,
         BACNET_BOOLEAN = 0x10,
         BAC_BOOLEAN = BACNET_BOOLEAN,
         BACstac_Data_Type_BOOLEAN = BACNET_BOOLEAN,
         BDT_BOOLEAN = BACNET_BOOLEAN,
         BACstac_Data_Type_Boolean = BACNET_BOOLEAN,
         bacNetTypeBool = BACNET_BOOLEAN,
+        BOOLEAN = BACNET_BOOLEAN,
+        BACNET_APPLICATION_TAG_BOOLEAN = BACNET_BOOLEAN,
+        BINARY = BACNET_BOOLEAN,
+        BACstac_Boolean = BACNET_BOOLEAN,
         BACNET_UNSIGNED_INTEGER = 0x20,
         BAC_PDU_TYPE_UNSIGNED_INTEGER = BACNET_UNSIGNED_INTEGER,
         DATATYPE_UNSIGNED_INTEGER = BACNET_UNSIGNED_INTEGER,
+        UNSIGNED_INTEGER = BACNET_UNSIGNED_INTEGER,
+        BACNET_APPLICATION_TAG_UNSIGNED_INT = BACNET_UNSIGNED_INTEGER,
         BACNET_SIGNED_INTEGER = 0x30,
         BACstac_Data_Type_Integer = BACNET_SIGNED_INTEGER,
         bacNetTypeInteger = BACNET_SIGNED_INTEGER,
+        INTEGER = BACNET_SIGNED_INTEGER,
         BACNET_REAL = 0x40,
         BAC_REAL = BACNET_REAL,
         BDT_REAL = BACNET_REAL,
         BACstac_Data_Type_Analog = BACNET_REAL,
         bacNetTypeAnalog = BACNET_REAL,
+        REAL = BACNET_REAL,
+        BACstac_Double = BACNET_REAL,
+        DOUBLE = 0x50,
         BACNET_CHARACTER_STRING = 0x70,
         BAC_PDU_TYPE_CHARACTER_STRING = BACNET_CHARACTER_STRING,
         BACstac_Data_Type_CHARACTER_STRING = BACNET_CHARACTER_STRING,
         DATATYPE_CHARACTER_STRING = BACNET_CHARACTER_STRING,
+        CHARACTER_STRING = BACNET_CHARACTER_STRING,
+        CHARSTR = BACNET_CHARACTER_STRING,
         BACNET_BIT_STRING = 0x80,
         BACstac_Data_Type_Bit_String = BACNET_BIT_STRING,
         bacNetTypeFile = BACNET_BIT_STRING,
@@ -814,12 +864,18 @@ namespace NortaZo.TC.BACGlobals
         BDT_ENUM = BACNET_ENUMERATED,
         BACstac_Data_Type_Enumerated = BACNET_ENUMERATED,
         bacNetTypeEnumerated = BACNET_ENUMERATED,
+        ENUMERATED = BACNET_ENUMERATED,
+        MULTISTATE = BACNET_ENUMERATED,
+        BACstac_Period = BACNET_ENUMERATED,
         BACNET_DATE = 0xA0,
+        BACNET_APPLICATION_TAG_DATE = BACNET_DATE,
         BACNET_TIME = 0xB0,
+        BACNET_APPLICATION_TAG_TIME = BACNET_TIME,
         BACNET_OBJECT_IDENTIFIER = 0xC0,
         BACNET_APPLICATION_TAG_OBJECT_ID = BACNET_OBJECT_IDENTIFIER,
         BACstac_Data_Type_OBJECT_ID = BACNET_OBJECT_IDENTIFIER,
         BACNET_DATE_TIME = 0x100,
+        BACNET_APPLICATION_TAG_DATETIME = BACNET_DATE_TIME,
         BACNET_TIMESTAMP = 0x101,
         BACNET_OBJECT_PROPERTY_REFERENCE = 0x102,
         BACNET_OPTIONAL_REAL = 0x103,
@@ -845,7 +901,33 @@ namespace NortaZo.TC.BACGlobals
         BACNET_APPLICATION_TAG_REAL_ABSDEC2 = 0x116,
         BACNET_APPLICATION_TAG_REAL_RELDEC1 = 0x117,
         BACNET_APPLICATION_TAG_REAL_RELDEC2 = 0x118,
-        BACNET_APPLICATION_TAG_REAL_RELDEC3 = 0x119
+        BACNET_APPLICATION_TAG_REAL_RELDEC3 = 0x119,
+        BACNET_APPLICATION_TAG_DATERANGE = 0x11A,
+        BACNET_APPLICATION_TAG_DAILY_SCHEDULE = 0x11B,
+        BACNET_APPLICATION_TAG_SPECIAL_EVENT = 0x11C,
+        BACdt_NULL = BACNET_NULL,
+        DATA_TYPE_NULL = BACNET_NULL,
+        BACdt_Boolean = BACNET_BOOLEAN,
+        BACdt_Unsigned = BACNET_UNSIGNED_INTEGER,
+        DATA_TYPE_UNSIGNED = BACNET_UNSIGNED_INTEGER,
+        BACdt_Signed = BACNET_SIGNED_INTEGER,
+        BACdt_Real = BACNET_REAL,
+        BACdt_Double = DOUBLE,
+        BACdt_Character_String = BACNET_CHARACTER_STRING,
+        BACdt_Character_String_DBCS = 0x71,
+        BACdt_Character_String_JIS = 0x72,
+        BACdt_Character_String_UCS4 = 0x73,
+        BACdt_Character_String_UCS2 = 0x74,
+        BACdt_Character_String_ISO8859_1 = 0x75,
+        BACdt_Character_String_Unknown = 0x76,
+        BACdt_Enumerated = BACNET_ENUMERATED,
+        DATA_TYPE_ENUMERATED = BACNET_ENUMERATED,
+        BACdt_Date = BACNET_DATE,
+        BACdt_DateRange = BACNET_APPLICATION_TAG_DATERANGE,
+        BACdt_ARRAY_OF_TV = BACNET_APPLICATION_TAG_DAILY_SCHEDULE,
+        BACdt_SpecialEvent = BACNET_APPLICATION_TAG_SPECIAL_EVENT,
+        BACdt_ANY = 0x200,
+        BACdt_ReadAccessResult = 0x201
     }
 
     public enum BACstac_Month
@@ -854,22 +936,52 @@ namespace NortaZo.TC.BACGlobals
         ODD_MONTH = ODD,
         ODD_MONTHS = ODD,
         BACM_ODD = ODD,
+        BACMon_OddMonths = ODD,
         EVEN = 14,
         EVEN_MONTH = EVEN,
         EVEN_MONTHS = EVEN,
         BACM_EVEN = EVEN,
+        BACMon_EvenMonths = EVEN,
         ANY = 255,
-        ANYMONTH = ANY
+        ANYMONTH = ANY,
+        BACMon_Any = ANY,
+        BACSTAC_UNSPECIFIED = ANY,
+        Every_Month = ANY
     }
 
-    /// <summary>Monday = 1 ... Sunday = 7, as BACnet numbers them.</summary>
+    /// <summary>
+    /// Monday = 1 ... Sunday = 7, as BACnet numbers them; 255 any day. The aliases come before the day's name, so that
+    /// Mono's ToString gives the name (Monday ... Sunday), as the schedule code expects.
+    /// </summary>
     public enum BACstac_Day_Of_Week
     {
+        BACDayOfWeek_Monday = 1,
+        BACNET_DOW_MONDAY = 1,
+        Monday = 1,
+        Tuesday = 2,
+        Wednesday = 3,
+        Thursday = 4,
+        Friday = 5,
+        Saturday = 6,
+        BACDayOfWeek_Sunday = 7,
+        BACNET_DOW_SUNDAY = 7,
+        Sunday = 7,
+        BACDayOfWeek_Any = 255,
+        BACSTAC_UNSPECIFIED = 255,
+        Every_Day = 255
     }
 
+    /// <summary>The week of the month: days 1-7 are week 1 ... 29-31 week 5; 6 the month's last 7 days; 255 any week.</summary>
     public enum BACstac_Week_Of_Month
     {
-        UNSPECIFIED = 255
+        BACWom_1 = 1,
+        BACWom_2 = 2,
+        BACWom_3 = 3,
+        BACWom_4 = 4,
+        BACWom_5 = 5,
+        BACWom_Last = 6,
+        UNSPECIFIED = 255,
+        BACWom_Any = UNSPECIFIED
     }
 
     public enum BACstac_DayNumber
@@ -885,6 +997,12 @@ namespace NortaZo.TC.BACGlobals
 
     public enum BACstac_Event_State
     {
+        EVENT_STATE_NORMAL = 0,
+        EVENT_STATE_FAULT = 1,
+        EVENT_STATE_OFFNORMAL = 2,
+        EVENT_STATE_HIGH_LIMIT = 3,
+        EVENT_STATE_LOW_LIMIT = 4,
+        EVENT_STATE_LIFE_SAFETY_ALARM = 5
     }
 
     public enum BACstac_Reinit_Type
@@ -912,9 +1030,16 @@ namespace NortaZo.TC.BACGlobals
         logString = 11
     }
 
+    public enum BACstac_Polarity
+    {
+        NORMAL = 0,
+        REVERSE = 1
+    }
+
     public enum BACstac_Segmentation
     {
-        SEGMENTATION_NONE = 3
+        SEGMENTATION_NONE = 3,
+        NONE = SEGMENTATION_NONE
     }
 
     public enum BACstac_Recipient_Type

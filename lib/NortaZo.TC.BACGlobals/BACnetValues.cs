@@ -9,7 +9,7 @@ namespace NortaZo.TC.BACGlobals
     /// A BACnet object identifier: object type and instance.
     /// </summary>
     [Serializable]
-    public class BACObjectIdentifier
+    public partial class BACObjectIdentifier
     {
         private static readonly Dictionary<BACstac_Object_Type, string> mnemonics = new Dictionary<BACstac_Object_Type, string>
         {
@@ -70,7 +70,7 @@ namespace NortaZo.TC.BACGlobals
     /// A BACnet date; BACYear 65535, BACMonth ANY/ODD/EVEN, BACDay 255 (any) or 32 (last day of month) are wildcards.
     /// </summary>
     [Serializable]
-    public class BACDate
+    public partial class BACDate
     {
         public BACDate()
             : this(DateTime.Today)
@@ -82,17 +82,17 @@ namespace NortaZo.TC.BACGlobals
             Date = date;
         }
 
-        public int BACYear { get; set; }
+        public ushort BACYear { get; set; }
 
         public BACstac_Month BACMonth { get; set; }
 
-        public int BACDay { get; set; }
+        public byte BACDay { get; set; }
 
-        public int Year { get { return BACYear; } }
+        public int Year { get { return BACYear; } set { BACYear = (ushort)value; } }
 
-        public int Month { get { return (int)BACMonth; } }
+        public int Month { get { return (int)BACMonth; } set { BACMonth = (BACstac_Month)value; } }
 
-        public int Day { get { return BACDay; } }
+        public int Day { get { return BACDay; } set { BACDay = (byte)value; } }
 
         /// <summary>
         /// The date; reading it throws while a part is a wildcard.
@@ -102,9 +102,9 @@ namespace NortaZo.TC.BACGlobals
             get { return new DateTime(BACYear, (int)BACMonth, BACDay); }
             set
             {
-                BACYear = value.Year;
+                BACYear = (ushort)value.Year;
                 BACMonth = (BACstac_Month)value.Month;
-                BACDay = value.Day;
+                BACDay = (byte)value.Day;
             }
         }
 
@@ -125,8 +125,8 @@ namespace NortaZo.TC.BACGlobals
                 return date;
             }
             date.BACMonth = parts[0] == "*" ? BACstac_Month.ANY : (BACstac_Month)int.Parse(parts[0]);
-            date.BACDay = parts[1] == "*" ? 255 : int.Parse(parts[1]);
-            date.BACYear = parts[2] == "*" ? 65535 : int.Parse(parts[2]);
+            date.BACDay = parts[1] == "*" ? (byte)255 : byte.Parse(parts[1]);
+            date.BACYear = parts[2] == "*" ? (ushort)65535 : ushort.Parse(parts[2]);
             return date;
         }
 
@@ -140,7 +140,7 @@ namespace NortaZo.TC.BACGlobals
     /// A BACnet time; 255 in a part is a wildcard.
     /// </summary>
     [Serializable]
-    public class BACTime
+    public partial class BACTime
     {
         public BACTime()
         {
@@ -254,7 +254,7 @@ namespace NortaZo.TC.BACGlobals
     }
 
     [Serializable]
-    public class BACnetDateRange
+    public partial class BACnetDateRange
     {
         public BACDate startDate;
         public BACDate endDate;
@@ -272,7 +272,7 @@ namespace NortaZo.TC.BACGlobals
     }
 
     [Serializable]
-    public class BACnetWeekNDay
+    public partial class BACnetWeekNDay
     {
         public BACstac_Month month = BACstac_Month.ANY;
         public BACstac_Week_Of_Month weekOfMonth = BACstac_Week_Of_Month.UNSPECIFIED;
@@ -280,61 +280,53 @@ namespace NortaZo.TC.BACGlobals
     }
 
     [Serializable]
-    public class BACnetTimeValue
+    public class BACnetTimeValue : BACnetDailyScheduleItem
     {
         public BACnetTimeValue()
         {
         }
 
         public BACnetTimeValue(BACTime time, BACstac_Data_Type dataType, object dataValue)
+            : base(time, dataType, dataValue)
         {
-            Time = time;
-            DataType = dataType;
-            DataValue = dataValue;
         }
-
-        public BACTime Time { get; set; }
-
-        public BACstac_Data_Type DataType { get; set; }
-
-        public object DataValue { get; set; }
     }
 
     /// <summary>
     /// The time-value pairs of one day of a weekly schedule.
     /// </summary>
     [Serializable]
-    public class BACnetDailySchedule
+    public partial class BACnetDailySchedule
     {
-        public BACnetDailySchedule(BACstac_Day_Of_Week day, BACnetTimeValue[] scheduleItems)
+        public BACnetDailySchedule(BACstac_Day_Of_Week day, BACnetDailyScheduleItem[] scheduleItems)
         {
             Day = day;
-            ScheduleItems = scheduleItems ?? new BACnetTimeValue[0];
+            ScheduleItems = scheduleItems ?? new BACnetDailyScheduleItem[0];
         }
 
-        public BACstac_Day_Of_Week Day { get; }
+        public BACstac_Day_Of_Week Day { get; set; }
 
-        public BACnetTimeValue[] ScheduleItems { get; set; }
+        public BACnetDailyScheduleItem[] ScheduleItems { get; set; }
     }
 
     /// <summary>
     /// An exception-schedule entry: a date, date range, week-n-day or calendar object, its time-value pairs and priority.
     /// </summary>
     [Serializable]
-    public class BACnetSpecialEvent
+    public partial class BACnetSpecialEvent
     {
-        public BACnetSpecialEvent(object periodEntry, BACnetTimeValue[] scheduleItems, uint eventPriority)
+        public BACnetSpecialEvent(object periodEntry, BACnetDailyScheduleItem[] scheduleItems, uint eventPriority)
         {
             PeriodEntry = periodEntry;
             ScheduleItems = scheduleItems;
-            EventPriority = eventPriority;
+            EventPriority = (ushort)eventPriority;
         }
 
         public object PeriodEntry { get; set; }
 
-        public BACnetTimeValue[] ScheduleItems { get; set; }
+        public BACnetDailyScheduleItem[] ScheduleItems { get; set; }
 
-        public uint EventPriority { get; set; }
+        public ushort EventPriority { get; set; }
     }
 
     /// <summary>

@@ -23,6 +23,15 @@ namespace NortaZo.TC.DAL
             ref BindingList<AuditLogReportObject> reportList, ref string errorMessage);
     }
 
+    public partial interface IReportData
+    {
+        /// <summary>The audit report of all entries; withDetails adds each entry's details after it.</summary>
+        ReportingDataset.AuditReportDataTable ReadGetAuditReportData(bool withDetails);
+
+        /// <summary>The audit report of the entries from startDate to endDate.</summary>
+        ReportingDataset.AuditReportDataTable ReadGetAuditReportData1(DateTime startDate, DateTime endDate, bool withDetails);
+    }
+
     public partial interface ISecurityData
     {
         /// <summary>Adds every web user (id, user name) to users.</summary>

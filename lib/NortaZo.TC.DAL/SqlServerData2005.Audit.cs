@@ -134,6 +134,31 @@ namespace NortaZo.TC.DAL
             };
         }
 
+        public ReportingDataset.AuditReportDataTable ReadGetAuditReportData(bool withDetails)
+        {
+            return auditReport(withDetails, "true");
+        }
+
+        public ReportingDataset.AuditReportDataTable ReadGetAuditReportData1(DateTime startDate, DateTime endDate, bool withDetails)
+        {
+            return auditReport(withDetails, "e.log_time BETWEEN @p0 AND @p1", startDate, endDate);
+        }
+
+        // The entries (e) the condition selects, each followed by its details when asked.
+        private ReportingDataset.AuditReportDataTable auditReport(bool withDetails, string condition, params object[] args)
+        {
+            DataTable rows = new DataTable();
+            fill(rows, AUDIT_ROW + "JOIN audit_log e ON e.id = coalesce(a.parent_id, a.id) WHERE " + condition
+                + (withDetails ? string.Empty : " AND a.parent_id IS NULL") + " ORDER BY e.log_time DESC, e.id DESC, a.id", args);
+            ReportingDataset.AuditReportDataTable report = new ReportingDataset.AuditReportDataTable();
+            foreach (DataRow row in rows.Rows)
+            {
+                AuditLogReportObject entry = auditRow(row, row, !row.IsNull("parent_id"));
+                report.Rows.Add(entry.RowTimeStamp, entry.UserName, entry.ServiceType, entry.Service, entry.DeviceName, entry.ObjectName, entry.ActionString);
+            }
+            return report;
+        }
+
         public void getUserList(Dictionary<int, string> users)
         {
             DataTable result = new DataTable();

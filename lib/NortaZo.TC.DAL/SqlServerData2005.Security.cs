@@ -15,7 +15,8 @@ namespace NortaZo.TC.DAL
         public bool getPwdExpirationDate(string userName, out DateTime expirationDate)
         {
             object result = scalar("SELECT pwd_expires FROM web_user WHERE user_name = @p0", userName);
-            expirationDate = result is DateTime ? (DateTime)result : DateTime.MinValue;
+            // "Never" is stored as the last day the column holds; the pages compare it with DateTime.MaxValue.
+            expirationDate = result is DateTime ? ((DateTime)result == DateTime.MaxValue.Date ? DateTime.MaxValue : (DateTime)result) : DateTime.MinValue;
             return result is DateTime;
         }
 

@@ -267,3 +267,162 @@ CREATE TABLE device (
 
 -- The trend viewer's time axis shows 24-hour times.
 ALTER TABLE site ADD COLUMN trend_time_24h boolean NOT NULL DEFAULT false;
+
+-- alarms
+-- Alarms the Notification service received: from device device_instance on network network of the protocol data
+-- service service_id. States, event and notification types are BACnet's numbers (a KMD alarm's to_state is its
+-- KmdEventState). Times not come are 1753-01-01 (Constants.MIN_DATETIME): ack_time_user when the user acknowledged or
+-- dismissed the alarm, ack_time_device when the device confirmed the acknowledgement, ack_sent_time when it was sent.
+CREATE TABLE alarm (
+    id serial PRIMARY KEY,
+    service_id integer NOT NULL REFERENCES service,
+    network integer NOT NULL DEFAULT 0,
+    device_instance integer NOT NULL,
+    device_name text,
+    object_mnemonic text NOT NULL,
+    object_name text,
+    time_stamp timestamp NOT NULL,
+    message text NOT NULL,
+    to_state integer NOT NULL DEFAULT 0,
+    from_state integer NOT NULL DEFAULT 0,
+    event_type integer NOT NULL DEFAULT 0,
+    notification_type integer NOT NULL DEFAULT 0,
+    notification_class integer NOT NULL DEFAULT 0,
+    priority integer NOT NULL DEFAULT 0,
+    process_id integer NOT NULL DEFAULT 0,
+    ack_required boolean NOT NULL DEFAULT false,
+    ack_error boolean NOT NULL DEFAULT false,
+    ack_time_user timestamp NOT NULL DEFAULT '1753-01-01',
+    ack_time_device timestamp NOT NULL DEFAULT '1753-01-01',
+    ack_sent_time timestamp NOT NULL DEFAULT '1753-01-01'
+);
+
+-- The parameters of the event an alarm reports (BACnet conditional event parameters).
+CREATE TABLE alarm_event_parameter (
+    alarm_id integer NOT NULL REFERENCES alarm ON DELETE CASCADE,
+    name text NOT NULL,
+    value text NOT NULL
+);
+
+-- Notification classes whose alarms the users of a security group don't see.
+CREATE TABLE group_hidden_notification_class (
+    group_id integer NOT NULL REFERENCES web_group ON DELETE CASCADE,
+    notification_class integer NOT NULL,
+    PRIMARY KEY (group_id, notification_class)
+);
+
+-- The alarms user uid sees; given the arrays, only those of the devices (service_ids[i], networks[i], devices[i]).
+CREATE FUNCTION user_alarm(uid integer, service_ids integer[] DEFAULT NULL, networks integer[] DEFAULT NULL, devices integer[] DEFAULT NULL)
+    RETURNS SETOF alarm AS $$
+    SELECT * FROM alarm a
+    WHERE NOT EXISTS (SELECT 1 FROM user_group ug JOIN group_hidden_notification_class h ON h.group_id = ug.group_id
+                      WHERE ug.user_id = $1 AND h.notification_class = a.notification_class)
+      AND ($2 IS NULL OR EXISTS (SELECT 1 FROM unnest($2, $3, $4) f(s, n, d)
+                                 WHERE a.service_id = f.s AND a.network = f.n AND a.device_instance = f.d))
+$$ LANGUAGE sql STABLE;
+
+-- The alarms as AlarmViewerDataSet.AlarmQuickView has them.
+CREATE VIEW alarm_quick_view AS SELECT id AS "ID", time_stamp AS "BACTimeStamp", message AS "Message", message AS "DecodedAlarmMessage",
+    device_name AS "DeviceName", coalesce(device_name || ' ', '') || '(DEV' || device_instance || ')' AS "DeviceNameAndMnemonic",
+    object_name AS "ObjectName", coalesce(object_name || ' ', '') || '(' || object_mnemonic || ')' AS "ObjectNameAndMnemonic",
+    object_mnemonic AS "ObjectMnemonic", device_instance AS "DeviceInstance", to_state AS "ToState", from_state AS "FromState",
+    event_type AS "EventType", notification_type AS "NotificationType", notification_class AS "NotificationClass", priority AS "Priority",
+    process_id AS "ProcessID", ack_required AS "AckRequired", ack_error AS "AckError", ack_time_user AS "AckTimeUser",
+    ack_time_device AS "AckTimeDevice", ack_sent_time AS "AckSentTime"
+    FROM alarm;
+
+-- web service
+-- The protocol data service of bindings that name no service (service id 0).
+ALTER TABLE site ADD COLUMN default_service_id integer REFERENCES service;
+UPDATE site SET default_service_id = 2;
+
+-- Virtual schedules: a schedule the portal shows, kept in one or more BACnet schedule objects; the master object is
+-- the one it is read from.
+CREATE TABLE virtual_schedule (
+    id serial PRIMARY KEY,
+    name text NOT NULL
+);
+
+CREATE TABLE schedule_object (
+    virtual_schedule_id integer NOT NULL REFERENCES virtual_schedule ON DELETE CASCADE,
+    master boolean NOT NULL DEFAULT false,
+    service_id integer NOT NULL REFERENCES service,
+    device_id bigint NOT NULL,
+    object_id bigint NOT NULL,
+    object_name text NOT NULL DEFAULT '',
+    PRIMARY KEY (virtual_schedule_id, service_id, device_id, object_id)
+);
+
+-- Timed overrides of points (one per binding of a service), run by the Protocol Gateway's process agent: value written
+-- at priority from start_time (1753-01-01: at once) to stop_time (9999-12-31: no end), then restore_value (for
+-- properties other than the present value); data_type is BACstac_Data_Type or KMDDataType, service_type TORDAVEXServiceType.
+CREATE TABLE timed_override (
+    id serial PRIMARY KEY,
+    tooltip text NOT NULL,
+    service_type integer NOT NULL,
+    service_id integer NOT NULL REFERENCES service,
+    binding text NOT NULL,
+    start_time timestamp NOT NULL,
+    stop_time timestamp NOT NULL,
+    is_timed boolean NOT NULL,
+    value text NOT NULL,
+    priority smallint NOT NULL,
+    restore_value text NOT NULL,
+    data_type integer NOT NULL,
+    UNIQUE (service_id, binding)
+);
+
+-- pc-based schedules
+-- A PC-based schedule is a virtual schedule the Protocol Gateway's process agent runs: it writes logic_string=value
+-- (a binding and a value) as protocol_type (TORDAVEXProtocolType) data of data_type (BACstac_Data_Type or KMDDataType).
+CREATE TABLE pc_schedule (
+    virtual_schedule_id integer PRIMARY KEY REFERENCES virtual_schedule ON DELETE CASCADE,
+    protocol_type integer NOT NULL,
+    data_type integer NOT NULL,
+    logic_string text NOT NULL
+);
+
+-- The processes of the Protocol Gateway's process agent: a PC-based schedule's appointments each begin
+-- (schedule_item_type 0) and end (1) with a process run at execute_time between start_date and end_date.
+CREATE TABLE integration_process (
+    id serial PRIMARY KEY,
+    name text NOT NULL,
+    enabled boolean NOT NULL,
+    start_date timestamp NOT NULL,
+    end_date timestamp NOT NULL,
+    execute_time timestamp NOT NULL,
+    retry_count_input integer NOT NULL,
+    retry_count_output integer NOT NULL,
+    trigger_alarm boolean NOT NULL,
+    logic_string text NOT NULL,
+    period bigint NOT NULL,
+    period_type integer NOT NULL,
+    process_type integer NOT NULL,
+    schedule_item_type integer NOT NULL,
+    protocol_type integer NOT NULL,
+    data_type integer NOT NULL,
+    schedule_id integer NOT NULL REFERENCES virtual_schedule ON DELETE CASCADE
+);
+
+-- schedules
+-- The folders of the schedule tree.
+CREATE TABLE schedule_category (
+    id serial PRIMARY KEY,
+    name text NOT NULL
+);
+
+-- A virtual schedule's folder (none: unassigned), the time-value pairs a day and the exceptions its objects hold at
+-- most, and its kind: schedule_type is TORDAVEXScheduleType (0 BACnet, 1 KMD weekly, 2 KMD annual, 3 PC-based).
+ALTER TABLE virtual_schedule ADD COLUMN category_id integer REFERENCES schedule_category ON DELETE SET NULL,
+    ADD COLUMN num_tv integer NOT NULL DEFAULT 6, ADD COLUMN num_exc integer NOT NULL DEFAULT 4,
+    ADD COLUMN schedule_type integer NOT NULL DEFAULT 0;
+
+-- A KMD schedule object is on a network of the KMD protocol data service (service_id).
+ALTER TABLE schedule_object ADD COLUMN network integer NOT NULL DEFAULT 0;
+
+-- Virtual schedules hidden from the users of a security group.
+CREATE TABLE schedule_user_group (
+    virtual_schedule_id integer NOT NULL REFERENCES virtual_schedule ON DELETE CASCADE,
+    group_id integer NOT NULL REFERENCES web_group ON DELETE CASCADE,
+    PRIMARY KEY (virtual_schedule_id, group_id)
+);

@@ -17,6 +17,7 @@ namespace NortaZo.TC.KMDGlobals
         ANALOG_OUTPUT = OUTPUT,
         VARIABLE = 37,
         VARIABLEOBJECT = VARIABLE,
+        ANALOG_VALUE = VARIABLE,
         PROGRAM = 38,
         PROGRAMOBJECT = PROGRAM,
         TABLE = 39,
@@ -26,8 +27,11 @@ namespace NortaZo.TC.KMDGlobals
         PIDCONTROLLEROBJECT = PID_CONTROLLER,
         WEEKLY_SCHEDULE = 42,
         WEEKLYSCHEDULEOBJECT = WEEKLY_SCHEDULE,
+        KMD_SCHEDULE = WEEKLY_SCHEDULE,
+        BACnetSchedule = WEEKLY_SCHEDULE,
         ANNUAL_SCHEDULE = 43,
         ANNUALSCHEDULEOBJECT = ANNUAL_SCHEDULE,
+        KMD_ANNUAL_SCHEDULE = ANNUAL_SCHEDULE,
         TREND_LOG = 44,
         TRENDLOG = TREND_LOG,
         TRENDLOGOBJECT = TREND_LOG,
@@ -50,6 +54,7 @@ namespace NortaZo.TC.KMDGlobals
         PROP_OBJECT_NAME = 77,
         PROP_DESCRIPTION = 28,
         PROP_PRESENT_VALUE = 85,
+        PROP_OUT_OF_SERVICE = 81,
         PROP_MODEL_NAME = 70,
         PROP_FIRMWARE_REVISION = 44,
         PROP_OBJECT_INFO = 304,
@@ -58,7 +63,23 @@ namespace NortaZo.TC.KMDGlobals
         LINK_PROPERTY_REFERENCE = 306,
         TLog_ReferencePointList = 307,
         LogInterval = 308,
-        LogOverride = 309
+        LogOverride = 309,
+        ObjectDescription = PROP_DESCRIPTION,
+        KMD_DESCRIPTION = PROP_DESCRIPTION,
+        PresentValue = PROP_PRESENT_VALUE,
+        KMD_PRESENT_VALUE = PROP_PRESENT_VALUE,
+        LocalOperation = 310,
+        KMD_AUTO_MANUAL = LocalOperation,
+        WeekScheduleDetail = 311,
+        KMD_WEEKLY_SCHED = WeekScheduleDetail,
+        KMD_EXCEPT_SCHEDULE = 312,
+        KMD_SELECTED_DATES = KMD_EXCEPT_SCHEDULE,
+        Exception1StateObjectName = 313,
+        Exception1State = 314,
+        Exception2StateObjectName = 315,
+        Exception2State = 316,
+        Exception1StateLabel = 317,
+        KMD_SCHEDULE_OUTPUT_LABEL = Exception1StateLabel
     }
 
     /// <summary>
@@ -68,12 +89,27 @@ namespace NortaZo.TC.KMDGlobals
     {
         OBJECT_ID = 15,
         BOOLEAN = 0x10,
+        BOOL = BOOLEAN,
+        UNSIGNED = 0x20,
+        BYTE = 0x21,
+        WORD = 0x22,
+        INT = 0x30,
+        DOUBLE = 0x50,
         CHARACTER_STRING = 0x70,
-        BINARY = 0x91
+        STRING = CHARACTER_STRING,
+        ENUM = 0x90,
+        BINARY = 0x91,
+        DATE = 0xA0,
+        TIME = 0xB0,
+        DATETIME = 0x100,
+        KMD_WEEKLY_SCHED = 0x110,
+        KMDDayOfWeekArray = KMD_WEEKLY_SCHED,
+        KMD_E_SCHEDULE = 0x111,
+        KMD_DATATYPE_DATES = KMD_E_SCHEDULE
     }
 
     [Serializable]
-    public class KMDObjectID
+    public partial class KMDObjectID
     {
         public KMDObjectID()
         {
@@ -118,7 +154,7 @@ namespace NortaZo.TC.KMDGlobals
     /// A KMD controller; instance 0 is the main panel of its network.
     /// </summary>
     [Serializable]
-    public class KMDDeviceID
+    public partial class KMDDeviceID
     {
         public KMDDeviceID(uint deviceInstance)
         {
@@ -130,6 +166,11 @@ namespace NortaZo.TC.KMDGlobals
         public bool IsMainPanel
         {
             get { return DeviceInstance == 0; }
+        }
+
+        public string Mnemonic
+        {
+            get { return ToMnemonic(DeviceInstance); }
         }
 
         /// <summary>
@@ -199,7 +240,7 @@ namespace NortaZo.TC.KMDGlobals
         public float Range { get; }
     }
 
-    public static class KMDDeviceKnowledgeBase
+    public static partial class KMDDeviceKnowledgeBase
     {
         /// <summary>
         /// The points a system group holds: 8 before firmware 2, 16 from then on.

@@ -26,6 +26,13 @@ namespace NortaZo.TC.ServiceClients
             Port = port;
         }
 
+        /// <param name="connected">set to whether the service could be reached</param>
+        public ServiceClient(int serviceID, string address, int port, string userName, ref bool connected)
+            : this(serviceID, address, port, userName)
+        {
+            connected = Connect();
+        }
+
         public int ServiceID { get; }
 
         public string Address { get; }

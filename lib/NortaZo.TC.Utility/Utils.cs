@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Linq;
 
 namespace NortaZo.TC.Utility
 {
@@ -19,12 +18,16 @@ namespace NortaZo.TC.Utility
             {
                 foreach (string item in pair.Substring(pair.IndexOf('=') + 1).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    int number = 0;
-                    List<int> numbers = item.Split('-').TakeWhile(part => int.TryParse(part, out number)).Select(part => number).ToList();
-                    if (numbers.Count != item.Split('-').Length)
+                    List<int> numbers = new List<int>();
+                    foreach (string part in item.Split('-'))
                     {
-                        errorMessage = "'" + item + "' in '" + pair + "' is not a list of integers.";
-                        return false;
+                        int number;
+                        if (!int.TryParse(part, out number))
+                        {
+                            errorMessage = "'" + item + "' in '" + pair + "' is not a list of integers.";
+                            return false;
+                        }
+                        numbers.Add(number);
                     }
                     integers.Add(numbers);
                 }
@@ -35,8 +38,7 @@ namespace NortaZo.TC.Utility
         /// <summary>The [Description] of the enum value, else its name.</summary>
         public static string GetDescription(Enum value)
         {
-            DescriptionAttribute description = value.GetType().GetField(value.ToString())?
-                .GetCustomAttributes(typeof(DescriptionAttribute), false).FirstOrDefault() as DescriptionAttribute;
+            DescriptionAttribute description = (DescriptionAttribute)Attribute.GetCustomAttribute(value.GetType().GetField(value.ToString()), typeof(DescriptionAttribute));
             return description != null ? description.Description : value.ToString();
         }
     }

@@ -197,12 +197,10 @@ namespace Telerik.Web.UI
             return dates.ToArray();
         }
 
-        internal bool Toggle(DateTime day)
+        internal void Toggle(DateTime day)
         {
-            if (dates.Remove(day))
-                return false;
-            dates.Add(day);
-            return true;
+            if (!dates.Remove(day))
+                dates.Add(day);
         }
     }
 

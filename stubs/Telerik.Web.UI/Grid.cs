@@ -96,7 +96,7 @@ namespace Telerik.Web.UI
         }
 
         public string HeaderText { get; set; }
-        public virtual string DataField { get; set; }
+        public string DataField { get; set; }
 
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public TableItemStyle HeaderStyle { get; }
@@ -198,7 +198,7 @@ namespace Telerik.Web.UI
     }
 
     // A cell that knows its column (for the column's styles) and, in batch mode or as row selector, renders an input.
-    public class GridTableCell : TableCell
+    internal class GridTableCell : TableCell
     {
         internal GridColumn Column;
         internal string InputName;
@@ -872,6 +872,18 @@ namespace Telerik.Web.UI
         {
             get { return MasterTableView.DataSource; }
             set { MasterTableView.DataSource = value; }
+        }
+
+        public bool AllowPaging
+        {
+            get { return MasterTableView.AllowPaging; }
+            set { MasterTableView.AllowPaging = value; }
+        }
+
+        public bool AllowCustomPaging
+        {
+            get { return MasterTableView.AllowCustomPaging; }
+            set { MasterTableView.AllowCustomPaging = value; }
         }
 
         public int PageSize

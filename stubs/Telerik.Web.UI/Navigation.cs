@@ -30,6 +30,8 @@ namespace Telerik.Web.UI
     [ParseChildren(true, "Items")]
     public class RadMenuItem : Control
     {
+        private bool selected;
+
         public RadMenuItem()
         {
             Items = new RadMenuItemCollection(this);
@@ -50,8 +52,6 @@ namespace Telerik.Web.UI
 
         [PersistenceMode(PersistenceMode.InnerDefaultProperty)]
         public RadMenuItemCollection Items { get; }
-
-        private bool selected;
 
         public bool Selected
         {
@@ -84,7 +84,7 @@ namespace Telerik.Web.UI
     {
         private readonly Control owner;
 
-        public RadMenuItemCollection(Control owner)
+        internal RadMenuItemCollection(Control owner)
         {
             this.owner = owner;
         }
@@ -102,11 +102,6 @@ namespace Telerik.Web.UI
         protected override void OnInsertComplete(int index, object value)
         {
             owner.Controls.Add((Control)value);
-        }
-
-        protected override void OnRemoveComplete(int index, object value)
-        {
-            owner.Controls.Remove((Control)value);
         }
 
         protected override void OnClear()
@@ -147,7 +142,7 @@ namespace Telerik.Web.UI
             }
         }
 
-        internal RadMenuItem ItemAt(string path)
+        private RadMenuItem ItemAt(string path)
         {
             RadMenuItem item = null;
             RadMenuItemCollection items = Items;
@@ -219,10 +214,6 @@ namespace Telerik.Web.UI
                 writer.Write("</li>");
             }
             writer.Write("</ul>");
-        }
-
-        protected override void RenderChildren(HtmlTextWriter writer)
-        {
         }
     }
 

@@ -55,7 +55,7 @@ namespace TordavexService
                     request.ProtocolServiceID);
                 return new TORDAVEXResponseSuccess(request);
             });
-            schedules = new Timer(state => takeScheduled(database()), null, 60000 - (int)(DateTime.Now.TimeOfDay.TotalMilliseconds % 60000), 60000);
+            schedules = new Timer(state => takeScheduled(database), null, 60000 - (int)(DateTime.Now.TimeOfDay.TotalMilliseconds % 60000), 60000);
         }
 
         // Starts the service's snapshot unless one is being taken.
@@ -67,10 +67,10 @@ namespace TordavexService
                 {
                     return false;
                 }
+                execute(connectionString, "INSERT INTO all_point_report (service_id, state) VALUES (@p0, @p1) ON CONFLICT (service_id) DO UPDATE SET state = @p1, percent = 0, error = ''",
+                    serviceId, CREATING);
                 snapshots[serviceId] = false;
             }
-            execute(connectionString, "INSERT INTO all_point_report (service_id, state) VALUES (@p0, @p1) ON CONFLICT (service_id) DO UPDATE SET state = @p1, percent = 0, error = ''",
-                serviceId, CREATING);
             new Thread(() => snapshot(connectionString, serviceId)) { IsBackground = true }.Start();
             return true;
         }
@@ -78,12 +78,12 @@ namespace TordavexService
         // Takes the snapshot in one transaction, so that the last snapshot stays until this one is complete (a cancelled one rolls back).
         private static void snapshot(string connectionString, int serviceId)
         {
-            List<BacnetDevice> bacnetDevices = DeviceModel.Current.BacnetDevices.Where(device => device.ServiceID == serviceId).ToList();
-            List<KmdController> controllers = DeviceModel.Current.KmdControllers.Where(controller => controller.ServiceID == serviceId).ToList();
-            int devices = bacnetDevices.Count + controllers.Count;
             int done = 0;
             try
             {
+                List<BacnetDevice> bacnetDevices = DeviceModel.Current.BacnetDevices.Where(device => device.ServiceID == serviceId).ToList();
+                List<KmdController> controllers = DeviceModel.Current.KmdControllers.Where(controller => controller.ServiceID == serviceId).ToList();
+                int devices = bacnetDevices.Count + controllers.Count;
                 using (NpgsqlConnection connection = new NpgsqlConnection(connectionString))
                 {
                     connection.Open();
@@ -130,7 +130,14 @@ namespace TordavexService
             }
             catch (Exception ex)
             {
-                execute(connectionString, "UPDATE all_point_report SET state = @p1, error = @p2 WHERE service_id = @p0", serviceId, (int)AllPointReportState.Error, "The snapshot failed: " + ex.Message);
+                // Told in the service's state where the site database can still be reached; the stand-in goes on either way.
+                try
+                {
+                    execute(connectionString, "UPDATE all_point_report SET state = @p1, error = @p2 WHERE service_id = @p0", serviceId, (int)AllPointReportState.Error, "The snapshot failed: " + ex.Message);
+                }
+                catch (Exception)
+                {
+                }
             }
             finally
             {
@@ -156,11 +163,12 @@ namespace TordavexService
         }
 
         // Starts the snapshots scheduled for this minute.
-        private static void takeScheduled(string connectionString)
+        private static void takeScheduled(Func<string> database)
         {
             DateTime now = DateTime.Now;
             try
             {
+                string connectionString = database();
                 using (NpgsqlConnection connection = new NpgsqlConnection(connectionString))
                 {
                     connection.Open();

@@ -1,6 +1,6 @@
 // Stand-in for the field devices the protocol data services reach: a small device model loaded from devices.xml beside
 // the program. BACnet devices hold objects with their properties (by the BACnet property's name: PRESENT_VALUE,
-// OUT_OF_SERVICE, ELAPSED_ACTIVE_TIME, ...) and priority arrays; KMD controllers hold points.
+// OUT_OF_SERVICE, ELAPSED_ACTIVE_TIME, ...) and priority arrays, and trend logs; KMD controllers hold points and time schedules.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,6 +36,8 @@ namespace TordavexService
             Instance = (uint)device.Attribute("instance");
             Name = (string)device.Attribute("name");
             Objects = device.Elements("object").Select(o => new BacnetObject(o)).ToList();
+            Schedules = device.Elements("schedule").Select(o => new BacnetObject(o)).ToList();
+            TrendLogs = device.Elements("trendLog").Select(log => new BacnetTrendLog(log)).ToList();
         }
 
         public int ServiceID { get; }
@@ -45,6 +47,39 @@ namespace TordavexService
         public string Name { get; }
 
         public List<BacnetObject> Objects { get; }
+
+        /// <summary>The schedule objects (no points: the all-point snapshot leaves them out).</summary>
+        public List<BacnetObject> Schedules { get; }
+
+        public List<BacnetTrendLog> TrendLogs { get; }
+    }
+
+    /// <summary>
+    /// A trend log object of a BACnet device: its buffer's values, oldest first, logged every Interval; the newest at the
+    /// last whole interval before now.
+    /// </summary>
+    public class BacnetTrendLog
+    {
+        internal BacnetTrendLog(XElement log)
+        {
+            Instance = (uint)log.Attribute("instance");
+            Interval = TimeSpan.FromSeconds((int)log.Attribute("interval"));
+            Values = log.Elements("record").Select(record => record.Value).ToList();
+        }
+
+        public uint Instance { get; }
+
+        public TimeSpan Interval { get; }
+
+        public List<string> Values { get; }
+
+        /// <summary>The buffer's records: time and value.</summary>
+        public IEnumerable<KeyValuePair<DateTime, string>> Records()
+        {
+            long now = DateTime.Now.Ticks;
+            DateTime newest = new DateTime(now - now % Interval.Ticks);
+            return Values.Select((value, i) => new KeyValuePair<DateTime, string>(newest - TimeSpan.FromTicks(Interval.Ticks * (Values.Count - 1 - i)), value));
+        }
     }
 
     public class BacnetObject
@@ -55,7 +90,7 @@ namespace TordavexService
             Name = (string)o.Attribute("name");
             foreach (XElement property in o.Elements("property"))
             {
-                Properties[(string)property.Attribute("id")] = property.Value;
+                Properties[(string)property.Attribute("id")] = property.HasElements ? string.Concat(property.Nodes()) : property.Value;
             }
             foreach (XElement priority in o.Elements("priority"))
             {
@@ -67,7 +102,7 @@ namespace TordavexService
 
         public string Name { get; }
 
-        /// <summary>The property values by the property's name.</summary>
+        /// <summary>The property values by the property's name (a structured value, e.g. a weekly schedule, as its XML).</summary>
         public Dictionary<string, string> Properties { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>The values commanded at priorities 1-16 (index 0-15); null where relinquished.</summary>
@@ -83,6 +118,7 @@ namespace TordavexService
             Instance = (uint)controller.Attribute("instance");
             Name = (string)controller.Attribute("name");
             Points = controller.Elements("point").Select(point => new KmdPoint(point)).ToList();
+            Schedules = controller.Elements("schedule").Select(schedule => new KmdSchedule(schedule)).ToList();
         }
 
         public int ServiceID { get; }
@@ -92,6 +128,9 @@ namespace TordavexService
         public string Name { get; }
 
         public List<KmdPoint> Points { get; }
+
+        /// <summary>The time schedules (KmdSchedules.cs).</summary>
+        public List<KmdSchedule> Schedules { get; }
     }
 
     /// <summary>A point of a KMD controller: in manual mode its value is held by the operator; a decommissioned point is out of use.</summary>
@@ -118,11 +157,11 @@ namespace TordavexService
 
         public string Name { get; }
 
-        public string Value { get; }
+        public string Value { get; set; }
 
         public string Units { get; }
 
-        public bool Manual { get; }
+        public bool Manual { get; set; }
 
         public bool Decommissioned { get; }
     }

@@ -24,7 +24,13 @@ namespace TordavexService
         {
             Settings = settings;
             SystemMonitor.AddHandlers(this);
+            Trends.AddHandlers(this);
+            AllPointReports.AddHandlers(this);
             AuditLog.AddHandlers(this);
+            ProtocolData.AddHandlers(this);
+            ProtocolGateway.AddHandlers(this);
+            Notification.AddHandlers(this);
+            KmdSchedules.AddHandlers(this);
         }
 
         public NameValueCollection Settings { get; }
@@ -33,6 +39,12 @@ namespace TordavexService
         public void Handle<T>(Func<T, TORDAVEXResponse> handler) where T : Request
         {
             m_Handlers[typeof(T)] = request => handler((T)request);
+        }
+
+        /// <summary>The handler answering requests of type T so far (for a later handler to pass on what it leaves).</summary>
+        public Func<Request, TORDAVEXResponse> Handler<T>() where T : Request
+        {
+            return m_Handlers[typeof(T)];
         }
 
         public void Start()

@@ -17,6 +17,8 @@ namespace NortaZo.TC.WebPortal.Tests
     {
         /// <summary>The test run's own site database.</summary>
         public static readonly string DbName = "tc_web_tests_" + System.Diagnostics.Process.GetCurrentProcess().Id;
+        /// <summary>Where the Notification stand-in writes the alarms it archives.</summary>
+        public static readonly string AlarmArchiveFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), DbName + "_alarm_archive");
         private static PortalHost host;
 
         public static PortalHost Host
@@ -32,7 +34,8 @@ namespace NortaZo.TC.WebPortal.Tests
                     TestDatabase.Create(DbName);
                     AppDomain.CurrentDomain.ProcessExit += (sender, e) => TestDatabase.Execute("postgres", "DROP DATABASE \"" + DbName + "\" WITH (FORCE)");
                     TestDatabase.Execute(DbName, "UPDATE service SET port = " + port + "; UPDATE site SET site_name = 'Web Test Site'");
-                    new TordavexServer(new NameValueCollection { { "SiteName", string.Empty }, { "Ports", port.ToString() }, { "dbServer", TestDatabase.Server }, { "dbName", DbName } }).Start();
+                    new TordavexServer(new NameValueCollection { { "SiteName", string.Empty }, { "Ports", port.ToString() }, { "dbServer", TestDatabase.Server }, { "dbName", DbName },
+                        { "AlarmArchiveFolder", AlarmArchiveFolder } }).Start();
                     host = PortalHost.For(DbName);
                 }
                 return host;

@@ -24,6 +24,8 @@ namespace NortaZo.TC.WebPortal.Tests
         public string Location;
         public string Body;
         public string Cookie;
+        /// <summary>The body as sent (a download's bytes).</summary>
+        public byte[] Data;
 
         /// <summary>Text of the element with the given client id (labels, spans); Mono prefixes the master's ctl00_.</summary>
         public string Text(string id)
@@ -96,6 +98,9 @@ namespace NortaZo.TC.WebPortal.Tests
             }
         }
 
+        /// <summary>The copy of the site folder the host runs (where the site writes its files).</summary>
+        public static string HostedFolder { get; private set; }
+
         /// <summary>
         /// The one host of this test run, on the site database named. It runs a copy of the site folder, so that a build
         /// or another test run meanwhile does not restart it.
@@ -108,6 +113,7 @@ namespace NortaZo.TC.WebPortal.Tests
                 {
                     string site = Path.Combine(Path.GetTempPath(), "totalcontrol-site-" + Guid.NewGuid().ToString("N"));
                     copy(SiteFolder, site);
+                    HostedFolder = site;
                     AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(site, true);
                     File.Copy(typeof(PortalHost).Assembly.Location, Path.Combine(site, "bin", Path.GetFileName(typeof(PortalHost).Assembly.Location)), true);
                     instance = (PortalHost)ApplicationHost.CreateApplicationHost(typeof(PortalHost), "/", site);
@@ -158,6 +164,13 @@ namespace NortaZo.TC.WebPortal.Tests
             }
         }
 
+        /// <summary>A value of the hosted site's application state (ASP.NET keeps it in its internal application factory).</summary>
+        public string ApplicationValue(string key)
+        {
+            PropertyInfo state = typeof(HttpApplication).Assembly.GetType("System.Web.HttpApplicationFactory").GetProperty("ApplicationState", BindingFlags.Static | BindingFlags.NonPublic);
+            return Convert.ToString(((HttpApplicationState)state.GetValue(null, null))[key]);
+        }
+
         /// <summary>GET of a page, optionally with a session that already holds the given values.</summary>
         public PortalResponse Get(string page, string query = "", Dictionary<string, object> session = null, string cookie = null)
         {
@@ -180,15 +193,21 @@ namespace NortaZo.TC.WebPortal.Tests
             return Run(page, query, body, session, previous.Cookie);
         }
 
-        private PortalResponse Run(string page, string query, string body, Dictionary<string, object> session, string cookie)
+        /// <summary>POST of a body of its own content type (e.g. a SOAP call of the web service).</summary>
+        public PortalResponse Send(string page, string body, string contentType, string cookie = null, Dictionary<string, object> session = null)
+        {
+            return Run(page, string.Empty, body, session, cookie, contentType);
+        }
+
+        private PortalResponse Run(string page, string query, string body, Dictionary<string, object> session, string cookie, string contentType = "application/x-www-form-urlencoded")
         {
             StringWriter output = new StringWriter();
-            Worker worker = new Worker(page, query, body, cookie, output);
+            Worker worker = new Worker(page, query, body, cookie, contentType, output);
             pendingSession = session;
             HttpRuntime.ProcessRequest(worker);
             worker.Done.WaitOne(60000);
             pendingSession = null;
-            return new PortalResponse { Status = worker.Status, Location = worker.Location, Body = output.ToString(), Cookie = worker.Cookie ?? cookie };
+            return new PortalResponse { Status = worker.Status, Location = worker.Location, Body = output.ToString(), Data = worker.Data.ToArray(), Cookie = worker.Cookie ?? cookie };
         }
 
         private class SessionModule : IHttpModule
@@ -226,15 +245,17 @@ namespace NortaZo.TC.WebPortal.Tests
         {
             private readonly string body;
             private readonly string cookie;
+            private readonly string contentType;
             public readonly ManualResetEvent Done = new ManualResetEvent(false);
             public int Status = 200;
             public string Location;
             public string Cookie;
 
-            public Worker(string page, string query, string body, string cookie, TextWriter output) : base(page, query, output)
+            public Worker(string page, string query, string body, string cookie, string contentType, TextWriter output) : base(page, query, output)
             {
                 this.body = body;
                 this.cookie = cookie;
+                this.contentType = contentType;
             }
 
             public override string GetHttpVerbName()
@@ -250,7 +271,7 @@ namespace NortaZo.TC.WebPortal.Tests
                 }
                 if (body != null && index == HeaderContentType)
                 {
-                    return "application/x-www-form-urlencoded";
+                    return contentType;
                 }
                 if (body != null && index == HeaderContentLength)
                 {
@@ -296,6 +317,14 @@ namespace NortaZo.TC.WebPortal.Tests
                 {
                     Cookie = value.Split(';')[0];
                 }
+            }
+
+            public readonly MemoryStream Data = new MemoryStream();
+
+            public override void SendResponseFromMemory(byte[] data, int length)
+            {
+                Data.Write(data, 0, length);
+                base.SendResponseFromMemory(data, length);
             }
 
             public override void EndOfRequest()

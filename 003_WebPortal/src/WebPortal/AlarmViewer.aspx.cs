@@ -11,7 +11,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using NortaZo.TC;
 using NortaZo.TC.BACGlobals;
-using NortaZo.TC.DAL.TotalControlDBStructure;
+using static NortaZo.TC.DAL.TotalControlDBStructure;
 using NortaZo.TC.DAL;
 using NortaZo.TC.Globals;
 using NortaZo.TC.Globals.Utilities;
@@ -200,7 +200,7 @@ namespace NortaZo.TC.WebPortal
             {
                 strLocation = String.Format(CultureInfo.InvariantCulture, "Default.aspx?typ={0}&page=AlarmViewer.aspx&query={1}",
                     reason,
-                    Convert.ToBase64String(Encoding.ASCII.GetBytes(Session["AlarmsUrl"].ToString().Split('?')[1])));
+                    Convert.ToBase64String(Encoding.ASCII.GetBytes(Session["AlarmsUrl"].ToString().Split('?').ElementAtOrDefault(1) ?? string.Empty)));
 
                 Response.Redirect(strLocation, false);
                 Context.ApplicationInstance.CompleteRequest();
@@ -221,7 +221,7 @@ namespace NortaZo.TC.WebPortal
             //use better querystring if possible.
             if (Session["AlarmsUrl"] != null)
             {
-                Response.Redirect("AlarmViewer.aspx?" + Session["AlarmsUrl"].ToString().Split('?')[1], false);
+                Response.Redirect("AlarmViewer.aspx?" + (Session["AlarmsUrl"].ToString().Split('?').ElementAtOrDefault(1) ?? string.Empty), false);
                 Context.ApplicationInstance.CompleteRequest();
             }
             else
@@ -297,7 +297,7 @@ namespace NortaZo.TC.WebPortal
 
             List<List<int>> resultIds = null;
             string errMsg = string.Empty;
-            if (Utils.ExtractIntegersFromNameValuePairs(url.Split('?')[1], out resultIds, out errMsg))
+            if (Utils.ExtractIntegersFromNameValuePairs(url.Split('?').ElementAtOrDefault(1) ?? string.Empty, out resultIds, out errMsg))
             {
                 // Generate a list of the services in the url.
                 List<int> serviceIds = resultIds.Select(x => x[0]).Distinct().ToList();
@@ -796,7 +796,7 @@ namespace NortaZo.TC.WebPortal
             {
                 if (e.Row.RowType == DataControlRowType.DataRow)
                 {
-                    DataRow row = _alarmDataTable.Rows[e.Row.DataItemIndex];
+                    DataRow row = ((DataRowView)e.Row.DataItem).Row;
 
                     if (row != null)
                     {
@@ -1035,7 +1035,7 @@ namespace NortaZo.TC.WebPortal
 
                     if (Session["AlarmsUrl"] != null)
                     {
-                        url += String.Format(CultureInfo.InvariantCulture, "&query={0}", Convert.ToBase64String(Encoding.ASCII.GetBytes(Session["AlarmsUrl"].ToString().Split('?')[1])));
+                        url += String.Format(CultureInfo.InvariantCulture, "&query={0}", Convert.ToBase64String(Encoding.ASCII.GetBytes(Session["AlarmsUrl"].ToString().Split('?').ElementAtOrDefault(1) ?? string.Empty)));
                     }
 
                     Response.Redirect(url, false);

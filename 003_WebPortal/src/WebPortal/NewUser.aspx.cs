@@ -471,7 +471,7 @@ namespace NortaZo.TC.WebPortal
 
                 string strAudit = string.Empty;
                 if (!passwordExpirationDate.Equals(fetchedDate) &&
-                     (oGenDAL.setPwdExpirationDate(H_username.Value, passwordExpirationDate)))
+                     (oGenDAL.setPwdExpirationDate(uName, passwordExpirationDate)))
                 {
                     //Write an audit if pass exp has changed
                     oGenDAL.CreateAuditLogAction(DateTime.Now, TordavexModule.WebPortal, 
@@ -484,7 +484,7 @@ namespace NortaZo.TC.WebPortal
                 }
                 
                 //Save home page for user
-                oGenDAL.setDefaultPage(H_username.Value, thView); 
+                oGenDAL.setDefaultPage(uName, thView); 
 
                 Response.Redirect("NewUser.aspx?id=" + Request.QueryString["id"].ToString() + "&suc=2", false);
                 Context.ApplicationInstance.CompleteRequest();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Data;
 using System.Runtime.Serialization;
 
@@ -21,10 +22,10 @@ namespace NortaZo.TC.DAL
 
         /// <summary>
         /// The alarm list, keyed by ID. It travels whole in the Notification service's alarm report, so it keeps
-        /// its type when serialized.
+        /// its type when serialized; it is a collection of its rows, as Mono's paged data binding counts a bound table.
         /// </summary>
         [Serializable]
-        public class AlarmQuickViewDataTable : TypedTableBase<AlarmQuickViewRow>
+        public class AlarmQuickViewDataTable : TypedTableBase<AlarmQuickViewRow>, ICollection
         {
             public AlarmQuickViewDataTable()
             {
@@ -50,6 +51,21 @@ namespace NortaZo.TC.DAL
             public int Count
             {
                 get { return Rows.Count; }
+            }
+
+            bool ICollection.IsSynchronized
+            {
+                get { return false; }
+            }
+
+            object ICollection.SyncRoot
+            {
+                get { return this; }
+            }
+
+            void ICollection.CopyTo(Array array, int index)
+            {
+                Rows.CopyTo(array, index);
             }
 
             public AlarmQuickViewRow FindByID(int id)
@@ -241,6 +257,16 @@ namespace NortaZo.TC.DAL
         {
             internal ConditionalEventParametersRow(DataRowBuilder builder) : base(builder)
             {
+            }
+
+            public string Name
+            {
+                get { return (string)this["Name"]; }
+            }
+
+            public string Value
+            {
+                get { return (string)this["Value"]; }
             }
         }
     }

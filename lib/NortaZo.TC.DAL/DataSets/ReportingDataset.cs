@@ -1,5 +1,7 @@
 using System.Data;
 
+namespace NortaZo.TC.DAL.ReportingDatasetTableAdapters { internal static class NamespaceAnchor { } }
+
 namespace NortaZo.TC.DAL
 {
     /// <summary>

@@ -21,6 +21,11 @@ namespace NortaZo.TC.DAL
                 : base("Service", b => new ServiceRow(b), "ServiceID", typeof(int), "IPAddress", typeof(string), "Port", typeof(int), "ServiceType", typeof(int))
             {
             }
+
+            public int Count
+            {
+                get { return Rows.Count; }
+            }
         }
 
         public class ServiceRow : DataRow

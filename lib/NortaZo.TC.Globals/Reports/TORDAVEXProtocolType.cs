@@ -1,7 +1,8 @@
 namespace NortaZo.TC.Globals
 {
     /// <summary>
-    /// The protocol a protocol data service speaks (the site database keeps it as a number); BACnet and Bacnet are one.
+    /// The protocol a protocol data service speaks; BACnet and KMD are numbered as the service types that speak them
+    /// (TORDAVEXServiceType.BACnetService, KMDService). BACnet and Bacnet are one.
     /// </summary>
     public enum TORDAVEXProtocolType
     {

@@ -5,13 +5,15 @@ namespace NortaZo.TC.Globals
     public enum PropertyState
     {
         PROP_STATE_INITIALIZED = 0,
+        None = PROP_STATE_INITIALIZED,
         Valid = 1,
         Retrieved = Valid,
         CURRENT = Valid,
         UnSupported = 2,
         Error = 3,
         UnableToRetrieveFromControlNetwork = 4,
-        ValueAndErrorCodeReceived = 5
+        ValueAndErrorCodeReceived = 5,
+        PROP_WRITABLE = 6
     }
 
     public enum PropertySupport
@@ -25,7 +27,9 @@ namespace NortaZo.TC.Globals
         REVIEW = 4,
         NOT_SUPPORTED = 5,
         PROP_NOT_SUPPORTED = NOT_SUPPORTED,
-        NOT_ACCESSIBLE = 6
+        PropertyNotAvailable = NOT_SUPPORTED,
+        NOT_ACCESSIBLE = 6,
+        PROP_SUPPORTED = Included
     }
 
     public enum PropertyWriteMode
@@ -41,7 +45,9 @@ namespace NortaZo.TC.Globals
         WritePropertyDefault = 4,
         QUABEZOWrite = 5,
         VALUE = 6,
-        VALUE_OVERRIDDEN = 7
+        VALUE_OVERRIDDEN = 7,
+        WriteProperty = 8,
+        PROP_NON_PRIVILEGED = ReadWrite
     }
 
     /// <summary>

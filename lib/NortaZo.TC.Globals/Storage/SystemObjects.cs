@@ -35,10 +35,6 @@ namespace NortaZo.TC.Globals
     }
 
     [Serializable]
-    public class PropertyReference
-    {
-    }
-
     public delegate void PropertiesChangedEventHandler(object sender, PropertiesChangedEventArgs e);
 
     public class PropertiesChangedEventArgs : EventArgs

@@ -11,7 +11,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using NortaZo.TC.BACGlobals;
-using NortaZo.TC.ServiceClient.HardwareAccessService;
 using System.Web.UI.HtmlControls;
 using TrackChangesLogTimeZones;
 using NortaZo.TC.BACnAdapter;
@@ -196,7 +195,7 @@ namespace NortaZo.TC.WebPortal
                     {
                         if (tempVirtualScheduleRow.ScheduleType == 3 || DAL.ReadVirtualScheduleMembersCount(tempVirtualScheduleRow.ID) > 0)
                         {
-                            scheduleCategoriesAndGroups.Add(new SchedulerTreeViewRow(0, tempVirtualScheduleRow.CatID, tempVirtualScheduleRow.ID, tempVirtualScheduleRow.Name, tempVirtualScheduleRow.NumTV, tempVirtualScheduleRow.NumExc, 1, 0,tempVirtualScheduleRow.ScheduleType));
+                            scheduleCategoriesAndGroups.Add(new SchedulerTreeViewRow(-tempVirtualScheduleRow.ID, tempVirtualScheduleRow.CatID, tempVirtualScheduleRow.ID, tempVirtualScheduleRow.Name, tempVirtualScheduleRow.NumTV, tempVirtualScheduleRow.NumExc, 1, 0,tempVirtualScheduleRow.ScheduleType));
                             continue;
                         }                                              
                     }

@@ -154,7 +154,7 @@ namespace NortaZo.TC.WebPortal
             Dictionary<int, Dictionary<UInt16, List<int>>> devicesFilter = new Dictionary<int, Dictionary<ushort, List<int>>>();
 
             //For example, 1-2-23,1-3-34
-            if (Utils.ExtractIntegersFromNameValuePairs(parameterPairs[1], out RequestedDevices, out errorMsg))
+            if (Utils.ExtractIntegersFromNameValuePairs(parameterPairs.ElementAtOrDefault(1) ?? string.Empty, out RequestedDevices, out errorMsg))
             {
                 //Create devices filter from URL which becomes the url parameters, which the GetAlarmsData API
                 //uses to filter devices

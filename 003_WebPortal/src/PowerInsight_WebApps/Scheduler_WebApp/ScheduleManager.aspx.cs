@@ -4,7 +4,6 @@ using NortaZo.TC.BACGlobals;
 using NortaZo.TC.DataAccessLayer;
 using NortaZo.TC.Globals;
 using NortaZo.TC.IntegrationGlobals;
-using NortaZo.TC.ServiceClient;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

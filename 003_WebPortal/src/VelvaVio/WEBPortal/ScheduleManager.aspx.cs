@@ -34,24 +34,6 @@ namespace NortaZo.TC.WebPortal
 {
     public partial class ScheduleManager : PageBase 
     {
-        protected int m_ExceptionSchedulescheduleID = 0;
-
-        protected BACnetDateRange m_effectivePeriodProp { get; set; }
-    
-        protected ObservableCollection<SchedulerTordavexWeeklyAppointment> m_weeklyScheduleItems { get; set; }
-
-        protected List<SchedulerTordavexWeeklyAppointment> _kmdOverrideWeeklyScheduleItems { get; set; }
-        //translated EngUnits strings
-        protected SortedDictionary<string, string> m_AllowedValues { get; set; }
-
-      
-        protected string invalidMessage = "";
-        protected string invalidToolTipMessage = "";
-        public string ScheduleDataTypeString { get; set; }
-       
-        public int m_KMDORCount1 { get; set; }
-
-        public int m_KMDORCount2 { get; set; }
 
         private ObservableCollection<ScheduleAppointmentWeeklyKMDOverride> KMDOverrideCalculateWeeklyAppointments(DateTime startDate, DateTime endDate)
         {

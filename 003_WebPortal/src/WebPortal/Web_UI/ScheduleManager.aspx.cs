@@ -359,7 +359,7 @@ namespace NortaZo.TC.WebPortal
 
                 if (itemStartDay == itemEndDay && newAppStartDay == newAppEndDay && newAppStartDay == itemStartDay)
                 {
-                    if (item.StartTime.TimeOfDay < newApp.EndTime.TimeOfDay && item.StartTime.Add(item.TimeSpan).TimeOfDay > item.EndTime.TimeOfDay)
+                    if (item.StartTime.TimeOfDay < newApp.EndTime.TimeOfDay && item.StartTime.Add(item.TimeSpan).TimeOfDay > newApp.EndTime.TimeOfDay)
                     {
                         item.TimeSpan = item.TimeSpan - (newAppEndTime.TimeOfDay - item.StartTime.TimeOfDay);
                         item.StartTime = newAppEndTime;

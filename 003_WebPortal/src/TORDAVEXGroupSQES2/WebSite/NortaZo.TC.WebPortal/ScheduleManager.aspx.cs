@@ -12,7 +12,6 @@ using NortaZo.TC.WebPortal;
 using NortaZo.TC.BACGlobals;
 using NortaZo.TC.IntegrationGlobals;
 using NortaZo.TC.KMDGlobals;
-using NortaZo.TC.ServiceClient;
 
 namespace NortaZo.TC.WebPortal
 {

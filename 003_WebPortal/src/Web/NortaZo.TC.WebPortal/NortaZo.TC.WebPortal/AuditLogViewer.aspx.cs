@@ -1459,7 +1459,7 @@ namespace NortaZo.TC.WebPortal
         private string GetRightDirName(string path, string dirName)
         {
             string rightDirName = dirName;
-            string lFullPath = path + "\\" + rightDirName + "\\";
+            string lFullPath = path + Path.DirectorySeparatorChar + rightDirName + Path.DirectorySeparatorChar;
 
             if (Directory.Exists(lFullPath))
             {
@@ -1505,8 +1505,8 @@ namespace NortaZo.TC.WebPortal
                 string siteName = _dal.getSiteName();
 
                 //To work around the windows folder permission access
-                string startPath = System.IO.Path.Combine(RuntimeEnvironment.GetRuntimeDirectory(), @"Temp\");
-                _exportDir = System.IO.Path.Combine(startPath, GetRightDirName(startPath, siteName) + "\\");
+                string startPath = System.IO.Path.Combine(Path.GetTempPath(), "Temp" + Path.DirectorySeparatorChar);
+                _exportDir = System.IO.Path.Combine(startPath, GetRightDirName(startPath, siteName) + Path.DirectorySeparatorChar);
 
                 int totalSteps = 0;
                 if (!PrepareToSave(userName, serviceType, freePhrase, startDate, endDate, deviceSearchString, objectSearchString,

@@ -26,7 +26,7 @@ using NortaZo.TC.KMDGlobals;
 using NortaZo.TC.IntegrationGlobals;
 using NortaZo.TC.HAL;
 using NortaZo.TC.DAL;
-using NortaZo.TC.DAL.TotalControlDBStructure;
+using static NortaZo.TC.DAL.TotalControlDBStructure;
 
 namespace NortaZo.TC.WebPortal
 {
@@ -66,7 +66,7 @@ namespace NortaZo.TC.WebPortal
 				int refId = (int)Session["RefID"];
 				userName = Dal.getUserName(refId);
 			}
-			pgsStatus = new ProtocolGatewayServiceStatus(m_Dal, userName);
+			pgsStatus = new ProtocolGatewayServiceStatus(Dal, userName);
 		}
 
 		[WebMethod]
@@ -123,7 +123,7 @@ namespace NortaZo.TC.WebPortal
 				if (!Context.User.Identity.IsAuthenticated)
 					return "Fail to Add Page: failed to authenticate user";
 
-				createFile(Server.MapPath(@"Sites\" + siteName + @"\" + Filename), ref FileData);
+				createFile(Server.MapPath("sites/" + siteName + "/" + Filename), ref FileData);
 			}
 			catch (Exception ex)
 			{
@@ -147,7 +147,7 @@ namespace NortaZo.TC.WebPortal
 				if (!Context.User.Identity.IsAuthenticated)
 					return "Fail to AddConfig: failed to authenticate user";
 
-				createFile(Server.MapPath(@"Sites\" + siteName + @"\Config\" + Filename), ref FileData);
+				createFile(Server.MapPath("sites/" + siteName + "/Config/" + Filename), ref FileData);
 			}
 			catch (Exception ex)
 			{
@@ -170,7 +170,7 @@ namespace NortaZo.TC.WebPortal
 				if (!Context.User.Identity.IsAuthenticated)
 					return "Fail to AddImage: Failed to Authenticate user";
 
-				string fullPath = Server.MapPath(@"Sites\" + siteName + @"\Images\" + filename);
+				string fullPath = Server.MapPath("sites/" + siteName + "/Images/" + filename);
 				if (startOfFile && endOfFile)
 				{
 					createFile(fullPath, ref fileData);
@@ -209,7 +209,7 @@ namespace NortaZo.TC.WebPortal
 
 			try
 			{
-				string[] strFiles = System.IO.Directory.GetFiles(Server.MapPath(@"Sites\" + siteName), PageID.ToString() + ".*");
+				string[] strFiles = System.IO.Directory.GetFiles(Server.MapPath("sites/" + siteName), PageID.ToString() + ".*");
 				foreach (string strF in strFiles)
 				{
 					bRemoved |= File.Exists(strF);
@@ -221,7 +221,7 @@ namespace NortaZo.TC.WebPortal
 
 			try
 			{
-				string[] strFiles = System.IO.Directory.GetFiles(Server.MapPath(@"Sites\" + siteName + @"\Config"), PageID.ToString() + ".*");
+				string[] strFiles = System.IO.Directory.GetFiles(Server.MapPath("sites/" + siteName + "/Config"), PageID.ToString() + ".*");
 				foreach (string strF in strFiles)
 				{
 					bRemoved |= File.Exists(strF);
@@ -233,7 +233,7 @@ namespace NortaZo.TC.WebPortal
 
 			try
 			{
-				string[] strFiles = System.IO.Directory.GetFiles(Server.MapPath(@"Sites\" + siteName + @"\Images"), PageID.ToString() + ".*");
+				string[] strFiles = System.IO.Directory.GetFiles(Server.MapPath("sites/" + siteName + "/Images"), PageID.ToString() + ".*");
 				foreach (string strF in strFiles)
 				{
 					bRemoved |= File.Exists(strF);
@@ -253,10 +253,10 @@ namespace NortaZo.TC.WebPortal
 
 			try
 			{
-				string[] allfiles = System.IO.Directory.GetFiles(Server.MapPath(@"Sites\" + siteName), "*.*", SearchOption.AllDirectories);
+				string[] allfiles = System.IO.Directory.GetFiles(Server.MapPath("sites/" + siteName), "*.*", SearchOption.AllDirectories);
 				foreach (string file in allfiles)
 					deleteFile(file);
-				Directory.Delete(Server.MapPath(@"Sites\" + siteName), true);
+				Directory.Delete(Server.MapPath("sites/" + siteName), true);
 
 				return true;
 			}
@@ -1752,7 +1752,7 @@ namespace NortaZo.TC.WebPortal
 		///  Gets the Session timeout from the configuration file.
 		///  Older version of the system will return an error.
 		/// </summary>
-		[WebMethod]
+		[WebMethod(EnableSession = true)]
 		public bool GetSessionTimeout(out int sessionTimeout, out string errorMessage)
 		{
 			try
@@ -1765,7 +1765,7 @@ namespace NortaZo.TC.WebPortal
 			}
 			catch(Exception ex)
 			{
-				sessionTimeout = Session.Timeout; 
+				sessionTimeout = Session.Timeout * 60; 
 				errorMessage = ex.Message;
 				return false;
 			}
@@ -1896,7 +1896,7 @@ namespace NortaZo.TC.WebPortal
 					if (req.ServiceType == entry.ServiceType &&
 						req.ServiceID == entry.ServiceID &&
 						req.VersionString == entry.VersionString &&
-						req.RequestParams.Contains(entry.RequestParams))
+						(req.RequestParams == entry.RequestParams || req.RequestParams.StartsWith(entry.RequestParams + ",")))
 					{
 						// update a static value
 						this[entry].response.Message = DataValue;
@@ -3825,7 +3825,7 @@ namespace NortaZo.TC.WebPortal
 							ref errorMessage);
 
 					error = !Dal.DeleteTimedOverride(overrideId, ref errorMessage);
-					errorMessage = string.Empty;
+					if (!error) errorMessage = string.Empty;
 				}
 				else
 				{

@@ -241,7 +241,7 @@ namespace NortaZo.TC.WebPortal
                 }
 
                 _ScheduleDialogAppointment.SetSubjectString(sdScheduleValue.Value, _dataTypeString, _allowedValues, invalidMessage, out validValue);
-                _ScheduleDialogAppointment.Start = new DateTime(_ScheduleDialogAppointment.Start.Year, _ScheduleDialogAppointment.Start.Month, ZeroDateStart.Day,
+                _ScheduleDialogAppointment.Start = new DateTime(ZeroDateStart.Year, ZeroDateStart.Month, ZeroDateStart.Day,
                     sddtpStartDate.SelectedTime.Value.Hours, sddtpStartDate.SelectedTime.Value.Minutes, sddtpStartDate.SelectedTime.Value.Seconds);
                 _ScheduleDialogAppointment.End = new DateTime(ZeroDateEnd.Year, ZeroDateEnd.Month, ZeroDateEnd.Day,
                     sddtpStopDate.SelectedTime.Value.Hours, sddtpStopDate.SelectedTime.Value.Minutes, sddtpStopDate.SelectedTime.Value.Seconds);
@@ -265,7 +265,7 @@ namespace NortaZo.TC.WebPortal
                 _ScheduleDialogAppointment.SetSubjectString(sdScheduleValue.Value, _dataTypeString, _allowedValues, invalidMessage, out validValue);
                 _ScheduleDialogAppointment.Start = new DateTime(_ScheduleDialogAppointment.Start.Year, _ScheduleDialogAppointment.Start.Month, _ScheduleDialogAppointment.Start.Day,
                     sddtpStartDate.SelectedTime.Value.Hours, sddtpStartDate.SelectedTime.Value.Minutes, sddtpStartDate.SelectedTime.Value.Seconds);
-                _ScheduleDialogAppointment.End = new DateTime(_ScheduleDialogAppointment.End.Year, _ScheduleDialogAppointment.End.Month, _ScheduleDialogAppointment.Start.Day,
+                _ScheduleDialogAppointment.End = new DateTime(_ScheduleDialogAppointment.Start.Year, _ScheduleDialogAppointment.Start.Month, _ScheduleDialogAppointment.Start.Day,
                     sddtpStopDate.SelectedTime.Value.Hours, sddtpStopDate.SelectedTime.Value.Minutes, sddtpStopDate.SelectedTime.Value.Seconds);
                 if (_ScheduleDialogAppointment.Start.Day != _ScheduleDialogAppointment.End.Day)
                 {
@@ -315,9 +315,9 @@ namespace NortaZo.TC.WebPortal
                     }
                     _ScheduleDialogAppointment.LinkId = "wk." + days.ElementAt(0).ToString() + "." + i.ToString();
                     _ScheduleDialogAppointment.SetSubjectString(sdScheduleValue.Value, _dataTypeString, _allowedValues, invalidMessage, out validValue);
-                    _ScheduleDialogAppointment.Start = new DateTime(_ScheduleDialogAppointment.Start.Year, tempdate.Month, tempdate.Day,
+                    _ScheduleDialogAppointment.Start = new DateTime(tempdate.Year, tempdate.Month, tempdate.Day,
                         sddtpStartDate.SelectedTime.Value.Hours, sddtpStartDate.SelectedTime.Value.Minutes, sddtpStartDate.SelectedTime.Value.Seconds);
-                    _ScheduleDialogAppointment.End = new DateTime(_ScheduleDialogAppointment.End.Year, tempdate.Month, tempdate.Day,
+                    _ScheduleDialogAppointment.End = new DateTime(tempdate.Year, tempdate.Month, tempdate.Day,
                         sddtpStopDate.SelectedTime.Value.Hours, sddtpStopDate.SelectedTime.Value.Minutes, sddtpStopDate.SelectedTime.Value.Seconds);
                     if (_ScheduleDialogAppointment.Start.Day != _ScheduleDialogAppointment.End.Day)
                     {

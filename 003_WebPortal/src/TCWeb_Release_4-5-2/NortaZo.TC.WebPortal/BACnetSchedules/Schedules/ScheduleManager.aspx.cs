@@ -19,34 +19,6 @@ namespace NortaZo.TC.WebPortal
 {
     public partial class ScheduleManager : PageBase
     {
-        //======================================================
-        protected const string showSchedulePropertiesKey = "ShowScheduleProperties";
-        protected int KeyAddOn { get; set; }
-        protected BACnetDateRange m_effectivePeriodProp { get; set; }
-        protected SchedulerScheduleDefault m_scheduleDefaultProp { get; set; }
-        //===================================================================
-        protected ObservableCollection<SchedulerTordavexWeeklyAppointment> m_weeklyScheduleItems { get; set; }
-        protected List<SchedulerTordavexWeeklyAppointment> _kmdOverrideWeeklyScheduleItems { get; set; }
-        protected ObservableCollection<ScheduleAppointmentExceptionPcBased> m_ExceptionScheduleScheduleAppointmentsPcBased
-        {
-            get; set;
-        }
-        protected Dictionary<int, ExceptionSchedule> m_ExceptionScheduleSchedules { get; set; }
-
-
-        protected SortedDictionary<string, string> m_AllowedValues { get; set; }
-
-        /// <summary>
-        /// OK String. Might be Enumerations, might be numbers, dates, times, datetimes. *AllowedValues in particular services
-        /// have one of each of the following defined:
-        /// bool Boolean, unsigned Number, signed Number, float Number, double Number, signedword Number, unsignedword Number,
-        /// signedbyte Number, unsignedbyte Number, enum NamedEnumeration, date Date, time Time, datetime DateTime
-        /// </summary>
-        public string ScheduleDataTypeString { get; set; }
-        public TORDAVEXScheduleType ScheduleType { get; set; }
-        protected Telerik.Web.UI.RadWindow SchedulePropertiesDialogWindow;
-        protected string invalidMessage;
-        protected string invalidToolTipMessage;
 
 
         private void CheckForKMDOverrideOverlap(ScheduleAppointmentWeeklyKMDOverride oldAppointment, ScheduleAppointmentWeeklyKMDOverride appointment, bool adding)
@@ -340,7 +312,6 @@ namespace NortaZo.TC.WebPortal
         //======================================================================================================================================================
 
 
-        private ScheduleAppointmentExceptionPcBased _PCBasedoldAppointment { get; set; }
 
         protected void grdSidePanelExceptions_OnDataBinding(object sender, EventArgs e)
         {

@@ -532,11 +532,11 @@ namespace NortaZo.TC.WebPortal
 
                     if (ddlAMPM.SelectedValue == "PM")
                     {
-                        iHour = Convert.ToInt32(ddlHour.SelectedValue) + 12;
+                        iHour = Convert.ToInt32(ddlHour.SelectedValue) % 12 + 12;
                     }
                     else
                     {
-                        iHour = Convert.ToInt32(ddlHour.SelectedValue);
+                        iHour = Convert.ToInt32(ddlHour.SelectedValue) % 12;
                     }
 
                     if (rbSchedMonthly.Checked)

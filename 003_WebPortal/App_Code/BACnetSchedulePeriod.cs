@@ -1,0 +1,2 @@
+// Imported by the KMD decommission report, nothing used from it.
+namespace NortaZo.TC.BACnetSchedulePeriod { }

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="NortaZo.TC.WebPortal.AlarmMonitorDataHandler" %><asp:Panel ID="FOO" runat="server" Visible="false" />
