@@ -122,7 +122,7 @@ namespace NortaZo.TC.WebPortal
             MaxExceptionSchedules = maxExceptionSchedules;
         }
 
-        public SchedulerTreeViewRow(int id, int parentId, int scheduleId, string name, int maxTimeValuePairs, int maxExceptionSchedules, int level, int imageIndex, int scheduleType)
+        public SchedulerTreeViewRow(int id, int parentId, int scheduleId, string name, int maxTimeValuePairs, int maxExceptionSchedules, int level, int state, int scheduleType)
             : this(id, parentId, scheduleId, name, maxTimeValuePairs, maxExceptionSchedules)
         {
             ScheduleType = scheduleType;
@@ -137,17 +137,11 @@ namespace NortaZo.TC.WebPortal
         public int ScheduleType { get; }
     }
 
+    /// <summary>An entry of the list of what the calendar shows (the weekly schedule, an exception, an override).</summary>
     public class ViewItem
     {
         public ViewItem(int index, bool visible, string name)
         {
-            Index = index;
-            Visible = visible;
-            Name = name;
         }
-
-        public int Index { get; }
-        public bool Visible { get; }
-        public string Name { get; }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the BACnet and KMD protocol data services: they read and write the devices of the device model
 // (DeviceModel.cs) as the devices answer. A commandable present value (outputs and values) is the value of the highest
 // priority commanded, else the relinquish default; other present values take writes only while out of service. KMD
-// points: out of service is the point's manual mode, in which an input takes written values.
+// points (a KMD service reaches one network): out of service is the point's manual mode, in which an input takes
+// written values.
 using System;
 using System.Linq;
 using NortaZo.TC.BACGlobals;
@@ -198,9 +199,8 @@ namespace TordavexService
                 }
                 if (commanded || request.m_propertyID == BACstac_Property_ID.PROP_RELINQUISH_DEFAULT)
                 {
-                    string relinquishDefault;
                     string presentValue = o.PriorityArray.FirstOrDefault(v => v != null);
-                    if (presentValue != null || o.Properties.TryGetValue("RELINQUISH_DEFAULT", out relinquishDefault) && (presentValue = relinquishDefault) != null)
+                    if (presentValue != null || o.Properties.TryGetValue("RELINQUISH_DEFAULT", out presentValue))
                     {
                         o.Properties["PRESENT_VALUE"] = presentValue;
                     }

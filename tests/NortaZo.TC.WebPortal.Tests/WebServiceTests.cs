@@ -194,11 +194,13 @@ namespace NortaZo.TC.WebPortal.Tests
                 Assert.Equal("60.5", Value(Post("ReadDirectValueAndType", Point(AV1, "")), "Message"));
 
                 Write(AV1 + ",-1,6", string.Empty, "BACNET_APPLICATION_TAG_NULL", session);
+                Assert.Equal("55", Value(Post("ReadDirectValueAndType", Point(AV1, "")), "Message"));
                 Write(AV1 + ",-1,8", string.Empty, "BACNET_APPLICATION_TAG_NULL", session);
                 Assert.Equal("50", Value(Post("ReadDirectValueAndType", Point(AV1, "")), "Message"));
             }
             finally
             {
+                Write(AV1 + ",-1,6", string.Empty, "BACNET_APPLICATION_TAG_NULL", session);
                 Write(AV1 + ",-1,8", "55", "REAL", session);
             }
         }

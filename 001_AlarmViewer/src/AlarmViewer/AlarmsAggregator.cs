@@ -189,7 +189,11 @@ namespace NortaZo.TC
                     subscribeForEvents(servicesInfoList, out errorMessage);
                 }
 
-                readLatestAlarmsData();
+                if (readLatestAlarmsData() == false)
+                {
+                    errorMessage = "Failed to read the alarms from the database.";
+                    return false;
+                }
 
                 // fire up the event processor...
                 startEventProcessor();
@@ -217,7 +221,17 @@ namespace NortaZo.TC
 
                     lock (_servicesLock)
                     {
+                        foreach (KeyValuePair<int, IKMCServiceClient> client in _serviceClients)
+                        {
+                            client.Value.UnSubscribeForEvent(client.Key, null, new ClientEventDelegate(queueEvent));
+                        }
                         _serviceClients.Clear();
+                    }
+
+                    if (_eventProcessor != null)
+                    {
+                        _eventProcessor.CancelAsync();
+                        _eventProcessor = null;
                     }
 
                     lock (_incomingEventSync)
@@ -352,7 +366,7 @@ namespace NortaZo.TC
                     try
                     {
                         // create the progress dialog immediately before the request
-                        _progressDialog = new LightweightProgressBarDialog("Archiving alarm(s), please wait...");
+                        LightweightProgressBarDialog progressDialog = _progressDialog = new LightweightProgressBarDialog("Archiving alarm(s), please wait...");
 
                         TORDAVEXRequestArchiveAlarmsToXml request = new TORDAVEXRequestArchiveAlarmsToXml(serviceClient.ServiceID, alarmIDs);
 
@@ -363,18 +377,18 @@ namespace NortaZo.TC
                         }
 
                         // request initiated, show modal progress-bar/dialog here...
-                        _progressDialog.ShowDialog();
+                        progressDialog.ShowDialog();
                     }
                     finally
                     {
                         // dispose of the progress dialog immediately after the call returns...
-                        if (_progressDialog != null)
-                        {
-                            // ensure the thread exits
-                            _progressDialog.Finish();
-                            _progressDialog = null;
-                        }
+                        // ensure the thread exits
+                        Interlocked.Exchange(ref _progressDialog, null)?.Finish();
                     }
+                }
+                else
+                {
+                    return false;
                 }
             }
             return true;
@@ -446,12 +460,8 @@ namespace NortaZo.TC
             // if the progress dialog has not been closed force it closed now
             // this can happen if the Notification Service doesn't send the 
             // EventAlarmArchive to us...
-            if (_progressDialog != null)
-            {
-                // ensure the thread exits
-                _progressDialog.Finish();
-                _progressDialog = null;
-            }
+            // ensure the thread exits
+            Interlocked.Exchange(ref _progressDialog, null)?.Finish();
 
             return;
         }
@@ -630,7 +640,7 @@ namespace NortaZo.TC
 
             List<Event> processingEvents = new List<Event>();
 
-            while (_eventProcessor.CancellationPending == false)
+            while (((BackgroundWorker)sender).CancellationPending == false)
             {
                 try
                 {

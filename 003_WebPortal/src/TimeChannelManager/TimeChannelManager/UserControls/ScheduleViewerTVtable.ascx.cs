@@ -330,6 +330,8 @@ namespace NortaZo.TC.WebPortal.UserControls
                     hour -= 12;
                 pm = 1;
             }
+            else if (hour == 0)
+                hour = 12;
 
             string minute = date.Minute.ToString("D2");
 
