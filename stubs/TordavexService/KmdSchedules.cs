@@ -19,7 +19,6 @@ namespace TordavexService
         internal KmdSchedule(XElement schedule)
         {
             Instance = (uint)schedule.Attribute("instance");
-            Name = (string)schedule.Attribute("name");
             Description = (string)schedule.Attribute("description") ?? string.Empty;
             Manual = (bool?)schedule.Attribute("manual") ?? false;
             Output = (bool?)schedule.Attribute("output") ?? false;
@@ -28,12 +27,10 @@ namespace TordavexService
             OverrideStates = new[] { "1", "2" }.Select(n => (bool?)schedule.Attribute("state" + n) ?? false).ToArray();
             Week = Enumerable.Range(1, 9).Select(day => new KMDDayOfWeek(day, schedule.Elements("day").Where(d => (int)d.Attribute("number") == day).Elements("slot")
                 .Select(slot => new KMDSchedTime((int)slot.Attribute("number"), time(slot.Attribute("on")), time(slot.Attribute("off")))).ToList())).ToArray();
-            Days = schedule.Elements("date").Select(date => DateTime.ParseExact(date.Value, "MM-dd", CultureInfo.InvariantCulture)).Select(date => date.Month * 100 + date.Day).ToList();
+            Days = schedule.Elements("date").Select(date => int.Parse(date.Value.Replace("-", string.Empty), CultureInfo.InvariantCulture)).ToList();
         }
 
         public uint Instance { get; }
-
-        public string Name { get; }
 
         public string Description { get; }
 
@@ -56,7 +53,7 @@ namespace TordavexService
 
         private static DateTime time(XAttribute attribute)
         {
-            return attribute == null ? new DateTime(1, 1, 1) : new DateTime(1900, 1, 1).Add(TimeSpan.Parse(attribute.Value, CultureInfo.InvariantCulture));
+            return attribute == null ? new DateTime(1, 1, 1) : new DateTime(2000, 1, 1).Add(TimeSpan.Parse(attribute.Value, CultureInfo.InvariantCulture));
         }
     }
 

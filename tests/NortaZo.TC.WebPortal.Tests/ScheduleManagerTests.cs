@@ -13,24 +13,33 @@ namespace NortaZo.TC.WebPortal.Tests
     /// (VAV-101's schedule 1, the Chiller Plant's schedules 1 and 2) and PC-based ones in the database; the calendar shows
     /// the current week. Each test leaves what it saved: the others look only at what it does not change.
     /// </summary>
-    public class ScheduleManagerTests
+    public class ScheduleManagerTests : IClassFixture<ScheduleManagerTests.Schedules>
     {
         private const string PAGE = "ScheduleManager.aspx";
         private const string P = "ctl00$ContentPlaceHolder1$";
 
-        static ScheduleManagerTests()
+        /// <summary>The tests' schedules in the database (a category of their own), removed when the tests are done.</summary>
+        public class Schedules : IDisposable
         {
-            DateTime friday = Day(DayOfWeek.Friday);
-            Portal.Sql("INSERT INTO schedule_category (id, name) VALUES (140, 'Manager Tests');"
-                + "INSERT INTO virtual_schedule (id, name, category_id, num_tv, num_exc, schedule_type) VALUES (1401, 'Damper', 140, 6, 4, 0), "
-                + "(1402, 'Chiller Week', 140, 4, 0, 1), (1403, 'Chiller Year', 140, 0, 0, 2), (1404, 'Lobby Lights', 140, 0, 0, 3), (1405, 'Lobby Fans', 140, 0, 0, 3);"
-                + "INSERT INTO schedule_object (virtual_schedule_id, master, service_id, device_id, object_id, object_name) VALUES (1401, true, 2, 1002, 1, 'Damper Schedule'), "
-                + "(1402, true, 3, 2, 1, 'Chiller Occupancy'), (1403, true, 3, 2, 2, 'Chiller Holidays');"
-                + "INSERT INTO pc_schedule VALUES (1404, 3, 64, 'Lobby.Lights'), (1405, 3, 64, 'Lobby.Fans');"
-                + "INSERT INTO integration_process (name, enabled, start_date, end_date, execute_time, retry_count_input, retry_count_output, trigger_alarm, logic_string, "
-                + "period, period_type, process_type, schedule_item_type, protocol_type, data_type, schedule_id) VALUES "
-                + "('#Lobby Fans#', true, '" + Sql(friday.AddDays(-1)) + "', '" + Sql(friday.AddDays(1)) + "', '" + Sql(friday.AddHours(14)) + "', 2, 2, true, 'Lobby.Fans=60', 0, 7, 2, 0, 3, 64, 1405), "
-                + "('#Lobby Fans#', true, '" + Sql(friday.AddDays(-1)) + "', '" + Sql(friday.AddDays(1)) + "', '" + Sql(friday.AddHours(16)) + "', 2, 2, true, 'Lobby.Fans=60', 0, 7, 2, 1, 3, 64, 1405);");
+            public Schedules()
+            {
+                DateTime friday = Day(DayOfWeek.Friday);
+                Portal.Sql("INSERT INTO schedule_category (id, name) VALUES (140, 'Manager Tests');"
+                    + "INSERT INTO virtual_schedule (id, name, category_id, num_tv, num_exc, schedule_type) VALUES (1401, 'Damper', 140, 6, 4, 0), "
+                    + "(1402, 'Chiller Week', 140, 4, 0, 1), (1403, 'Chiller Year', 140, 0, 0, 2), (1404, 'Lobby Lights', 140, 0, 0, 3), (1405, 'Lobby Fans', 140, 0, 0, 3);"
+                    + "INSERT INTO schedule_object (virtual_schedule_id, master, service_id, device_id, object_id, object_name) VALUES (1401, true, 2, 1002, 1, 'Damper Schedule'), "
+                    + "(1402, true, 3, 2, 1, 'Chiller Occupancy'), (1403, true, 3, 2, 2, 'Chiller Holidays');"
+                    + "INSERT INTO pc_schedule VALUES (1404, 3, 64, 'Lobby.Lights'), (1405, 3, 64, 'Lobby.Fans');"
+                    + "INSERT INTO integration_process (name, enabled, start_date, end_date, execute_time, retry_count_input, retry_count_output, trigger_alarm, logic_string, "
+                    + "period, period_type, process_type, schedule_item_type, protocol_type, data_type, schedule_id) VALUES "
+                    + "('#Lobby Fans#', true, '" + Sql(friday.AddDays(-1)) + "', '" + Sql(friday.AddDays(1)) + "', '" + Sql(friday.AddHours(14)) + "', 2, 2, true, 'Lobby.Fans=60', 0, 7, 2, 0, 3, 64, 1405), "
+                    + "('#Lobby Fans#', true, '" + Sql(friday.AddDays(-1)) + "', '" + Sql(friday.AddDays(1)) + "', '" + Sql(friday.AddHours(16)) + "', 2, 2, true, 'Lobby.Fans=60', 0, 7, 2, 1, 3, 64, 1405);");
+            }
+
+            public void Dispose()
+            {
+                Portal.Sql("DELETE FROM virtual_schedule WHERE id BETWEEN 1401 AND 1405; DELETE FROM schedule_category WHERE id = 140;");
+            }
         }
 
         private static string Sql(DateTime time)

@@ -88,11 +88,11 @@ namespace NortaZo.TC.BACGlobals
     {
         /// <summary>
         /// The weekly schedule as XML: &lt;WeeklySchedule&gt; with a &lt;Day Number="1"&gt; (Monday 1 ... Sunday 7) of
-        /// &lt;TimeValue Time="08:00:00" Type="REAL"&gt;72&lt;/TimeValue&gt; elements per day.
+        /// &lt;TimeValue Time="08:00:00" Type="REAL"&gt;72&lt;/TimeValue&gt; elements per day; a day is its position in the week.
         /// </summary>
         public static string ToXML(BACnetDailySchedule[] schedule)
         {
-            return new XElement("WeeklySchedule", schedule.Select(day => new XElement("Day", new XAttribute("Number", (int)day.Day), BACnetDataValue.ToXml(day.ScheduleItems))))
+            return new XElement("WeeklySchedule", schedule.Select((day, i) => new XElement("Day", new XAttribute("Number", i + 1), BACnetDataValue.ToXml(day.ScheduleItems))))
                 .ToString(SaveOptions.DisableFormatting);
         }
 

@@ -32,7 +32,7 @@ namespace NortaZo.TC.KMDGlobals
 
         public int Day { get; set; }
 
-        public List<KMDSchedTime> Scheds { get; set; }
+        public List<KMDSchedTime> Scheds { get; }
     }
 
     [Serializable]
