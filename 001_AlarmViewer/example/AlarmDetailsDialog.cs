@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using NortaZo.TC.AlarmViewer;
@@ -33,7 +34,8 @@ public class AlarmDetailsDialog : AlarmDetailsForm
             Location = new Point(40, 12),
             Size = new Size(410, 110),
             Text = alarm.BACTimeStamp + "\n" + alarm.DeviceNameAndMnemonic + "\n" + alarm.ObjectNameAndMnemonic + "\n" + alarm.Message
-                   + "\n" + (isEvent ? "Event" : alarm.ToState == 0 ? "Normal" : "Off-normal") + ", " + ackState
+                   + "\n" + (isEvent ? "Event" : alarm.ToState == 0 ? "Normal" : "Off-normal") + ", "
+                   + ((DescriptionAttribute)typeof(TordavexAckState).GetField(ackState.ToString()).GetCustomAttributes(typeof(DescriptionAttribute), false)[0]).Description
         });
         Button close = new Button { Text = "Close", Location = new Point(370, 132), DialogResult = DialogResult.OK };
         Controls.Add(close);

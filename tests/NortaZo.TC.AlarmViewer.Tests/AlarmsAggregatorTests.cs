@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Windows.Forms;
 using NortaZo.TC.AlarmViewer;
 using NortaZo.TC.DAL;
@@ -29,9 +30,11 @@ namespace NortaZo.TC.AlarmViewer.Tests
             TestDatabase.Create(DbName);
             TestDatabase.Execute(DbName, "UPDATE service SET port = " + Port);
             m_Server = new TordavexServer(new NameValueCollection { { "SiteName", "Alarm Test Site" }, { "Ports", Port.ToString() }, { "dbServer", TestDatabase.Server },
-                { "dbName", DbName }, { "AlarmArchiveFolder", Path.Combine(Path.GetTempPath(), DbName + "_archive") } });
+                { "dbName", DbName }, { "AlarmArchiveFolder", ArchiveFolder } });
             m_Server.Start();
         }
+
+        public static string ArchiveFolder { get; } = Path.Combine(Path.GetTempPath(), DbName + "_archive");
 
         public int Port { get; } = FreePort();
 
@@ -48,6 +51,10 @@ namespace NortaZo.TC.AlarmViewer.Tests
         {
             m_Server.Stop();
             TestDatabase.Execute("postgres", "DROP DATABASE \"" + DbName + "\" WITH (FORCE)");
+            if (Directory.Exists(ArchiveFolder))
+            {
+                Directory.Delete(ArchiveFolder, true);
+            }
         }
     }
 
@@ -87,9 +94,11 @@ namespace NortaZo.TC.AlarmViewer.Tests
             m_Counts.Add(e);
         }
 
+        // The aggregator's event loop outlives the test method: it is started outside xunit's context, which would wait for it.
         private void open()
         {
             string error;
+            SynchronizationContext.SetSynchronizationContext(null);
             Assert.True(m_Alarms.OpenSite(m_Dal, new SiteServiceManager(m_Dal), out error), error);
             m_Counts.Take();
         }
