@@ -18,7 +18,7 @@ mkdir -p "$run/tmp"
 PGPASSWORD=totalcontrol psql -qAth 127.0.0.1 -U totalcontrol -d postgres -c "select 1 from pg_database where datname='totalcontrol'" | grep -q 1 ||
   "$root/scripts/postgres.sh" totalcontrol
 dotnet build "$root/TotalControl.sln" --disable-build-servers -v q -nologo
-mono "$root/stubs/TordavexService/bin/Debug/TordavexService.exe" > "$run/tordavex.log" 2>&1 & echo $! > "$run/tordavex.pid"
+(cd "$run" && exec mono "$root/stubs/TordavexService/bin/Debug/TordavexService.exe") > "$run/tordavex.log" 2>&1 & echo $! > "$run/tordavex.pid"
 fastcgi-mono-server4 /applications=/:"$root/003_WebPortal/site/" /socket=tcp:127.0.0.1:9000 > "$run/fastcgi.log" 2>&1 & echo $! > "$run/fastcgi.pid"
 cat > "$run/nginx.conf" <<CONF
 daemon off;
