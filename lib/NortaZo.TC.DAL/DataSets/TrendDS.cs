@@ -334,22 +334,10 @@ namespace NortaZo.TC.DAL
             }
         }
 
-        public class tsDataAnalogDataTable : TrendTable<tsDataAnalogRow>
+        /// <summary>A sample of a trend: the trend and when it was taken; each kind of sample adds its Value.</summary>
+        public abstract class TrendSampleRow : DataRow
         {
-            public tsDataAnalogDataTable()
-                : base("tsDataAnalog", b => new tsDataAnalogRow(b), "TrendID", typeof(int), "TimeStamp", typeof(DateTime), "Value", typeof(double))
-            {
-            }
-
-            public tsDataAnalogRow NewtsDataAnalogRow()
-            {
-                return (tsDataAnalogRow)NewRow();
-            }
-        }
-
-        public class tsDataAnalogRow : DataRow
-        {
-            internal tsDataAnalogRow(DataRowBuilder builder) : base(builder)
+            protected TrendSampleRow(DataRowBuilder builder) : base(builder)
             {
             }
 
@@ -363,6 +351,26 @@ namespace NortaZo.TC.DAL
             {
                 get { return (DateTime)this["TimeStamp"]; }
                 set { this["TimeStamp"] = value; }
+            }
+        }
+
+        public class tsDataAnalogDataTable : TrendTable<tsDataAnalogRow>
+        {
+            public tsDataAnalogDataTable()
+                : base("tsDataAnalog", b => new tsDataAnalogRow(b), "TrendID", typeof(int), "TimeStamp", typeof(DateTime), "Value", typeof(double))
+            {
+            }
+
+            public tsDataAnalogRow NewtsDataAnalogRow()
+            {
+                return (tsDataAnalogRow)NewRow();
+            }
+        }
+
+        public class tsDataAnalogRow : TrendSampleRow
+        {
+            internal tsDataAnalogRow(DataRowBuilder builder) : base(builder)
+            {
             }
 
             public double Value
@@ -381,22 +389,10 @@ namespace NortaZo.TC.DAL
         }
 
         /// <summary>A sample of an enumerated or binary trend: the state's number.</summary>
-        public class tsDataEnumRow : DataRow
+        public class tsDataEnumRow : TrendSampleRow
         {
             internal tsDataEnumRow(DataRowBuilder builder) : base(builder)
             {
-            }
-
-            public int TrendID
-            {
-                get { return (int)this["TrendID"]; }
-                set { this["TrendID"] = value; }
-            }
-
-            public DateTime TimeStamp
-            {
-                get { return (DateTime)this["TimeStamp"]; }
-                set { this["TimeStamp"] = value; }
             }
 
             public int Value
@@ -414,22 +410,10 @@ namespace NortaZo.TC.DAL
             }
         }
 
-        public class tsDataIntegerRow : DataRow
+        public class tsDataIntegerRow : TrendSampleRow
         {
             internal tsDataIntegerRow(DataRowBuilder builder) : base(builder)
             {
-            }
-
-            public int TrendID
-            {
-                get { return (int)this["TrendID"]; }
-                set { this["TrendID"] = value; }
-            }
-
-            public DateTime TimeStamp
-            {
-                get { return (DateTime)this["TimeStamp"]; }
-                set { this["TimeStamp"] = value; }
             }
 
             public int Value
@@ -448,15 +432,10 @@ namespace NortaZo.TC.DAL
         }
 
         /// <summary>A sample of a bit-string trend: its bits as "1,0,0,1".</summary>
-        public class tsDataDataRow : DataRow
+        public class tsDataDataRow : TrendSampleRow
         {
             internal tsDataDataRow(DataRowBuilder builder) : base(builder)
             {
-            }
-
-            public DateTime TimeStamp
-            {
-                get { return (DateTime)this["TimeStamp"]; }
             }
 
             public string Value
