@@ -35,11 +35,11 @@ namespace NortaZo.TC.Storage {
                         return false;
                     }
                 }
-                if (progressIndicator != null && progressIndicator.Canceled) {
+                if (progressIndicator.Canceled) {
                     errorMessage = "Export " + itemName + " was canceled";
                     return false;
                 }
-                progressIndicator?.Step(0, "Writing " + itemName + " to " + exportPath);
+                progressIndicator.Step(0, "Writing " + itemName + " to " + exportPath);
                 if (!Archive(tempDS, propertiesMatchFileData, exportPath, storageMethod, out errorMessage)) {
                     return false;
                 }

@@ -9,6 +9,12 @@
         <telerik:RadTextBox ID="radObject" runat="server" />
         <asp:Button ID="bView" runat="server" Text="View Report" OnClick="bView_Click" />
     </p>
-    <rsweb:ReportViewer ID="ReportViewer1" runat="server" />
+    <rsweb:ReportViewer ID="ReportViewer1" runat="server">
+        <LocalReport>
+            <DataSources>
+                <rsweb:ReportDataSource DataSourceId="ObjectDataSource1" Name="ReportingDataset_AllPoint" />
+            </DataSources>
+        </LocalReport>
+    </rsweb:ReportViewer>
     <asp:ObjectDataSource ID="ObjectDataSource1" runat="server" />
 </asp:Content>

@@ -173,7 +173,7 @@ namespace NortaZo.TC.DAL
         /// <summary>
         /// Sets the trend's colour and custom y axis in the group.
         /// </summary>
-        public void UpdateTsGroupTrend(int trendId, int groupId, int color, double minY, double maxY, string yTitle)
+        public void UpdateTsGroupTrend(int trendId, int groupId, int color, double maxY, double minY, string yTitle)
         {
             scalar("UPDATE ts_group_trend SET color = @p2, use_custom_y = true, low_value = @p3, high_value = @p4, title = @p5 WHERE trend_id = @p0 AND group_id = @p1",
                    trendId, groupId, color, minY, maxY, yTitle);

@@ -36,7 +36,7 @@ namespace NortaZo.TC.DAL
         bool ReadTSGroupTrendCustomExists(int groupId, int trendId);
         void CreateTSGroupTrend(int trendId, int groupId, int color, bool useCustomY, double minY, double maxY, string yTitle);
         void UpdateTsGroupTrend(int trendId, int groupId, int color);
-        void UpdateTsGroupTrend(int trendId, int groupId, int color, double minY, double maxY, string yTitle);
+        void UpdateTsGroupTrend(int trendId, int groupId, int color, double maxY, double minY, string yTitle);
         void DeleteTSGroupTrend(int trendId, int groupId);
 
         void ReadTrendDataAnalog(TrendDS.tsDataAnalogDataTable samples, int trendId, DateTime start, DateTime end);

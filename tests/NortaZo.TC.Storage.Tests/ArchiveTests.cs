@@ -39,6 +39,58 @@ namespace NortaZo.TC.Storage.Tests
             Assert.Equal("Boiler room", name.PropValue);
         }
 
+        private class Progress : IProgressIndicator
+        {
+            public readonly List<string> Steps = new List<string>();
+            public bool Canceled { get; set; }
+            public void Step(int steps, string message) { Steps.Add(steps + " " + message); }
+        }
+
+        /// <summary>A device as the library's caller hands it in, with the properties it read.</summary>
+        private class Device : IBACnetDeviceObject
+        {
+            public Dictionary<ValueType, TORDAVEXPropertyEntry> Properties = new Dictionary<ValueType, TORDAVEXPropertyEntry>
+            {
+                { BACstac_Property_ID.OBJECT_NAME, new TORDAVEXPropertyEntry(PropertySupport.Included, PropertyWriteMode.ReadWrite, PropertyState.Valid, "Boiler room", BACstac_Data_Type.BACNET_CHARACTER_STRING) },
+            };
+            public BACObjectIdentifier ObjectIdentifier => new BACObjectIdentifier(ObjectType, ObjectInstance);
+            public BACstac_Object_Type ObjectType => BACstac_Object_Type.DEVICE;
+            public uint ObjectInstance { get; set; } = 1001;
+            public string ObjectName { get; set; } = "Boiler room";
+            public uint DeviceInstance { get; set; }
+            public bool PropertiesMatchFileData => true;
+            public IBACnetDeviceObject DeviceObject => this;
+            public uint VendorID { get; set; } = 28;
+            public string ModelName { get; set; } = "BAC-5901";
+            public string FirmwareRevision { get; set; } = "E1.2";
+            public bool GetPropertyValue(ValueType propertyID, out TORDAVEXPropertyEntry propertyValue, out string errorMessage) { errorMessage = ""; return Properties.TryGetValue(propertyID, out propertyValue); }
+            public bool GetPropertyValues(int timeout, out Dictionary<ValueType, TORDAVEXPropertyEntry> propertyValues, out string errorMessage) { errorMessage = ""; propertyValues = Properties; return true; }
+            public override string ToString() => "DEV1001";
+        }
+
+        [Fact]
+        public void ObjectsArchiveWithTheCallersProgressUntilCanceledOrAPropertyFails()
+        {
+            Device device = new Device();
+            Progress progress = new Progress();
+            string path = PathOf("device.bnd");
+            string error;
+            Assert.True(TCStorage.Archive(new List<IBACnetObject> { device }, false, path, StorageMethod.Binary, progress, out error), error);
+            Assert.Equal(new[] { "0 Retrieving properties from DEV1001", "1 ", "0 Writing DEV1001.DEV1001 to " + path }, progress.Steps);
+            BACnetDeviceDS read;
+            Assert.True(TCStorage.RetrieveObjectsAndProperties(path, out read, out error), error);
+            Assert.Equal("BAC-5901", read.ObjectList.ModelName);
+            Assert.Equal("Boiler room", read.ObjectList.FindByObjectInstanceObjectType(1001, (uint)BACstac_Object_Type.DEVICE).ObjectName);
+
+            device.Properties[BACstac_Property_ID.PRESENT_VALUE] = new TORDAVEXPropertyEntry(PropertySupport.Included, PropertyWriteMode.ReadWrite, PropertyState.Error, null, null) { ErrorMessage = "timed out" };
+            Assert.False(TCStorage.Archive(new List<IBACnetObject> { device }, false, path, StorageMethod.Binary, progress, out error));
+            Assert.Equal("DEV1001: PROP_PRESENT_VALUE: timed out", error);
+
+            progress.Canceled = true;
+            Assert.False(TCStorage.Archive(new List<IBACnetObject> { device }, false, path, StorageMethod.Binary, progress, out error));
+            Assert.Equal("Export DEV1001.DEV1001 was canceled", error);
+        }
+
         [Fact]
         public void ParseObjectsOfObjectsWithoutTheirDeviceGivesAGroup()
         {

@@ -14,20 +14,40 @@ namespace NortaZo.TC.Storage.Tests
         [Fact]
         public void FastZipCreatesExtractsAndGetsOneFile()
         {
-            string source = PathOf("src");
+            // FastZip loads SharpZipLib from the base directory, which ends with a separator in a program's own domain
+            // (not in the test runner's): it runs in such a domain here.
+            AppDomain domain = AppDomain.CreateDomain("FastZip", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar });
+            try
+            {
+                domain.SetData("folder", folder);
+                domain.DoCallBack(ZipInFolder);
+                Assert.Equal("beta", File.ReadAllText(PathOf("out/b.BIN")));
+                Assert.Equal("True ", domain.GetData("a"));
+                Assert.Equal("alpha", File.ReadAllText(PathOf("one/a.BIN")));
+                Assert.Equal("False The archive does not contain a file named 'c.BIN'", domain.GetData("c"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void ZipInFolder()
+        {
+            string folder = (string)AppDomain.CurrentDomain.GetData("folder");
+            string source = Path.Combine(folder, "src");
             Directory.CreateDirectory(source);
             File.WriteAllText(Path.Combine(source, "a.BIN"), "alpha");
             File.WriteAllText(Path.Combine(source, "b.BIN"), "beta");
-            string zip = PathOf("backup.zip");
+            string zip = Path.Combine(folder, "backup.zip");
             FastZip.CreateZip(zip, source, true, "");
-            FastZip.ExtractZip(zip, PathOf("out"));
-            Assert.Equal("beta", File.ReadAllText(Path.Combine(PathOf("out"), "b.BIN")));
-
-            string error;
-            Assert.True(FastZip.GetFileFromZip(zip, "a.BIN", PathOf("one"), out error), error);
-            Assert.Equal("alpha", File.ReadAllText(Path.Combine(PathOf("one"), "a.BIN")));
-            Assert.False(FastZip.GetFileFromZip(zip, "c.BIN", PathOf("one"), out error));
-            Assert.Equal("The archive does not contain a file named 'c.BIN'", error);
+            FastZip.ExtractZip(zip, Path.Combine(folder, "out"));
+            foreach (string name in new[] { "a", "c" })
+            {
+                string error;
+                bool got = FastZip.GetFileFromZip(zip, name + ".BIN", Path.Combine(folder, "one"), out error);
+                AppDomain.CurrentDomain.SetData(name, got + " " + error);
+            }
         }
 
         /// <summary>A value the serializers can write: they take types that write themselves.</summary>

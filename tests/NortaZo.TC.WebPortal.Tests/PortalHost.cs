@@ -74,7 +74,7 @@ namespace NortaZo.TC.WebPortal.Tests
 
     /// <summary>
     /// Hosts the real 003_WebPortal/site folder in its own ASP.NET runtime and runs whole page life cycles in it.
-    /// A request may carry the session a successful log-in leaves (PLAN.md section 7): the values are put into the
+    /// A request may carry the session a successful log-in leaves: the values are put into the
     /// request's session right after ASP.NET acquired it, before the page runs.
     /// </summary>
     public class PortalHost : MarshalByRefObject

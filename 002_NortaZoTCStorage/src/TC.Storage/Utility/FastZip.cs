@@ -34,7 +34,7 @@ namespace NortaZo.TC.Storage
 
             //Dynamically load the SharpZipLib dll and its required method
             string dllPath = System.AppDomain.CurrentDomain.BaseDirectory;
-            string path = Path.Combine(dllPath, "ICSharpCode.SharpZipLib.dll");
+            string path = dllPath + "ICSharpCode.SharpZipLib.New.dll";
             Assembly a = Assembly.LoadFile(path);
 
             Type c = a.GetType("ICSharpCode.SharpZipLib.Zip.FastZip");
@@ -76,7 +76,7 @@ namespace NortaZo.TC.Storage
 
             //Dynamically load the SharpZipLib dll and its required method
             string dllPath = System.AppDomain.CurrentDomain.BaseDirectory;
-            string path = Path.Combine(dllPath, "ICSharpCode.SharpZipLib.dll");
+            string path = dllPath + "ICSharpCode.SharpZipLib.New.dll";
             if (!File.Exists(path))
             {
                 throw new Exception("FastZip.ExtractZip(): " + path + " not found");

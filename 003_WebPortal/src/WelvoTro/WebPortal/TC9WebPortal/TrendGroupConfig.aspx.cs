@@ -850,7 +850,7 @@ namespace NortaZo.TC.WebPortal
                         }
                         sYTitle = tbYTitle.Text;
 
-                        oGenDAL.UpdateTsGroupTrend(iTrendId, iGroupId, ColorValue, dMin, dMax, sYTitle);
+                        oGenDAL.UpdateTsGroupTrend(iTrendId, iGroupId, ColorValue, dMax, dMin, sYTitle);
                     }
 
                     else

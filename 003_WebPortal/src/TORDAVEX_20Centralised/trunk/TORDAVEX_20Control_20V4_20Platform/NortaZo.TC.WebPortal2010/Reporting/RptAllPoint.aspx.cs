@@ -145,8 +145,7 @@ namespace NortaZo.TC.WebPortal
             ReportViewer1.LocalReport.SetParameters(new ReportParameter[] { rp, rpReportDate, reportTitleParam });
             ReportDataSource reportData = new ReportDataSource("ReportingDataset_AllPoint", dataTable);
 
-            ReportViewer1.LocalReport.DataSources.Clear();
-            ReportViewer1.LocalReport.DataSources.Add(reportData);
+            ReportViewer1.LocalReport.DataSources[0] = reportData;
             ReportViewer1.DataBind();
 
 
