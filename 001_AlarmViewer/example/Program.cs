@@ -30,7 +30,7 @@ class Program
         string error;
         try
         {
-            SecurityUser.CurrentUser = new SecurityUser(dal.getUserID("admin"), "admin");
+            SecurityUser.CurrentUser = new SecurityUser(dal.getUserID("Admin"), "Admin");
         }
         catch (Exception ex)
         {

@@ -1,1 +1,1 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="NortaZo.TC.WebPortal.LogOut" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="NortaZo.TC.WebPortal.LogOut" ClassName="LogOutPage" %>

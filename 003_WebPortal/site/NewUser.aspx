@@ -91,6 +91,13 @@
             <telerik:RadButton ID="bCancelSave" runat="server" Text="Cancel" CausesValidation="false" OnClick="bCancel" />
         </ContentTemplate>
     </asp:UpdatePanel>
+    <script type="text/javascript">
+        // A changed field enables Save; hfBSaveStatus keeps it enabled across the page's postbacks.
+        document.addEventListener("input", function () {
+            document.getElementById("<%= hfBSaveStatus.ClientID %>").value = "true";
+            document.getElementById("<%= bSave.ClientID %>").disabled = false;
+        });
+    </script>
     <asp:Label ID="lPassWarn" runat="server" Visible="false" Text="Leave the password empty to keep the current one." />
     <asp:Panel ID="WebPanel2" runat="server">
         <asp:DataGrid ID="DG_Groups" runat="server" AutoGenerateColumns="false" OnItemCommand="DG_Groups_ItemCommandArgs">

@@ -42,7 +42,7 @@
                                     <asp:ListItem Value="720" Text="Last 30 days" />
                                 </telerik:RadDropDownList>
                                 <asp:CheckBox ID="CheckBox1" runat="server" Text="Average the samples" />
-                                <asp:LinkButton ID="lTrendReport" runat="server" Text="Trend Report" Visible="false" OnClick="lTrendReport_Click" />
+                                <asp:LinkButton ID="lTrendReport" runat="server" Text="Trend Report" Visible="false" ValidationGroup="AllValidators" OnClick="lTrendReport_Click" />
                             </ContentTemplate>
                         </asp:UpdatePanel>
                         <asp:UpdatePanel ID="UpdatePanel2" runat="server" UpdateMode="Conditional">
@@ -62,8 +62,8 @@
                         </asp:UpdatePanel>
                         <asp:UpdatePanel ID="UpdatePanel17" runat="server" UpdateMode="Conditional">
                             <ContentTemplate>
-                                <asp:Button ID="bUpdate" runat="server" Text="Update" OnClick="bUpdate_Click" />
-                                <asp:Button ID="btnViewReport" runat="server" Text="View Trend Data" OnClick="btnReport_Click" />
+                                <asp:Button ID="bUpdate" runat="server" Text="Update" ValidationGroup="AllValidators" OnClick="bUpdate_Click" />
+                                <asp:Button ID="btnViewReport" runat="server" Text="View Trend Data" ValidationGroup="AllValidators" OnClick="btnReport_Click" />
                             </ContentTemplate>
                         </asp:UpdatePanel>
                         <asp:UpdatePanel ID="UpdatePanel8" runat="server" UpdateMode="Conditional">
@@ -77,7 +77,7 @@
                         <asp:UpdatePanel ID="UpdatePanel5" runat="server" UpdateMode="Conditional">
                             <ContentTemplate>
                                 <asp:Timer ID="Timer1" runat="server" Interval="10000" Enabled="false" OnTick="Timer1_Tick" />
-                                <asp:LinkButton ID="lTrendRetrieve" runat="server" Text="Retrieve Trend Log from Device" Visible="false" OnClick="lTrendRetrieve_Click" />
+                                <asp:LinkButton ID="lTrendRetrieve" runat="server" Text="Retrieve Trend Log from Device" Visible="false" ValidationGroup="AllValidators" OnClick="lTrendRetrieve_Click" />
                                 <asp:Panel ID="pLoad" runat="server" Visible="false">Reading the trend log from the device...</asp:Panel>
                             </ContentTemplate>
                         </asp:UpdatePanel>

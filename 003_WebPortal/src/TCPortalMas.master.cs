@@ -795,7 +795,7 @@ namespace NortaZo.TC.WebPortal
                     String imageUrl = "";
 
                     // Check for a custom banner being used as a title bar.
-                    String imageDir = "~/Sites/" + SiteName + "/Images/";
+                    String imageDir = "~/sites/" + SiteName + "/Images/";
                     string[] custom_banner = null;
                     string directoryPath = Server.MapPath(imageDir);
                     if (Directory.Exists(directoryPath))

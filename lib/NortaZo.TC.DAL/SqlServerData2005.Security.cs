@@ -14,7 +14,7 @@ namespace NortaZo.TC.DAL
 
         public bool getPwdExpirationDate(string userName, out DateTime expirationDate)
         {
-            object result = scalar("SELECT pwd_expires FROM web_user WHERE user_name = @p0", userName);
+            object result = scalar("SELECT pwd_expires FROM web_user WHERE user_name = @p0", literal(userName));
             // "Never" is stored as the last day the column holds; the pages compare it with DateTime.MaxValue.
             expirationDate = result is DateTime ? ((DateTime)result == DateTime.MaxValue.Date ? DateTime.MaxValue : (DateTime)result) : DateTime.MinValue;
             return result is DateTime;
@@ -22,7 +22,7 @@ namespace NortaZo.TC.DAL
 
         public int getUserID(string userName)
         {
-            return get("SELECT id FROM web_user WHERE user_name = @p0", -1, userName);
+            return get("SELECT id FROM web_user WHERE user_name = @p0", -1, literal(userName));
         }
 
         public string getUserName(int userId)

@@ -10,7 +10,7 @@ namespace NortaZo.TC.DAL
 
         public bool setPwdExpirationDate(string userName, DateTime expirationDate)
         {
-            return get("UPDATE web_user SET pwd_expires = @p1 WHERE user_name = @p0 RETURNING true", false, userName, expirationDate.Date);
+            return get("UPDATE web_user SET pwd_expires = @p1 WHERE user_name = @p0 RETURNING true", false, literal(userName), expirationDate.Date);
         }
 
         public bool userExist(string userName)
@@ -61,8 +61,8 @@ namespace NortaZo.TC.DAL
         public void createUser(string firstName, string lastName, string userName, byte[] passwordHash, int? questionId, byte[] answerHash, int defaultPage, string modifiedBy, TordavexModule module)
         {
             scalar("INSERT INTO web_user (first_name, last_name, user_name, pwd_hash, pwd_expires, question_id, answer_hash, default_page) " +
-                   "VALUES (@p0, @p1, @p2, @p3, '9999-12-31', @p4, @p5, @p6)", firstName, lastName, userName, passwordHash, questionId, answerHash, defaultPage);
-            audit(module, modifiedBy, "Added user '" + userName + "'.");
+                   "VALUES (@p0, @p1, @p2, @p3, '9999-12-31', @p4, @p5, @p6)", literal(firstName), literal(lastName), literal(userName), passwordHash, questionId, answerHash, defaultPage);
+            audit(module, modifiedBy, "Added user '" + literal(userName) + "'.");
         }
 
         public void editUser(string oldUserName, string firstName, string lastName, string userName, string modifiedBy, TordavexModule module)
@@ -90,8 +90,8 @@ namespace NortaZo.TC.DAL
         {
             scalar("UPDATE web_user SET first_name = @p1, last_name = @p2, user_name = @p3, pwd_hash = coalesce(@p4, pwd_hash), " +
                    "question_id = CASE WHEN @p5 THEN @p6 ELSE question_id END, answer_hash = CASE WHEN @p5 THEN @p7 ELSE answer_hash END WHERE user_name = @p0",
-                   oldUserName, firstName, lastName, userName, passwordHash, setQuestion, questionId, answerHash);
-            audit(module, modifiedBy, "Edited user '" + userName + "'.");
+                   literal(oldUserName), literal(firstName), literal(lastName), literal(userName), passwordHash, setQuestion, questionId, answerHash);
+            audit(module, modifiedBy, "Edited user '" + literal(userName) + "'.");
         }
 
         public void removeUser(string userName, string modifiedBy, TordavexModule module)
@@ -153,7 +153,13 @@ namespace NortaZo.TC.DAL
 
         public void setDefaultPage(string userName, int pageId)
         {
-            scalar("UPDATE web_user SET default_page = @p1 WHERE user_name = @p0", userName, pageId);
+            scalar("UPDATE web_user SET default_page = @p1 WHERE user_name = @p0", literal(userName), pageId);
+        }
+
+        // The user pages hand names as SQL literal text, each quote doubled ("O''Brien"): the name is the text it stands for.
+        private static string literal(string text)
+        {
+            return text?.Replace("''", "'");
         }
 
         private string groupName(int groupId)

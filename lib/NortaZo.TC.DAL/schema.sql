@@ -104,11 +104,11 @@ INSERT INTO group_module
     UNION ALL SELECT g.id, m.module FROM web_group g, (VALUES (1), (2), (4), (5)) AS m(module) WHERE g.name IN ('Operators', 'Viewers')
     UNION ALL SELECT g.id, 2 FROM web_group g WHERE g.name = 'Anonymous';
 
--- The administrator account: user admin, password tcadmin.
+-- The administrator account: user Admin, password tcadmin.
 INSERT INTO web_user (user_name, first_name, last_name, pwd_hash, pwd_expires)
-    VALUES ('admin', 'Site', 'Administrator', decode('cf066aaed5c63a21998dd9f7abfd854e83b7a89d79f5f0b09a529a294dcc3f57', 'hex'), '2099-12-31');
+    VALUES ('Admin', 'Site', 'Administrator', decode('cf066aaed5c63a21998dd9f7abfd854e83b7a89d79f5f0b09a529a294dcc3f57', 'hex'), '2099-12-31');
 
-INSERT INTO user_group SELECT u.id, g.id FROM web_user u, web_group g WHERE u.user_name = 'admin' AND g.name = 'Administrators';
+INSERT INTO user_group SELECT u.id, g.id FROM web_user u, web_group g WHERE u.user_name = 'Admin' AND g.name = 'Administrators';
 
 -- audit log
 -- Audit log entries (parent_id NULL) and their details (parent_id: the entry); module is TordavexModule; service_id is

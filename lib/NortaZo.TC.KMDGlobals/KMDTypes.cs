@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using NortaZo.TC.Globals;
 
 namespace NortaZo.TC.KMDGlobals
@@ -135,7 +137,9 @@ namespace NortaZo.TC.KMDGlobals
         /// </summary>
         public static string ToMnemonic(KMDObjectType objectType, uint objectInstance)
         {
-            return objectType + objectInstance.ToString();
+            // The type's KMD name is the first declared of its names (Mono's ToString gives any of them).
+            FieldInfo name = typeof(KMDObjectType).GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(field => (KMDObjectType)field.GetValue(null) == objectType);
+            return (name == null ? objectType.ToString() : name.Name) + objectInstance.ToString();
         }
 
         public override bool Equals(object obj)

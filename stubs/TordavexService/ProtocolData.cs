@@ -127,6 +127,8 @@ namespace TordavexService
                 else
                 {
                     value = text.Length == 0 && dataType != BACstac_Data_Type.BACNET_CHARACTER_STRING ? null : BACnetDataValue.Parse(dataType, text, enumType);
+                    // A schedule answers its enumerated values as the numbers its weekly schedule holds.
+                    value = value is Enum && o.Identifier.ObjectType == BACstac_Object_Type.SCHEDULE ? Convert.ToUInt32(value) : value;
                 }
             }
             Array values = value as Array;

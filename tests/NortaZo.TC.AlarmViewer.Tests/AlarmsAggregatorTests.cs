@@ -78,7 +78,7 @@ namespace NortaZo.TC.AlarmViewer.Tests
                 + "(3, 2, 1002, 'AI2', now(), 'low', 4, 0, true, false, '1753-01-01', now()), "
                 + "(4, 2, 1002, 'BV3', now(), 'fan failed', 2, 0, true, true, '1753-01-01', now()), "
                 + "(5, 2, 1002, 'AV4', now(), 'high', 3, 0, true, false, now(), '1753-01-01')");
-            SecurityUser.CurrentUser = new SecurityUser(m_Dal.getUserID("admin"), "admin");
+            SecurityUser.CurrentUser = new SecurityUser(m_Dal.getUserID("Admin"), "Admin");
             m_Alarms.ActiveAlarmsCountChanged += counted;
         }
 

@@ -38,13 +38,13 @@ namespace NortaZo.TC.DAL.Tests
         [Fact]
         public void LogIn_TheNewSitesAdministratorWithTheRightPasswordOnly()
         {
-            Assert.True(m_Dal.login("admin", SqlServerSecurityData.HashText("tcadmin")));
-            Assert.False(m_Dal.login("admin", SqlServerSecurityData.HashText("wrong")));
+            Assert.True(m_Dal.login("Admin", SqlServerSecurityData.HashText("tcadmin")));
+            Assert.False(m_Dal.login("Admin", SqlServerSecurityData.HashText("wrong")));
 
             DateTime expires;
-            Assert.True(m_Dal.getPwdExpirationDate("admin", out expires));
+            Assert.True(m_Dal.getPwdExpirationDate("Admin", out expires));
             Assert.True(expires > DateTime.Today);
-            int userId = m_Dal.getUserID("admin");
+            int userId = m_Dal.getUserID("Admin");
             int groupId = -1;
             Assert.True(m_Dal.GetGroupID("Administrators", ref groupId));
             Assert.Equal(new List<int> { groupId }, m_Dal.getUserGroups(userId));
@@ -136,7 +136,7 @@ namespace NortaZo.TC.DAL.Tests
             Assert.Equal("~/sites/site1/101.aspx", pages[1].Url);
             Assert.Equal(100, pages[1].Parent);
             Assert.Equal(102, m_Dal.ReadUsersDefaultPageID(userId));
-            Assert.Equal(0, m_Dal.ReadUsersDefaultPageID(m_Dal.getUserID("admin")));
+            Assert.Equal(0, m_Dal.ReadUsersDefaultPageID(m_Dal.getUserID("Admin")));
         }
 
         [Fact]

@@ -32,7 +32,7 @@ namespace NortaZo.TC.ServiceClients.Tests
         [Fact]
         public void SiteInfoComesBackWithTheConfiguredSiteName()
         {
-            SynchronousServiceClient client = new SynchronousServiceClient(1, "127.0.0.1", m_Port, "admin");
+            SynchronousServiceClient client = new SynchronousServiceClient(1, "127.0.0.1", m_Port, "Admin");
 
             TORDAVEXSiteInfoResponse response = Assert.IsType<TORDAVEXSiteInfoResponse>(client.ExecuteSynchronousRequest(new TORDAVEXRequestSiteInfo(1), 10000));
 
@@ -43,11 +43,11 @@ namespace NortaZo.TC.ServiceClients.Tests
         [Fact]
         public void EveryLicenceRequestIsRefused()
         {
-            SynchronousServiceClient client = new SynchronousServiceClient(1, "127.0.0.1", m_Port, "admin");
+            SynchronousServiceClient client = new SynchronousServiceClient(1, "127.0.0.1", m_Port, "Admin");
             Request[] requests =
             {
                 new TORDAVEXRequestCheckWebUser(1, "session", "host", 1200),
-                new TORDAVEXRequestLoginWebUser(1, "admin", "session", "host", 1200),
+                new TORDAVEXRequestLoginWebUser(1, "Admin", "session", "host", 1200),
                 new TORDAVEXRequestAttachKiosk(1, 1, "session", "127.0.0.1", -1)
             };
 
@@ -61,9 +61,9 @@ namespace NortaZo.TC.ServiceClients.Tests
         [Fact]
         public void ExitWebUserSucceeds()
         {
-            SynchronousServiceClient client = new SynchronousServiceClient(1, "127.0.0.1", m_Port, "admin");
+            SynchronousServiceClient client = new SynchronousServiceClient(1, "127.0.0.1", m_Port, "Admin");
 
-            Assert.IsType<TORDAVEXResponseSuccess>(client.ExecuteSynchronousRequest(new TORDAVEXRequestExitWebUser(1, "admin", "session", "host"), -1));
+            Assert.IsType<TORDAVEXResponseSuccess>(client.ExecuteSynchronousRequest(new TORDAVEXRequestExitWebUser(1, "Admin", "session", "host"), -1));
         }
 
         [Fact]
@@ -72,9 +72,9 @@ namespace NortaZo.TC.ServiceClients.Tests
             int closedPort = FreePort();
 
             Assert.IsType<TORDAVEXErrorResponseServiceConnectionFailed>(
-                new SynchronousServiceClient(1, "127.0.0.1", closedPort, "admin").ExecuteSynchronousRequest(new TORDAVEXRequestSiteInfo(1), 10000));
+                new SynchronousServiceClient(1, "127.0.0.1", closedPort, "Admin").ExecuteSynchronousRequest(new TORDAVEXRequestSiteInfo(1), 10000));
             Assert.IsType<TORDAVEXErrorResponseServiceConnectionFailed>(
-                new ServiceClient(1, "127.0.0.1", closedPort, "admin").ExecuteSynchronousRequest(new TORDAVEXRequestSiteInfo(1), 10000));
+                new ServiceClient(1, "127.0.0.1", closedPort, "Admin").ExecuteSynchronousRequest(new TORDAVEXRequestSiteInfo(1), 10000));
         }
 
         [Fact]
@@ -87,9 +87,9 @@ namespace NortaZo.TC.ServiceClients.Tests
                 int port = ((IPEndPoint)silent.LocalEndpoint).Port;
 
                 Assert.IsType<TORDAVEXErrorResponseSyncTimeout>(
-                    new SynchronousServiceClient(1, "127.0.0.1", port, "admin").ExecuteSynchronousRequest(new TORDAVEXRequestSiteInfo(1), 500));
+                    new SynchronousServiceClient(1, "127.0.0.1", port, "Admin").ExecuteSynchronousRequest(new TORDAVEXRequestSiteInfo(1), 500));
                 Assert.IsType<TORDAVEXErrorResponseSyncTimeout>(
-                    new ServiceClient(1, "127.0.0.1", port, "admin").ExecuteSynchronousRequest(new TORDAVEXRequestSiteInfo(1), 500));
+                    new ServiceClient(1, "127.0.0.1", port, "Admin").ExecuteSynchronousRequest(new TORDAVEXRequestSiteInfo(1), 500));
             }
             finally
             {
@@ -100,7 +100,7 @@ namespace NortaZo.TC.ServiceClients.Tests
         [Fact]
         public void ServiceClientCarriesAnswersAndPushedEvents()
         {
-            ServiceClient client = new ServiceClient(4, "127.0.0.1", m_Port, "admin");
+            ServiceClient client = new ServiceClient(4, "127.0.0.1", m_Port, "Admin");
             Response answer = null;
             Event received = null;
             ManualResetEvent answered = new ManualResetEvent(false);

@@ -203,14 +203,26 @@ namespace NortaZo.TC.WebPortal.Tests
             }
         }
 
-        [Fact]
-        public void AlarmBellHandlerStoresTheAlarmCount()
+        // What the master's bell script does every few seconds: the user's active alarm count from the web service,
+        // told to the bell's handler; the application values the handler keeps.
+        private static string Bell()
         {
-            PortalResponse answer = Portal.Host.Get("AlarmMonitorDataHandler.aspx", "alarming=true&alarmCount=3");
+            string answer = Portal.Host.Post("TCWebService.asmx/AnyAlarmsByUser", new PortalResponse { Body = string.Empty }, new Dictionary<string, string> { { "userId", "1" } }).Body;
+            int count = int.Parse(Regex.Replace(answer, "<[^>]*>", string.Empty));
+            PortalResponse told = Portal.Host.Post("AlarmMonitorDataHandler.aspx", new PortalResponse { Body = string.Empty },
+                new Dictionary<string, string> { { "alarming", count > 0 ? "true" : "false" }, { "alarmCount", count.ToString() } });
+            Assert.True("result=success" == told.Body, told.Body);
+            return Portal.Host.ApplicationValue("Alarming") + " " + Portal.Host.ApplicationValue("CurrentAlarms");
+        }
 
-            Assert.True("result=success" == answer.Body, answer.Body);
-            Assert.Equal("true", Portal.Host.ApplicationValue("Alarming"));
-            Assert.Equal("3", Portal.Host.ApplicationValue("CurrentAlarms"));
+        [Fact]
+        public void AlarmBellRingsWhileTheUserHasAlarmsToAcknowledge()
+        {
+            Portal.Sql("DELETE FROM alarm WHERE id = 102");
+            Assert.Equal("true 2", Bell());
+
+            ClickAck(ClickAck(Viewer(), 101), 103);
+            Assert.Equal("false 0", Bell());
         }
 
         [Fact]

@@ -20,16 +20,16 @@ namespace NortaZo.TC.WebPortal.Tests
         private const string Control = "ctl00$ContentPlaceHolder1$";
 
         // Entries (parents) and their details, after the audit log was emptied:
-        // id 1 2024-03-01 admin WebPortal, 2 2024-03-02 operator1 DataPoint with two details on AHU-1,
-        // 3 2024-03-03 admin Web_Administration, 4 2024-03-04 admin DataPoint on Boiler-2.
+        // id 1 2024-03-01 Admin WebPortal, 2 2024-03-02 operator1 DataPoint with two details on AHU-1,
+        // 3 2024-03-03 Admin Web_Administration, 4 2024-03-04 Admin DataPoint on Boiler-2.
         private static void InsertEntries()
         {
             Portal.Sql("TRUNCATE audit_log RESTART IDENTITY;"
                 + "INSERT INTO audit_log (log_time, module, user_name, service_id, device_name, object_name, message) VALUES"
-                + " ('2024-03-01 09:00', 1, 'admin', NULL, NULL, NULL, 'Logged in'),"
+                + " ('2024-03-01 09:00', 1, 'Admin', NULL, NULL, NULL, 'Logged in'),"
                 + " ('2024-03-02 09:00', 3, 'operator1', 2, NULL, NULL, 'Wrote setpoints'),"
-                + " ('2024-03-03 09:00', 2, 'admin', NULL, NULL, NULL, 'Edited user operator1'),"
-                + " ('2024-03-04 09:00', 3, 'admin', 2, 'Boiler-2', 'Pump', 'Overrode boiler pump');"
+                + " ('2024-03-03 09:00', 2, 'Admin', NULL, NULL, NULL, 'Edited user operator1'),"
+                + " ('2024-03-04 09:00', 3, 'Admin', 2, 'Boiler-2', 'Pump', 'Overrode boiler pump');"
                 + "INSERT INTO audit_log (parent_id, log_time, module, user_name, device_name, object_name, message) VALUES"
                 + " (2, '2024-03-02 09:00', 3, 'operator1', 'AHU-1', 'Setpoint', 'Present value 72 written'),"
                 + " (2, '2024-03-02 09:00', 3, 'operator1', 'AHU-1', 'Fan', 'Present value On written')");
@@ -95,7 +95,7 @@ namespace NortaZo.TC.WebPortal.Tests
         public void EntriesArePagedMostRecentFirstOrOldestFirst()
         {
             Portal.Sql("TRUNCATE audit_log RESTART IDENTITY; INSERT INTO audit_log (log_time, module, user_name, message)"
-                + " SELECT timestamp '2024-01-01' + n * interval '1 hour', 1, 'admin', 'Entry ' || n FROM generate_series(1, 45) n");
+                + " SELECT timestamp '2024-01-01' + n * interval '1 hour', 1, 'Admin', 'Entry ' || n FROM generate_series(1, 45) n");
             Func<int, int, IEnumerable<string>> newestFirst = (from, to) => Enumerable.Range(from, to - from + 1).Reverse().Select(n => "Entry " + n);
 
             PortalResponse page = Open();
@@ -176,12 +176,12 @@ namespace NortaZo.TC.WebPortal.Tests
         {
             InsertEntries();
             string error = string.Empty;
-            Assert.True(((IAuditDal)new SqlServerData2005(TestDatabase.Server, Portal.DbName)).CreateAuditLogAction(DateTime.Now, TordavexModule.Web_Administration, "admin", "Deleted user guest", ref error));
+            Assert.True(((IAuditDal)new SqlServerData2005(TestDatabase.Server, Portal.DbName)).CreateAuditLogAction(DateTime.Now, TordavexModule.Web_Administration, "Admin", "Deleted user guest", ref error));
 
             PortalResponse page = Open();
 
             Assert.Equal("Deleted user guest", Entries(page)[0]);
-            Assert.Contains("<td>Deleted user guest</td><td>admin</td><td>Web Administration</td>", page.Body);
+            Assert.Contains("<td>Deleted user guest</td><td>Admin</td><td>Web Administration</td>", page.Body);
         }
 
         [Fact]

@@ -25,13 +25,13 @@ namespace NortaZo.TC.WebPortal.Tests
         [Fact]
         public void WrongPasswordIsTold()
         {
-            Assert.Equal("The username and password are incorrect.", LogIn("admin", "wrong").Text("ContentPlaceHolder1_lblError"));
+            Assert.Equal("The username and password are incorrect.", LogIn("Admin", "wrong").Text("ContentPlaceHolder1_lblError"));
         }
 
         [Fact]
         public void RightPasswordReachesTheLicenceCheckWhichRefuses()
         {
-            Assert.Equal("No web licenses are available.", LogIn("admin", "tcadmin").Text("ContentPlaceHolder1_lblError"));
+            Assert.Equal("No web licenses are available.", LogIn("Admin", "tcadmin").Text("ContentPlaceHolder1_lblError"));
         }
 
         [Fact]
@@ -39,7 +39,7 @@ namespace NortaZo.TC.WebPortal.Tests
         {
             PortalResponse loggedIn = Portal.Host.Get("Default.aspx", session: Portal.AdminSession());
 
-            PortalResponse logout = Portal.Host.Get("Logout.aspx", "typ=admin|Web session timed out.", cookie: loggedIn.Cookie);
+            PortalResponse logout = Portal.Host.Get("Logout.aspx", "typ=Admin|Web session timed out.", cookie: loggedIn.Cookie);
             Assert.Equal(302, logout.Status);
             Assert.EndsWith("Default.aspx?typ=Web session timed out.", logout.Location);
 
@@ -56,7 +56,7 @@ namespace NortaZo.TC.WebPortal.Tests
             {
                 PortalResponse page = Portal.Host.Get("Default.aspx", session: Portal.AdminSession());
 
-                Assert.Equal("Logged in as 'admin'", page.Text("lLogInStatus"));
+                Assert.Equal("Logged in as 'Admin'", page.Text("lLogInStatus"));
                 Assert.Equal("Web Test Site", page.Text("lblSiteInfo"));
                 Assert.Equal("Web Test Site", page.Text("lblFooterSiteName"));
                 Assert.Contains("TORDAVEX Controls, all rights reserved", page.Text("LabelCopyright"));

@@ -51,7 +51,7 @@ namespace NortaZo.TC.WebPortal.Tests
         /// <summary>What a successful log-in of the site's administrator leaves in the session.</summary>
         public static Dictionary<string, object> AdminSession()
         {
-            return new Dictionary<string, object> { { "loggedin", true }, { "RefID", 1 }, { "rk", 3 }, { "Grp", new ArrayList { 1 } }, { "User", "admin" } };
+            return new Dictionary<string, object> { { "loggedin", true }, { "RefID", 1 }, { "rk", 3 }, { "Grp", new ArrayList { 1 } }, { "User", "Admin" } };
         }
     }
 }

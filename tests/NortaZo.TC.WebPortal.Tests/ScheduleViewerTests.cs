@@ -149,6 +149,29 @@ namespace NortaZo.TC.WebPortal.Tests
         }
 
         [Fact]
+        public void BinaryScheduleShowsItsEnumeratedValuesAndSavesANewDefault()
+        {
+            BacnetObject schedule = DeviceModel.Current.BacnetDevices.First(d => d.Instance == 1001).Schedules.First(s => s.Identifier.ObjectInstance == 2);
+            Portal.Sql("INSERT INTO virtual_schedule (id, name, schedule_type) VALUES (16, 'Supply Fan', 0) ON CONFLICT DO NOTHING; "
+                + "INSERT INTO schedule_object (virtual_schedule_id, master, service_id, device_id, object_id, object_name, network) VALUES (16, true, 2, 1001, 2, 'Supply Fan Schedule', 0) ON CONFLICT DO NOTHING");
+            try
+            {
+                PortalResponse page = Open(16);
+                Assert.Equal("Inactive", page.Text("ContentPlaceHolder1_bacnetUC_lblDefaultValue"));
+                Assert.Equal(new[] { "7:00 AM Active", "6:00 PM Inactive" }, Rows(page, "WeeklyScheduleTVMonday"));
+
+                PortalResponse dialog = Post(page, new Dictionary<string, string> { { Control + "bacnetUC$btnEditValue.x", "1" }, { Control + "bacnetUC$btnEditValue.y", "1" } });
+                PortalResponse saved = Post(dialog, new Dictionary<string, string> { { Control + "bacnetUC$ddlDefaultValueEnumerated", "Active" }, { Control + "bacnetUC$btnEffectivePeriodSubmit", "OK" } });
+                Assert.Contains(">Completed!</td>", saved.Body);
+                Assert.Equal("active", schedule.Properties["SCHEDULE_DEFAULT"]);
+            }
+            finally
+            {
+                schedule.Properties["SCHEDULE_DEFAULT"] = "inactive";
+            }
+        }
+
+        [Fact]
         public void BacnetExceptionFromMidnightIsEditedAsTwelveAmAndSavedToTheDevice()
         {
             BacnetObject schedule = DeviceModel.Current.BacnetDevices.First(d => d.Instance == 1001).Schedules.First();
@@ -189,6 +212,7 @@ namespace NortaZo.TC.WebPortal.Tests
                 Assert.Equal("06:00-18:00 - - -", Day(page, "Mon"));
                 Assert.Equal("08:00-12:00 - - -", Day(page, "Sat"));
                 Assert.Equal("07:00-15:00 - - -", Day(page, "Ovr1"));
+                Assert.Equal("PANEL1VARIABLE1", page.Fields()[Control + "12$TextBoxOverride1"]);
 
                 PortalResponse saved = Post(page, new Dictionary<string, string> { { Control + "12$TextBoxMonOn1", "7:30" }, { Control + "12$TextBoxMonOn2", "8:00 PM" },
                     { Control + "12$TextBoxMonOff2", "22:00" }, { Control + "12$ButtonSave", "Save" } });

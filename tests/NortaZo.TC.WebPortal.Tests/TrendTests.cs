@@ -139,6 +139,20 @@ namespace NortaZo.TC.WebPortal.Tests
             PortalResponse range = Click("TrendViewer.aspx", custom, "bUpdate", "TVStartDateCalendar", Date(now.AddDays(-4)), "TVEndDateCalendar", Date(now.AddDays(-2)));
 
             Assert.Equal(new[] { "Zone Temp 68.25", "Outside Air 41.5" }, Points(range));
+
+            PortalResponse backwards = Click("TrendViewer.aspx", range, "bUpdate", "TVStartDateCalendar", Date(now.AddDays(-2)), "TVEndDateCalendar", Date(now.AddDays(-4)));
+            Assert.Contains(">End date should be greater than start date.<", backwards.Body);
+            PortalResponse unreadable = Click("TrendViewer.aspx", range, "bUpdate", "TVStartDateCalendar", "soon", "TVEndDateCalendar", Date(now.AddDays(-4)));
+            Assert.Contains(">Invalid start date ('soon'). Please enter a correct date.<", unreadable.Body);
+        }
+
+        [Fact]
+        public void ViewerOpenedByLinkDrawsTheLinkedTrendOnce()
+        {
+            Trend(101, "Outside Air");
+            Sample(101, now.AddHours(-2), 41.5);
+
+            Assert.Equal(new[] { "Outside Air 41.5" }, Points(Open("TrendViewer.aspx", "TrendId=101&TrendGroupId=100")));
         }
 
         [Fact]
@@ -262,7 +276,8 @@ namespace NortaZo.TC.WebPortal.Tests
         [Fact]
         public void ConfigurationAddsACategoryAndAGroupInIt()
         {
-            PortalResponse page = Open("TrendGroupConfig.aspx");
+            // A prompt cancelled first leaves nothing behind.
+            PortalResponse page = Click("TrendGroupConfig.aspx", Click("TrendGroupConfig.aspx", Open("TrendGroupConfig.aspx"), "btnAddGroup"), "bCancelInput");
             PortalResponse prompt = Click("TrendGroupConfig.aspx", page, "btnAddGroup");
             Assert.Equal("Add Category", prompt.Text("ContentPlaceHolder1_lblPromptHeader"));
             PortalResponse category = Click("TrendGroupConfig.aspx", prompt, "bSubmit", "InputData", "Building B");
@@ -276,6 +291,7 @@ namespace NortaZo.TC.WebPortal.Tests
             Dal.ReadTSGroupCategory(categories);
             TrendDS.tsGroupDataTable groups = new TrendDS.tsGroupDataTable();
             Dal.ReadTSGroups(groups);
+            Assert.Equal(new[] { "Building A", "Building B" }, categories.Select(c => c.CategoryName).OrderBy(n => n));
             int building = categories.Single(c => c.CategoryName == "Building B").Id;
             Assert.Equal(building, (int)groups.Single(g => g.Name == "Chillers")["CatId"]);
         }

@@ -57,7 +57,7 @@ namespace NortaZo.TC.WebPortal.Tests
             PortalResponse all = Portal.Host.Get("WebAdmin.aspx", session: Portal.AdminSession());
             Assert.Contains(">ua_list_op<", all.Body);
             Assert.Contains(">ua_list_view<", all.Body);
-            Assert.DoesNotContain(">admin<", all.Body);
+            Assert.DoesNotContain(">Admin<", all.Body);
             Assert.DoesNotContain("Remove from Group", all.Body);
 
             PortalResponse viewers = Portal.Host.Post("WebAdmin.aspx", all, new Dictionary<string, string> { { Page + "DD_GROUPS", GroupId("Viewers") } }, Page + "DD_GROUPS");
@@ -94,7 +94,20 @@ namespace NortaZo.TC.WebPortal.Tests
             Assert.Equal(302, deleted.Status);
             Assert.EndsWith("/WebAdmin.aspx", deleted.Location);
             Assert.Equal("0", Query("SELECT count(*) FROM web_user WHERE user_name = 'ua_del'"));
-            Assert.Equal("admin", Query("SELECT user_name FROM audit_log WHERE message = 'Deleted user ''ua_del''.'"));
+            Assert.Equal("Admin", Query("SELECT user_name FROM audit_log WHERE message = 'Deleted user ''ua_del''.'"));
+        }
+
+        [Fact]
+        public void WebAdminRefusesToRemoveOrDeleteTheAdminAccount()
+        {
+            string id = Query("SELECT id FROM web_user WHERE user_name = 'Admin'");
+            PortalResponse removed = Portal.Host.Get("WebAdmin.aspx", "rem=" + id + "&grp=" + GroupId("Administrators"), Portal.AdminSession());
+            Assert.Equal("You cannot edit the Admin Account.", removed.Text("ContentPlaceHolder1_lError"));
+
+            PortalResponse confirm = Portal.Host.Get("WebAdmin.aspx", "del=" + id, Portal.AdminSession());
+            PortalResponse deleted = Portal.Host.Post("WebAdmin.aspx", confirm, new Dictionary<string, string> { { Page + "btnDel", "Delete" } }, query: "del=" + id);
+            Assert.Equal("You cannot delete the Admin Account.", deleted.Text("ContentPlaceHolder1_lError"));
+            Assert.Equal("Administrators", GroupsOf("Admin"));
         }
 
         // The add page with the group chosen (which enables saving), then saved with the fields given.
@@ -105,7 +118,7 @@ namespace NortaZo.TC.WebPortal.Tests
             page = Portal.Host.Post("NewUser.aspx", page, new Dictionary<string, string> { { Page + "DD_GROUPS", GroupId("Operators") } }, Page + "DD_GROUPS");
             return Portal.Host.Post("NewUser.aspx", page, new Dictionary<string, string>
             {
-                { Page + "txtFirstName", "Ann" }, { Page + "txtLastName", "Smith" }, { Page + "txtUserName", user },
+                { Page + "txtFirstName", "Ann" }, { Page + "txtLastName", "O'Brien" }, { Page + "txtUserName", user },
                 { Page + "txtPass1", password }, { Page + "txtPass2", confirm }, { Page + "bSave", "Save" }
             });
         }
@@ -115,7 +128,7 @@ namespace NortaZo.TC.WebPortal.Tests
         {
             PortalResponse saved = SaveNewUser("ua_new", "secret1", "secret1");
 
-            string id = Query("SELECT id FROM web_user WHERE user_name = 'ua_new' AND first_name = 'Ann' AND last_name = 'Smith' AND pwd_hash = sha256('secret1')");
+            string id = Query("SELECT id FROM web_user WHERE user_name = 'ua_new' AND first_name = 'Ann' AND last_name = 'O''Brien' AND pwd_hash = sha256('secret1')");
             Assert.NotNull(id);
             Assert.Equal("Operators", GroupsOf("ua_new"));
             Assert.Equal(302, saved.Status);
@@ -124,16 +137,18 @@ namespace NortaZo.TC.WebPortal.Tests
             PortalResponse edit = Portal.Host.Get("NewUser.aspx", "id=" + id + "&suc=1", Portal.AdminSession());
             Assert.StartsWith("User has been added successfully", edit.Text("ContentPlaceHolder1_lSuccess"));
             Assert.Equal("Edit User", edit.Text("ContentPlaceHolder1_lblHeader"));
+            Assert.Equal("O'Brien", edit.Fields()[Page + "txtLastName"]);
+            Assert.Contains(">O&#39;Brien<", Portal.Host.Get("WebAdmin.aspx", session: Portal.AdminSession()).Body);
         }
 
         [Fact]
         public void NewUserRefusesATakenNameAndPasswordsThatDiffer()
         {
-            PortalResponse refused = SaveNewUser("admin", "secret1", "secret2");
+            PortalResponse refused = SaveNewUser("Admin", "secret1", "secret2");
 
             Assert.Contains("The username is already in use, please try another username", refused.Body);
             Assert.Contains("Confirm Password did not match Password, please try again", refused.Body);
-            Assert.Equal("1", Query("SELECT count(*) FROM web_user WHERE user_name = 'admin'"));
+            Assert.Equal("1", Query("SELECT count(*) FROM web_user WHERE user_name = 'Admin'"));
         }
 
         [Fact]
@@ -158,10 +173,27 @@ namespace NortaZo.TC.WebPortal.Tests
             Assert.Equal(302, saved.Status);
             Assert.EndsWith("NewUser.aspx?id=" + id + "&suc=2", saved.Location);
             Assert.Equal("ua_edited|Bea|true|2031-05-20|31", Query("SELECT user_name || '|' || first_name || '|' || (pwd_hash = sha256('newpass')) || '|' || pwd_expires || '|' || default_page FROM web_user WHERE id = " + id));
-            Assert.Equal("admin", Query("SELECT user_name FROM audit_log WHERE message = 'Edited user ''ua_edited'': Password Expiration Date was changed.'"));
+            Assert.Equal("Admin", Query("SELECT user_name FROM audit_log WHERE message = 'Edited user ''ua_edited'': Password Expiration Date was changed.'"));
             PortalResponse edited = Portal.Host.Get("NewUser.aspx", "id=" + id + "&suc=2", Portal.AdminSession());
             Assert.StartsWith("User has been edited successfully", edited.Text("ContentPlaceHolder1_lSuccess"));
             Assert.Equal("Plant\\Boiler", edited.Fields()[Page + "TextBoxHomePage"]);
+        }
+
+        [Fact]
+        public void NewUserEnablesSaveOnceAFieldChanges()
+        {
+            int id = AddUser("ua_change", "Operators");
+            PortalResponse page = Portal.Host.Get("NewUser.aspx", "id=" + id, Portal.AdminSession());
+            Assert.Matches("<input[^>]*name=\"ctl00\\$ContentPlaceHolder1\\$bSave\"[^>]*disabled", page.Body);
+            // The page's script, on any input: the hidden status "true" and Save enabled.
+            Assert.Matches("addEventListener\\(\"input\",[^}]*hfBSaveStatus\"\\)\\.value = \"true\";[^}]*bSave\"\\)\\.disabled = false;", page.Body);
+
+            // Any postback then keeps Save enabled.
+            page = Portal.Host.Post("NewUser.aspx", page, new Dictionary<string, string> { { Page + "txtFirstName", "Cleo" }, { Page + "hfBSaveStatus", "true" } }, query: "id=" + id);
+            Assert.DoesNotMatch("<input[^>]*name=\"ctl00\\$ContentPlaceHolder1\\$bSave\"[^>]*disabled", page.Body);
+            PortalResponse saved = Portal.Host.Post("NewUser.aspx", page, new Dictionary<string, string> { { Page + "bSave", "Save" } }, query: "id=" + id);
+            Assert.Equal(302, saved.Status);
+            Assert.Equal("Cleo", Query("SELECT first_name FROM web_user WHERE id = " + id));
         }
 
         [Fact]

@@ -54,7 +54,7 @@ namespace NortaZo.TC.WebPortal.Tests
 
         private static string LogIn(string password = "tcadmin", string database = null)
         {
-            Dictionary<string, string> args = new Dictionary<string, string> { { "strUser", "admin" }, { "strPwd", password }, { "serviceName", "Web Test Site" }, { "databaseName", database ?? Portal.DbName } };
+            Dictionary<string, string> args = new Dictionary<string, string> { { "strUser", "Admin" }, { "strPwd", password }, { "serviceName", "Web Test Site" }, { "databaseName", database ?? Portal.DbName } };
             PortalResponse answer = Portal.Host.Post("TCWebService.asmx/Login", new PortalResponse { Body = string.Empty }, args);
             return XElement.Parse(answer.Body).Value + "|" + answer.Cookie;
         }
@@ -99,6 +99,22 @@ namespace NortaZo.TC.WebPortal.Tests
             Assert.Empty(Directory.GetFiles(site, "7.*", SearchOption.AllDirectories));
             Assert.Equal("true", Value(Soap("UnpublishSite", "<siteName>" + Portal.DbName + "</siteName>", cookie), "UnpublishSiteResult"));
             Assert.False(Directory.Exists(site));
+        }
+
+        [Fact]
+        public void CustomSiteBannerReplacesTheSitesBannerTillRemoved()
+        {
+            string cookie = LogIn().Split('|')[1];
+            string images = Path.Combine(PortalHost.HostedFolder, "sites", "Banner Site", "Images");
+            Func<string, string> set = extension => Value(Soap("SetCustomSiteBanner", "<siteName>Banner Site</siteName><fileData>AQID</fileData><fileTypeExtension>" + extension + "</fileTypeExtension>", cookie), "SetCustomSiteBannerResult");
+
+            Assert.Equal("true", set(".gif"));
+            Assert.Equal("true", set(".png"));
+            Assert.Equal(new[] { "custom_banner.png" }, Directory.GetFiles(images, "custom_banner.*").Select(Path.GetFileName));
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(images, "custom_banner.png")));
+
+            Assert.Equal("true", Value(Soap("RemoveCustomSiteBanner", "<siteName>Banner Site</siteName>", cookie), "RemoveCustomSiteBannerResult"));
+            Assert.Empty(Directory.GetFiles(images, "custom_banner.*"));
         }
 
         [Fact]

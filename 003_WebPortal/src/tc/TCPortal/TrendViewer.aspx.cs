@@ -230,6 +230,7 @@ public partial class TrendViewer : PageBase
           }
           string trendIdString = Request.QueryString["TrendId"];
 
+          TreeView1.SelectedNodeChanged -= TreeView1_SelectedNodeChanged; // Mono raises it when a node is selected in code
           SetSelectedTrend(sTrendGroupIdVal, trendIdString);
           showTrendFromStart();
           Session[TREND_VIEWER_DATA + "NavigatTrend"] = "NEWTREND";

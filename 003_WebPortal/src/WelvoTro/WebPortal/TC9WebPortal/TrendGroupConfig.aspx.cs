@@ -786,6 +786,8 @@ namespace NortaZo.TC.WebPortal
 
         protected void Cancel_Input(object sender, EventArgs e)
         {
+            Session["AddCategory"] = null;
+            Session["AddGroup"] = null;
             InputFormPanel.Visible = false;
             InputData.Text = string.Empty;
         }

@@ -274,7 +274,7 @@ namespace NortaZo.TC.WebPortal
 			try
 			{
 				removeCustomSiteBanner(siteName);
-				string filename = @"Sites\" + siteName + @"\Images\custom_banner" + fileTypeExtension;
+				string filename = "sites/" + siteName + "/Images/custom_banner" + fileTypeExtension;
 				createFile(Server.MapPath(filename), ref fileData);
 			}
 			catch (Exception)
@@ -2522,7 +2522,8 @@ namespace NortaZo.TC.WebPortal
 		#region Remove custom banner
 		private void removeCustomSiteBanner(string siteName)
 		{
-			string[] files = Directory.GetFiles(Server.MapPath(@"Sites\" + siteName + @"\Images\"), "custom_banner.*");
+			if (!Directory.Exists(Server.MapPath("sites/" + siteName + "/Images/"))) return; // a new site has none
+			string[] files = Directory.GetFiles(Server.MapPath("sites/" + siteName + "/Images/"), "custom_banner.*");
 			foreach (var file in files)
 				deleteFile(file);
 		}
