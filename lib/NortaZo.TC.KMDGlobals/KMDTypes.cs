@@ -137,10 +137,13 @@ namespace NortaZo.TC.KMDGlobals
         /// </summary>
         public static string ToMnemonic(KMDObjectType objectType, uint objectInstance)
         {
-            // The type's KMD name is the first declared of its names (Mono's ToString gives any of them).
-            FieldInfo name = typeof(KMDObjectType).GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(field => (KMDObjectType)field.GetValue(null) == objectType);
-            return (name == null ? objectType.ToString() : name.Name) + objectInstance.ToString();
+            string name;
+            return (typeNames.TryGetValue(objectType, out name) ? name : objectType.ToString()) + objectInstance.ToString();
         }
+
+        // The KMD name of each type: the first declared of its names (Mono's ToString gives any of them).
+        private static readonly Dictionary<KMDObjectType, string> typeNames = typeof(KMDObjectType).GetFields(BindingFlags.Public | BindingFlags.Static)
+            .GroupBy(field => (KMDObjectType)field.GetValue(null)).ToDictionary(group => group.Key, group => group.First().Name);
 
         public override bool Equals(object obj)
         {

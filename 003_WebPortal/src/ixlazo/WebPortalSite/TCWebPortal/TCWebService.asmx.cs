@@ -2522,8 +2522,9 @@ namespace NortaZo.TC.WebPortal
 		#region Remove custom banner
 		private void removeCustomSiteBanner(string siteName)
 		{
-			if (!Directory.Exists(Server.MapPath("sites/" + siteName + "/Images/"))) return; // a new site has none
-			string[] files = Directory.GetFiles(Server.MapPath("sites/" + siteName + "/Images/"), "custom_banner.*");
+			string folder = Server.MapPath("sites/" + siteName + "/Images/");
+			if (!Directory.Exists(folder)) return; // a new site has none
+			string[] files = Directory.GetFiles(folder, "custom_banner.*");
 			foreach (var file in files)
 				deleteFile(file);
 		}
