@@ -67,7 +67,8 @@ namespace NortaZo.TC.BACGlobals
     }
 
     /// <summary>
-    /// A BACnet date; BACYear 65535, BACMonth ANY/ODD/EVEN, BACDay 255 (any) or 32 (last day of month) are wildcards.
+    /// A BACnet date; BACYear 65535, BACMonth ANY (or 0, the dialogs' Every Month)/ODD/EVEN, BACDay 255 (any) or 32
+    /// (last day of month) are wildcards.
     /// </summary>
     [Serializable]
     public partial class BACDate
@@ -132,7 +133,7 @@ namespace NortaZo.TC.BACGlobals
 
         public override string ToString()
         {
-            return (BACMonth == BACstac_Month.ANY ? "*" : ((int)BACMonth).ToString()) + "/" + (BACDay == 255 ? "*" : BACDay.ToString()) + "/" + (BACYear == 65535 ? "*" : BACYear.ToString());
+            return (BACMonth == BACstac_Month.ANY || BACMonth == 0 ? "*" : ((int)BACMonth).ToString()) + "/" + (BACDay == 255 ? "*" : BACDay.ToString()) + "/" + (BACYear == 65535 ? "*" : BACYear.ToString());
         }
     }
 

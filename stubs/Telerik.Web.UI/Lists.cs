@@ -1,6 +1,7 @@
 // Stands in for Telerik UI for ASP.NET AJAX (Telerik.Web.UI, outside code that can't be had): RadDropDownList and
 // RadComboBox. Both keep their items in the DropDownList's ListItemCollection; their item types wrap a ListItem and
-// convert to and from it. Unlike DropDownList, nothing is selected until code or the user selects it. The combo box
+// convert to and from it. Unlike DropDownList, nothing is selected until code or the user selects it; a value that no
+// combo box item has selects its first item, which the real box shows where none is chosen. The combo box
 // renders a text input with a list of suggestions: posted text that matches an item's text selects the item, other
 // text stays as the box's free Text.
 using System;
@@ -157,6 +158,8 @@ namespace Telerik.Web.UI
             set
             {
                 base.SelectedValue = value;
+                if (Items.Count > 0 && FindItemByValue(value) == null)
+                    base.SelectedIndex = 0;
                 ViewState["Text"] = null;
             }
         }

@@ -172,6 +172,39 @@ namespace NortaZo.TC.WebPortal.Tests
         }
 
         [Fact]
+        public void EveryMonthPeriodOpensAsAnyAndSavesANewDefaultButNoDateThatDoesNotExist()
+        {
+            BacnetObject schedule = DeviceModel.Current.BacnetDevices.First(d => d.Instance == 1002).Schedules.First();
+            Portal.Sql("INSERT INTO virtual_schedule (id, name, schedule_type) VALUES (17, 'Damper', 0) ON CONFLICT DO NOTHING; "
+                + "INSERT INTO schedule_object (virtual_schedule_id, master, service_id, device_id, object_id, object_name, network) VALUES (17, true, 2, 1002, 1, 'Damper Schedule', 0) ON CONFLICT DO NOTHING");
+            string dialogControl = Control + "bacnetUC$";
+            try
+            {
+                PortalResponse dialog = Post(Open(17), new Dictionary<string, string> { { dialogControl + "btnEditPeriod.x", "1" }, { dialogControl + "btnEditPeriod.y", "1" } });
+                Dictionary<string, string> fields = dialog.Fields();
+                Assert.Equal(new[] { "Every Month", "Every Day", "Every Year", "Every Month" },
+                    new[] { fields[dialogControl + "ddlStartMonth"], fields[dialogControl + "ddlStartDay"], fields[dialogControl + "cmbStartYear"], fields[dialogControl + "ddlEndMonth"] });
+
+                PortalResponse refused = Post(dialog, new Dictionary<string, string> { { dialogControl + "ddlStartMonth", "February" }, { dialogControl + "ddlStartDay", "30" },
+                    { dialogControl + "cmbStartYear", "2027" }, { dialogControl + "txtDefaultValueText", "40" }, { dialogControl + "btnEffectivePeriodSubmit", "OK" } });
+                Assert.Contains("Invalid start date: 2/30/2027 is not a date.", refused.Body);
+                Assert.Equal("35.0", schedule.Properties["SCHEDULE_DEFAULT"]);
+
+                PortalResponse saved = Post(dialog, new Dictionary<string, string> { { dialogControl + "txtDefaultValueText", "40" }, { dialogControl + "btnEffectivePeriodSubmit", "OK" } });
+                Assert.Contains(">Completed!</td>", saved.Body);
+                Assert.Equal("*/*/* to */*/*", schedule.Properties["EFFECTIVE_PERIOD"]);
+                PortalResponse reopened = Open(17);
+                Assert.Equal("*/*/* to */*/*", reopened.Text("ContentPlaceHolder1_bacnetUC_lblEffectivePeriod"));
+                Assert.Equal("40", reopened.Text("ContentPlaceHolder1_bacnetUC_lblDefaultValue"));
+            }
+            finally
+            {
+                schedule.Properties["SCHEDULE_DEFAULT"] = "35.0";
+                schedule.Properties["EFFECTIVE_PERIOD"] = "*/*/* to */*/*";
+            }
+        }
+
+        [Fact]
         public void BacnetExceptionFromMidnightIsEditedAsTwelveAmAndSavedToTheDevice()
         {
             BacnetObject schedule = DeviceModel.Current.BacnetDevices.First(d => d.Instance == 1001).Schedules.First();
@@ -189,10 +222,12 @@ namespace NortaZo.TC.WebPortal.Tests
                 PortalResponse edited = Post(editing, new Dictionary<string, string> { { form + "cmbHour", "1" }, { form + "btnSubmit", "OK" } });
                 Assert.Equal(new[] { "1:00 AM 60" }, Rows(edited, "TimeValues"));
 
-                PortalResponse changed = Post(edited, new Dictionary<string, string> { { Control + "bacnetUC$btnEditExceptionSubmit", "OK" } });
+                PortalResponse changed = Post(edited, new Dictionary<string, string> { { Control + "bacnetUC$cmbExceptionSingleMonth", "Every Month" }, { Control + "bacnetUC$btnEditExceptionSubmit", "OK" } });
                 PortalResponse saved = Post(changed, new Dictionary<string, string> { { Control + "bacnetUC$btnExceptionSubmit", "Submit" } });
                 Assert.Equal("Exception Schedules Configuration Summary", saved.Text("ContentPlaceHolder1_bacnetUC_lblScheduleSaveTitle"));
-                Assert.Contains("<Date>12/25/*</Date><TimeValue Time=\"01:00:00\" Type=\"REAL\">60</TimeValue>", schedule.Properties["EXCEPTION_SCHEDULE"]);
+                Assert.Contains("<Date>*/25/*</Date><TimeValue Time=\"01:00:00\" Type=\"REAL\">60</TimeValue>", schedule.Properties["EXCEPTION_SCHEDULE"]);
+                PortalResponse reopened = Post(Open(11), new Dictionary<string, string>(), Control + "bacnetUC$exceptionSummaryGrid", "RowClick$0");
+                Assert.Equal("Every Month", reopened.Fields()[Control + "bacnetUC$cmbExceptionSingleMonth"]);
             }
             finally
             {

@@ -25,13 +25,13 @@ namespace NortaZo.TC.BACGlobals
     public partial class BACDate
     {
         /// <summary>
-        /// Whether each part is in BACnet's range (month 1-12, odd, even or any; day 1-31, last or any; year 1900-2154
-        /// or any) and a date without wildcards exists; else false with the reason.
+        /// Whether each part is in BACnet's range (month 1-12, odd, even or any, 0 being any as the dialogs' Every Month;
+        /// day 1-31, last or any; year 1900-2154 or any) and a date without wildcards exists; else false with the reason.
         /// </summary>
         public bool ValidBACnetDate(ref string errorMessage)
         {
             int month = (int)BACMonth;
-            if (month < 1 || (month > 14 && BACMonth != BACstac_Month.ANY))
+            if (month < 0 || (month > 14 && BACMonth != BACstac_Month.ANY))
             {
                 errorMessage = "The month must be 1 to 12, odd, even or any.";
                 return false;
@@ -46,7 +46,7 @@ namespace NortaZo.TC.BACGlobals
                 errorMessage = "The year must be 1900 to 2154 or any.";
                 return false;
             }
-            if (month <= 12 && BACDay <= 31 && BACYear != 65535 && BACDay > DateTime.DaysInMonth(BACYear, month))
+            if (month >= 1 && month <= 12 && BACDay <= 31 && BACYear != 65535 && BACDay > DateTime.DaysInMonth(BACYear, month))
             {
                 errorMessage = this + " is not a date.";
                 return false;
@@ -80,7 +80,7 @@ namespace NortaZo.TC.BACGlobals
 
         private static bool exact(BACDate date)
         {
-            return (int)date.BACMonth <= 12 && date.BACDay <= 31 && date.BACYear != 65535;
+            return (int)date.BACMonth >= 1 && (int)date.BACMonth <= 12 && date.BACDay <= 31 && date.BACYear != 65535;
         }
     }
 
