@@ -46,12 +46,18 @@ namespace NortaZo.TC.BACGlobals
                 errorMessage = "The year must be 1900 to 2154 or any.";
                 return false;
             }
-            if (month >= 1 && month <= 12 && BACDay <= 31 && BACYear != 65535 && BACDay > DateTime.DaysInMonth(BACYear, month))
+            if (exactDate && BACDay > DateTime.DaysInMonth(BACYear, month))
             {
                 errorMessage = this + " is not a date.";
                 return false;
             }
             return true;
+        }
+
+        // Whether no part is a wildcard (a month of 1 to 12, a day up to 31 and a year).
+        internal bool exactDate
+        {
+            get { return exactMonth && BACDay <= 31 && BACYear != 65535; }
         }
     }
 
@@ -70,17 +76,12 @@ namespace NortaZo.TC.BACGlobals
             {
                 return false;
             }
-            if (exact(startDate) && exact(endDate) && startDate.Date > endDate.Date)
+            if (startDate.exactDate && endDate.exactDate && startDate.Date > endDate.Date)
             {
                 errorMessage = "The range ends before it starts.";
                 return false;
             }
             return true;
-        }
-
-        private static bool exact(BACDate date)
-        {
-            return (int)date.BACMonth >= 1 && (int)date.BACMonth <= 12 && date.BACDay <= 31 && date.BACYear != 65535;
         }
     }
 
