@@ -177,7 +177,7 @@ namespace NortaZo.TC.WebPortal.Tests
             BacnetObject schedule = DeviceModel.Current.BacnetDevices.First(d => d.Instance == 1002).Schedules.First();
             Portal.Sql("INSERT INTO virtual_schedule (id, name, schedule_type) VALUES (17, 'Damper', 0) ON CONFLICT DO NOTHING; "
                 + "INSERT INTO schedule_object (virtual_schedule_id, master, service_id, device_id, object_id, object_name, network) VALUES (17, true, 2, 1002, 1, 'Damper Schedule', 0) ON CONFLICT DO NOTHING");
-            string dialogControl = Control + "bacnetUC$";
+            string dialogControl = Control + "bacnetUC$", before = schedule.Properties["SCHEDULE_DEFAULT"];
             try
             {
                 PortalResponse dialog = Post(Open(17), new Dictionary<string, string> { { dialogControl + "btnEditPeriod.x", "1" }, { dialogControl + "btnEditPeriod.y", "1" } });
@@ -186,20 +186,20 @@ namespace NortaZo.TC.WebPortal.Tests
                     new[] { fields[dialogControl + "ddlStartMonth"], fields[dialogControl + "ddlStartDay"], fields[dialogControl + "cmbStartYear"], fields[dialogControl + "ddlEndMonth"] });
 
                 PortalResponse refused = Post(dialog, new Dictionary<string, string> { { dialogControl + "ddlStartMonth", "February" }, { dialogControl + "ddlStartDay", "30" },
-                    { dialogControl + "cmbStartYear", "2027" }, { dialogControl + "txtDefaultValueText", "40" }, { dialogControl + "btnEffectivePeriodSubmit", "OK" } });
+                    { dialogControl + "cmbStartYear", "2027" }, { dialogControl + "txtDefaultValueText", "45" }, { dialogControl + "btnEffectivePeriodSubmit", "OK" } });
                 Assert.Contains("Invalid start date: 2/30/2027 is not a date.", refused.Body);
-                Assert.Equal("35.0", schedule.Properties["SCHEDULE_DEFAULT"]);
+                Assert.Equal(before, schedule.Properties["SCHEDULE_DEFAULT"]);
 
-                PortalResponse saved = Post(dialog, new Dictionary<string, string> { { dialogControl + "txtDefaultValueText", "40" }, { dialogControl + "btnEffectivePeriodSubmit", "OK" } });
+                PortalResponse saved = Post(dialog, new Dictionary<string, string> { { dialogControl + "txtDefaultValueText", "45" }, { dialogControl + "btnEffectivePeriodSubmit", "OK" } });
                 Assert.Contains(">Completed!</td>", saved.Body);
                 Assert.Equal("*/*/* to */*/*", schedule.Properties["EFFECTIVE_PERIOD"]);
                 PortalResponse reopened = Open(17);
                 Assert.Equal("*/*/* to */*/*", reopened.Text("ContentPlaceHolder1_bacnetUC_lblEffectivePeriod"));
-                Assert.Equal("40", reopened.Text("ContentPlaceHolder1_bacnetUC_lblDefaultValue"));
+                Assert.Equal("45", reopened.Text("ContentPlaceHolder1_bacnetUC_lblDefaultValue"));
             }
             finally
             {
-                schedule.Properties["SCHEDULE_DEFAULT"] = "35.0";
+                schedule.Properties["SCHEDULE_DEFAULT"] = before;
                 schedule.Properties["EFFECTIVE_PERIOD"] = "*/*/* to */*/*";
             }
         }
