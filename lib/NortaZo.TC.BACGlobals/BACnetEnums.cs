@@ -928,12 +928,16 @@ namespace NortaZo.TC.BACGlobals
         BACdt_ReadAccessResult = 0x201
     }
 
+    /// <summary>
+    /// Months 1 to 12 have no names; 13 odd, 14 even, 255 any month. The aliases stand in the order in which Mono's
+    /// ToString gives ODD_MONTHS and EVEN_MONTHS, the values of the schedule dialogs' month lists.
+    /// </summary>
     public enum BACstac_Month
     {
         ODD = 13,
         ODD_MONTH = ODD,
-        ODD_MONTHS = ODD,
         BACM_ODD = ODD,
+        ODD_MONTHS = ODD,
         BACMon_OddMonths = ODD,
         EVEN = 14,
         EVEN_MONTH = EVEN,
@@ -969,16 +973,26 @@ namespace NortaZo.TC.BACGlobals
         Every_Day = 255
     }
 
-    /// <summary>The week of the month: days 1-7 are week 1 ... 29-31 week 5; 6 the month's last 7 days; 255 any week.</summary>
+    /// <summary>
+    /// The week of the month: days 1-7 are week 1 ... 29-31 week 5; 6 the month's last 7 days; 255 any week. Each alias
+    /// comes before the name that Mono's ToString gives (First ... Last, Any), the texts of the dialog's week list.
+    /// </summary>
     public enum BACstac_Week_Of_Month
     {
         BACWom_1 = 1,
+        First = 1,
         BACWom_2 = 2,
+        Second = 2,
         BACWom_3 = 3,
+        Third = 3,
         BACWom_4 = 4,
+        Fourth = 4,
         BACWom_5 = 5,
+        Fifth = 5,
         BACWom_Last = 6,
+        Last = 6,
         UNSPECIFIED = 255,
+        Any = 255,
         BACWom_Any = UNSPECIFIED
     }
 

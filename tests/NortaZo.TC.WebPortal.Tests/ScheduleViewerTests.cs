@@ -236,6 +236,30 @@ namespace NortaZo.TC.WebPortal.Tests
         }
 
         [Fact]
+        public void WeekAndDayExceptionReopensOnItsWeekAndOddMonthsAndIsSavedAsItWas()
+        {
+            BacnetObject schedule = DeviceModel.Current.BacnetDevices.First(d => d.Instance == 1001).Schedules.First();
+            string exceptions = schedule.Properties["EXCEPTION_SCHEDULE"], dialogControl = Control + "bacnetUC$";
+            schedule.Properties["EXCEPTION_SCHEDULE"] = "<ExceptionSchedule><SpecialEvent Priority=\"10\"><WeekNDay Month=\"13\" Week=\"6\" Day=\"1\" />"
+                + "<TimeValue Time=\"06:00:00\" Type=\"REAL\">55</TimeValue></SpecialEvent></ExceptionSchedule>";
+            try
+            {
+                PortalResponse dialog = Post(Open(11), new Dictionary<string, string>(), dialogControl + "exceptionSummaryGrid", "RowClick$0");
+                Dictionary<string, string> fields = dialog.Fields();
+                Assert.Equal(new[] { "Last", "Monday", "Odd Months" },
+                    new[] { fields[dialogControl + "cmbExceptionOccurrence"], fields[dialogControl + "cmbExceptionWeekday"], fields[dialogControl + "cmbExceptionMonth"] });
+
+                PortalResponse changed = Post(dialog, new Dictionary<string, string> { { dialogControl + "btnEditExceptionSubmit", "OK" } });
+                Post(changed, new Dictionary<string, string> { { dialogControl + "btnExceptionSubmit", "Submit" } });
+                Assert.Contains("<WeekNDay Month=\"13\" Week=\"6\" Day=\"1\" />", schedule.Properties["EXCEPTION_SCHEDULE"]);
+            }
+            finally
+            {
+                schedule.Properties["EXCEPTION_SCHEDULE"] = exceptions;
+            }
+        }
+
+        [Fact]
         public void KmdWeeklyScheduleShowsSavesErasesAndRefreshes()
         {
             KmdSchedule schedule = KmdSchedule(1);

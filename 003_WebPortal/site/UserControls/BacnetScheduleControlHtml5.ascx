@@ -130,8 +130,8 @@
                     <asp:ListItem Text="October" Value="10" />
                     <asp:ListItem Text="November" Value="11" />
                     <asp:ListItem Text="December" Value="12" />
-                    <asp:ListItem Text="Odd Months" Value="13" />
-                    <asp:ListItem Text="Even Months" Value="14" />
+                    <asp:ListItem Text="Odd Months" Value="ODD_MONTHS" />
+                    <asp:ListItem Text="Even Months" Value="EVEN_MONTHS" />
                 </telerik:RadComboBox>
                 <telerik:RadLabel ID="txtStartDay" runat="server" Text="Day" />
                 <telerik:RadComboBox ID="ddlStartDay" runat="server">
@@ -206,8 +206,8 @@
                     <asp:ListItem Text="October" Value="10" />
                     <asp:ListItem Text="November" Value="11" />
                     <asp:ListItem Text="December" Value="12" />
-                    <asp:ListItem Text="Odd Months" Value="13" />
-                    <asp:ListItem Text="Even Months" Value="14" />
+                    <asp:ListItem Text="Odd Months" Value="ODD_MONTHS" />
+                    <asp:ListItem Text="Even Months" Value="EVEN_MONTHS" />
                 </telerik:RadComboBox>
                 <telerik:RadLabel ID="txtEndDay" runat="server" Text="Day" />
                 <telerik:RadComboBox ID="ddlEndDay" runat="server">
@@ -316,8 +316,8 @@
                         <asp:ListItem Text="October" Value="10" />
                         <asp:ListItem Text="November" Value="11" />
                         <asp:ListItem Text="December" Value="12" />
-                        <asp:ListItem Text="Odd Months" Value="13" />
-                        <asp:ListItem Text="Even Months" Value="14" />
+                        <asp:ListItem Text="Odd Months" Value="ODD_MONTHS" />
+                        <asp:ListItem Text="Even Months" Value="EVEN_MONTHS" />
                     </telerik:RadComboBox>
                     <telerik:RadLabel ID="lblStartDay" runat="server" Text="Day" />
                     <telerik:RadComboBox ID="cmbExceptionSingleDay" runat="server">
@@ -380,13 +380,13 @@
                 <div id="tblEditExceptionWeekAndDay" runat="server" visible="false">
                     <telerik:RadLabel ID="lblOccurence" runat="server" Text="Week" />
                     <telerik:RadComboBox ID="cmbExceptionOccurrence" runat="server">
-                        <asp:ListItem Text="Any week" Value="255" />
-                        <asp:ListItem Text="Days 1-7" Value="1" />
-                        <asp:ListItem Text="Days 8-14" Value="2" />
-                        <asp:ListItem Text="Days 15-21" Value="3" />
-                        <asp:ListItem Text="Days 22-28" Value="4" />
-                        <asp:ListItem Text="Days 29-31" Value="5" />
-                        <asp:ListItem Text="Last 7 days" Value="6" />
+                        <asp:ListItem Text="Any" Value="255" />
+                        <asp:ListItem Text="First" Value="1" />
+                        <asp:ListItem Text="Second" Value="2" />
+                        <asp:ListItem Text="Third" Value="3" />
+                        <asp:ListItem Text="Fourth" Value="4" />
+                        <asp:ListItem Text="Fifth" Value="5" />
+                        <asp:ListItem Text="Last" Value="6" />
                     </telerik:RadComboBox>
                     <telerik:RadLabel ID="lblWeekday" runat="server" Text="Day" />
                     <telerik:RadComboBox ID="cmbExceptionWeekday" runat="server">
@@ -414,8 +414,8 @@
                         <asp:ListItem Text="October" Value="10" />
                         <asp:ListItem Text="November" Value="11" />
                         <asp:ListItem Text="December" Value="12" />
-                        <asp:ListItem Text="Odd Months" Value="13" />
-                        <asp:ListItem Text="Even Months" Value="14" />
+                        <asp:ListItem Text="Odd Months" Value="ODD_MONTHS" />
+                        <asp:ListItem Text="Even Months" Value="EVEN_MONTHS" />
                     </telerik:RadComboBox>
                 </div>
                 <div id="tblEditExceptionDateRange" runat="server" visible="false">
@@ -434,8 +434,8 @@
                         <asp:ListItem Text="October" Value="10" />
                         <asp:ListItem Text="November" Value="11" />
                         <asp:ListItem Text="December" Value="12" />
-                        <asp:ListItem Text="Odd Months" Value="13" />
-                        <asp:ListItem Text="Even Months" Value="14" />
+                        <asp:ListItem Text="Odd Months" Value="ODD_MONTHS" />
+                        <asp:ListItem Text="Even Months" Value="EVEN_MONTHS" />
                     </telerik:RadComboBox>
                     <telerik:RadLabel ID="RadLabel2" runat="server" Text="Day" />
                     <telerik:RadComboBox ID="cmbExceptionStartDay" runat="server">
@@ -510,8 +510,8 @@
                         <asp:ListItem Text="October" Value="10" />
                         <asp:ListItem Text="November" Value="11" />
                         <asp:ListItem Text="December" Value="12" />
-                        <asp:ListItem Text="Odd Months" Value="13" />
-                        <asp:ListItem Text="Even Months" Value="14" />
+                        <asp:ListItem Text="Odd Months" Value="ODD_MONTHS" />
+                        <asp:ListItem Text="Even Months" Value="EVEN_MONTHS" />
                     </telerik:RadComboBox>
                     <telerik:RadLabel ID="lblEndDay" runat="server" Text="Day" />
                     <telerik:RadComboBox ID="cmbExceptionEndDay" runat="server">
