@@ -974,8 +974,8 @@ namespace NortaZo.TC.BACGlobals
     }
 
     /// <summary>
-    /// The week of the month: days 1-7 are week 1 ... 29-31 week 5; 6 the month's last 7 days; 255 any week. Each alias
-    /// comes before the name that Mono's ToString gives (First ... Last, Any), the texts of the dialog's week list.
+    /// The week of the month: days 1-7 are week 1 ... 29-31 week 5; 6 the month's last 7 days; 255 any week. The names
+    /// stand in the order in which Mono's ToString gives First ... Last and Any, the texts of the dialog's week list.
     /// </summary>
     public enum BACstac_Week_Of_Month
     {
