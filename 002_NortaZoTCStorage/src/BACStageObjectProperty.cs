@@ -1520,7 +1520,7 @@ namespace NortaZo.TC.Storage
                 }
                 else if (propertyId == "Any1Month2")
                 {
-                    m_TORDAVEXPropertyId = TORDAVEXLocalCalendarChoice.Any1Month1;
+                    m_TORDAVEXPropertyId = TORDAVEXLocalCalendarChoice.Any1Month2;
                     m_DataType = BACstac_Data_Type.BACNET_SIGNED_INTEGER;
                     m_PropertyValue = ConvertInt(m_Value);
                 }
@@ -1604,7 +1604,7 @@ namespace NortaZo.TC.Storage
                 }
                 else if (propertyId == "Any3EvenMonth2")
                 {
-                    m_TORDAVEXPropertyId = TORDAVEXLocalCalendarChoice.Any4EvenMonth2;
+                    m_TORDAVEXPropertyId = TORDAVEXLocalCalendarChoice.Any3EvenMonth2;
                     m_DataType = BACstac_Data_Type.BACNET_SIGNED_INTEGER;
                     m_PropertyValue = ConvertInt(m_Value);
                 }

@@ -25,6 +25,11 @@ namespace NortaZo.TC.Storage.Tests
             AddProperty(ds, BACstac_Object_Type.SCHEDULE, 1, BACstac_Property_ID.EXCEPTION_SCHEDULE, BACstac_Data_Type.DATATYPE_ARRAY, new[] { holiday });
             AddProperty(ds, BACstac_Object_Type.SCHEDULE, 1, BACstac_Property_ID.LIST_OF_OBJECT_PROPERTY_REFERENCES, BACstac_Data_Type.DATATYPE_ARRAY,
                 new[] { new BACnetDeviceAndObjectPropertyReference { ObjectID = new BACObjectIdentifier(BACstac_Object_Type.ANALOG_VALUE, 1) } });
+            AddProperty(ds, BACstac_Object_Type.ANALOG_VALUE, 1, BACstac_Property_ID.RELINQUISH_DEFAULT, BACstac_Data_Type.BACNET_REAL, 21.5f);
+            ds.ObjectList.AddObjectListRow(1, (uint)BACstac_Object_Type.CALENDAR, "Holidays");
+            AddProperty(ds, BACstac_Object_Type.CALENDAR, 1, BACstac_Property_ID.OBJECT_NAME, BACstac_Data_Type.BACNET_CHARACTER_STRING, "Holidays");
+            AddProperty(ds, BACstac_Object_Type.CALENDAR, 1, BACstac_Property_ID.DateList, BACstac_Data_Type.BACNETDATETIMEDATERANGE,
+                new object[] { new BACnetDateRange(new BACDate(new DateTime(2024, 1, 1)), new BACDate(new DateTime(2024, 1, 7)) { BACMonth = BACstac_Month.ANY }) });
             string path = PathOf("device.BAC");
             string error;
             Assert.True(TCStorage.Archive(ds, true, path, StorageMethod.BAC, out error), error);
@@ -34,6 +39,12 @@ namespace NortaZo.TC.Storage.Tests
             Assert.True(TCStorage.RetrieveObjectsAndPropertiesFromBACFileExtension(path, out read, out error), error);
             Assert.NotNull(read.ObjectList.FindByObjectInstanceObjectType(1001, (uint)BACstac_Object_Type.DEVICE));
             Assert.Equal("Setpoint", read.ObjectList.FindByObjectInstanceObjectType(1, (uint)BACstac_Object_Type.ANALOG_VALUE).ObjectName);
+            BACnetDeviceDS.ObjectPropertyRow[] av = read.ObjectProperty.FindByObjectInstanceObjectType(1, (uint)BACstac_Object_Type.ANALOG_VALUE);
+            Assert.Equal(21.5f, Array.Find(av, r => r.PropertyID.Equals(BACstac_Property_ID.RELINQUISH_DEFAULT)).PropertyValue);
+            BACnetDeviceDS.ObjectPropertyRow[] calendar = read.ObjectProperty.FindByObjectInstanceObjectType(1, (uint)BACstac_Object_Type.CALENDAR);
+            BACnetDateRange range = (BACnetDateRange)Assert.Single((object[])Array.Find(calendar, r => r.PropertyID.Equals(BACstac_Property_ID.DateList)).PropertyValue);
+            Assert.Equal(BACstac_Month.ANY, range.endDate.BACMonth);
+            Assert.Equal(new DateTime(2024, 1, 1), range.startDate.Date);
             BACnetDeviceDS.ObjectPropertyRow[] schedule = read.ObjectProperty.FindByObjectInstanceObjectType(1, (uint)BACstac_Object_Type.SCHEDULE);
             BACnetDailySchedule[] weekRead = (BACnetDailySchedule[])Array.Find(schedule, r => r.PropertyID.Equals(BACstac_Property_ID.WEEKLY_SCHEDULE)).PropertyValue;
             Assert.Equal(2, weekRead[0].ScheduleItems.Length);
