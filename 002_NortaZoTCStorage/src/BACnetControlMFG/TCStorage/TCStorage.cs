@@ -3,6 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Runtime.Serialization.Formatters;
+using System.Runtime.Serialization;
 using System.Data;
 using System.Diagnostics;
 using System.Reflection;
@@ -23,6 +24,32 @@ namespace NortaZo.TC.Storage
             {
                 {"NortaZo.TC.BACGlobals.BACstac_Binary_PV", "NortaZo.TC.BACGlobals.BACnetBinaryPV"},
             };
+
+        private sealed class ObjectListTypeBinder : SerializationBinder
+        {
+            private static readonly HashSet<string> _coreTypes = new HashSet<string>
+                {
+                    "System.Collections.Hashtable",
+                    "System.Collections.ArrayList",
+                    "System.Collections.BitArray",
+                    "System.UnitySerializationHolder",
+                    "System.DBNull",
+                    "System.UInt32",
+                    "System.Boolean",
+                    "System.Version",
+                };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                if (typeName.StartsWith("NortaZo.TC.", StringComparison.Ordinal)
+                    || (typeName.StartsWith("System.Data.", StringComparison.Ordinal) && assemblyName.StartsWith("System.Data,", StringComparison.Ordinal))
+                    || (_coreTypes.Contains(typeName) && assemblyName.StartsWith("mscorlib,", StringComparison.Ordinal)))
+                {
+                    return null;
+                }
+                throw new SerializationException("Unexpected type in file: " + typeName);
+            }
+        }
 
         public static bool RetrieveObjects(string path, out BACnetDeviceDS.ObjectListDataTable objectListDataTable, out System.Version version, out bool propertiesMatchFileData, out string errorMessage)
         {
@@ -58,6 +85,7 @@ namespace NortaZo.TC.Storage
                 }
 
                 BinaryFormatter deserializer = new BinaryFormatter();
+                deserializer.Binder = new ObjectListTypeBinder();
 
                 version = new Version((string)deserializer.Deserialize(fs));
                 if (version > Assembly.GetExecutingAssembly().GetName().Version)
