@@ -54,7 +54,7 @@ namespace NortaZo.TC.Storage
                 Assembly elementAssembly = Assembly.Load(assemblyName);
                 Type elementType = elementAssembly.GetType(typeName);
                 ConstructorInfo parameterlessConstructor = elementType.GetConstructor(new Type[0]);
-                object elementObject = parameterlessConstructor.Invoke(null);
+                object elementObject = parameterlessConstructor != null ? parameterlessConstructor.Invoke(null) : null;
 
                 // Determine if the IXmlSerializable interface should be used to deserialize
                 if (elementObject is IXmlSerializable)
@@ -63,7 +63,7 @@ namespace NortaZo.TC.Storage
                 }
                 else
                 {   // Use the default method to deserialize the object
-                    elementObject = xmlReader.ReadElementContentAs(elementType, null);
+                    elementObject = xmlReader.ReadContentAs(elementType, null);
                 }
                 
                 
