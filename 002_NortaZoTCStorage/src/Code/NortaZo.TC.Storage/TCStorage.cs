@@ -127,7 +127,7 @@ namespace NortaZo.TC.Storage
         protected class TCStorageBACnetGlobalGroupObject : TCStorageBACnetObject, IBACnetGlobalGroupObject
         {
             public TCStorageBACnetGlobalGroupObject(uint objectInstance, IBACnetDeviceObject deviceObject, BACnetDeviceDS.ObjectPropertyRow[] propertyRows)
-                : base(BACstac_Object_Type.OBJECT_GROUP, objectInstance, deviceObject, propertyRows) { }
+                : base(BACstac_Object_Type.OBJECT_GLOBAL_GROUP, objectInstance, deviceObject, propertyRows) { }
         }
 
         protected class TCStorageBACnetGroupObject : TCStorageBACnetObject, IBACnetGroupObject
