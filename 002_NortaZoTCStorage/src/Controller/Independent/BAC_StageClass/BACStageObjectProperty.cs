@@ -780,11 +780,11 @@ namespace NortaZo.TC.Storage
             {
                 eng_units = BACstac_Engineering_Units.REVOLUTIONS_PER_MINUTE;
             }
-            else if ((unitStr == "W/m/°K") || (unitStr == "watts/m2/DegK"))
+            else if (unitStr == "watts/m2/DegK")
             {
                 eng_units = BACstac_Engineering_Units.WATTS_PER_SQUARE_METER_DEGREE_KELVIN;
             }
-            else if (unitStr == "watts/m/DegK")
+            else if ((unitStr == "W/m/°K") || (unitStr == "watts/m/DegK"))
             {
                 eng_units = BACstac_Engineering_Units.WATTS_PER_METER_PER_DEGREE_KELVIN;
             }
