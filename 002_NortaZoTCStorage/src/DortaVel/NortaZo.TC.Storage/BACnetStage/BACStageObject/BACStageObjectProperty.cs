@@ -989,7 +989,7 @@ namespace NortaZo.TC.Storage
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.SeqNumber.GetHashCode();
         }
 
         public int CompareTo(object obj)
