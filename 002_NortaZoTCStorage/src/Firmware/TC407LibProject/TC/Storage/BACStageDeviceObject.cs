@@ -370,12 +370,12 @@ namespace NortaZo.TC.Storage
         }
         protected ArrayList getAnalogValuePropertyEntry(ArrayList inArrayList)
         {
-            int inAnalogValue = 0;
+            float inAnalogValue = 0;
             foreach (BACStageObjectProperty tmpProp in inArrayList)
             {
                 if (tmpProp.TheTORDAVEXPropertyId is TORDAVEXLocalProperty && (int)(TORDAVEXLocalProperty)tmpProp.TheTORDAVEXPropertyId == (int)TORDAVEXLocalProperty.Value)
                 {
-                    inAnalogValue = ConvertInt((string)tmpProp.ThePropertyValue);
+                    inAnalogValue = ConvertFloat((string)tmpProp.ThePropertyValue);
                 }
             }
             BACStageObjectProperty tmpValue = new BACStageObjectProperty();
