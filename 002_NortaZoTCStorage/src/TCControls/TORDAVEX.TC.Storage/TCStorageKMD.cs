@@ -240,7 +240,7 @@ namespace NortaZo.TC.Storage
 
 					m_propertyList.TryGetValue(KMDPropertyID.Binary, out prop);
 
-					return (prop != null ? (bool) prop.PropValue : false);
+					return (prop != null && prop.PropValue != null ? (bool) prop.PropValue : false);
 				}
 				set
 				{

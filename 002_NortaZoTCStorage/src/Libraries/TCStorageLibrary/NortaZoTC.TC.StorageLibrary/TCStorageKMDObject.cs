@@ -137,7 +137,7 @@ namespace NortaZo.TC.Storage
                     if (objInfoPropertyEntry != null)
                         objInfoPropertyEntry.PropValue = value;
                     else
-                        m_propertyList.Add(KMDPropertyID.PROP_OBJECT_NAME, new TORDAVEXPropertyEntry(0, PropertyWriteMode.ReadOnly, PropertyState.Retrieved, value, KMDDataType.CHARACTER_STRING));
+                        m_propertyList.Add(KMDPropertyID.PROP_OBJECT_NAME, objInfoPropertyEntry = new TORDAVEXPropertyEntry(0, PropertyWriteMode.ReadOnly, PropertyState.Retrieved, value, KMDDataType.CHARACTER_STRING));
                     var propList = PropertiesChanged;
                     if (propList != null)
                     {
@@ -165,7 +165,7 @@ namespace NortaZo.TC.Storage
                     if (objInfoPropertyEntry != null)
                         objInfoPropertyEntry.PropValue = value;
                     else
-                        m_propertyList.Add(KMDPropertyID.PROP_DESCRIPTION, new TORDAVEXPropertyEntry(0, PropertyWriteMode.ReadOnly, PropertyState.Retrieved, value, KMDDataType.CHARACTER_STRING));
+                        m_propertyList.Add(KMDPropertyID.PROP_DESCRIPTION, objInfoPropertyEntry = new TORDAVEXPropertyEntry(0, PropertyWriteMode.ReadOnly, PropertyState.Retrieved, value, KMDDataType.CHARACTER_STRING));
                     var propList = PropertiesChanged;
                     if (propList != null)
                     {
@@ -365,7 +365,7 @@ namespace NortaZo.TC.Storage
                 {
                     TORDAVEXPropertyEntry prop = null;
                     m_propertyList.TryGetValue(KMDPropertyID.PROP_OBJECT_IS_BINARY, out prop);
-                    return prop != null && (bool)prop.PropValue;
+                    return prop != null && prop.PropValue != null && (bool)prop.PropValue;
                 }
                 set
                 {
@@ -390,7 +390,7 @@ namespace NortaZo.TC.Storage
                 {
                     TORDAVEXPropertyEntry prop = null;
                     m_propertyList.TryGetValue(KMDPropertyID.PROP_OBJECT_IS_BINARY, out prop);
-                    return prop != null && (bool)prop.PropValue;
+                    return prop != null && prop.PropValue != null && (bool)prop.PropValue;
                 }
                 set
                 {
