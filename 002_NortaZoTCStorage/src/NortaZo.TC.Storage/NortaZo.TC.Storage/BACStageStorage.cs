@@ -179,6 +179,7 @@ namespace NortaZo.TC.Storage
 					"BACStageStorage.LoadBacNetData()",
 					null);
 				string msg = ex.Message;
+				success = false;
 			}
 			return success;
 		}
