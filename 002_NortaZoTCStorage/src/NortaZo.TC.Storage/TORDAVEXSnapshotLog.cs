@@ -101,13 +101,15 @@ namespace NortaZo.TC.Storage
             BACStageDeviceObject aBACStageDeviceObject = (BACStageDeviceObject)obj;
             if (aBACStageDeviceObject.ObjectSeqNumber != this.ObjectSeqNumber)
                 return false;
+            if (aBACStageDeviceObject.InstanceNumber != this.InstanceNumber)
+                return false;
 
             return true;
         }
 
         public override int GetHashCode()
         {
-     	     return base.GetHashCode();
+     	     return this.ObjectSeqNumber.GetHashCode() ^ this.InstanceNumber.GetHashCode();
         }
 
         public string ObjectTypeToString()
