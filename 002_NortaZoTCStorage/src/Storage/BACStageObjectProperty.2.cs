@@ -48,7 +48,7 @@ namespace NortaZo.TC.Storage {
                         return;
                     }
                     if(currProperty == NortaZo.TC.Globals.TORDAVEXPropertyIdentifier.PROP_LOW_CLAMP) { // = 0x00000214,               //532
-                        m_BacStageDataValue.Name = "Offset";
+                        m_BacStageDataValue.Name = "LowClamp";
                         m_BacStageDataValue.Value = getBacStageValueData(m_PropertyValue);
                         return;
                     }
