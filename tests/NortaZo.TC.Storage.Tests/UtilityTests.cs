@@ -98,15 +98,18 @@ namespace NortaZo.TC.Storage.Tests
         [Fact]
         public void HashtableAndArraySerializersRoundTrip()
         {
-            Hashtable table = new Hashtable { { new Point { X = 1, Y = 2 }, new Point { X = 3, Y = 4 } } };
+            Hashtable table = new Hashtable { { new Point { X = 1, Y = 2 }, new Point { X = 3, Y = 4 } }, { "zone", 5 } };
             HashtableXmlSerializer readTable = RoundTrip<HashtableXmlSerializer>(new HashtableXmlSerializer(table));
-            DictionaryEntry entry = Assert.Single(readTable.Table.Cast<DictionaryEntry>());
+            Assert.Equal(2, readTable.Table.Count);
+            Assert.Equal(5, readTable.Table["zone"]);
+            DictionaryEntry entry = Assert.Single(readTable.Table.Cast<DictionaryEntry>(), e => e.Key is Point);
             Assert.Equal(2, ((Point)entry.Key).Y);
             Assert.Equal(3, ((Point)entry.Value).X);
 
             ArrayXmlSerializer readArray = RoundTrip<ArrayXmlSerializer>(new ArrayXmlSerializer(new[] { new Point { X = 5 }, new Point { X = 6 } }));
             Point[] points = Assert.IsType<Point[]>(readArray.Values);
             Assert.Equal(6, points[1].X);
+            Assert.Equal(new[] { 1, 2, 3 }, Assert.IsType<int[]>(RoundTrip<ArrayXmlSerializer>(new ArrayXmlSerializer(new[] { 1, 2, 3 })).Values));
         }
     }
 }

@@ -119,20 +119,20 @@ namespace NortaZo.TC.Storage
 				Type t = ResolveEntryType(xmlReader.GetAttribute("msdata:InstanceType"));
 				xmlReader.ReadStartElement("key");
 				ConstructorInfo c = t.GetConstructor(new Type[0]);
-				object keyObject = c.Invoke(null);
+				object keyObject = typeof(IXmlSerializable).IsAssignableFrom(t) ? c.Invoke(null) : null;
 				if (keyObject is IXmlSerializable)
 					((IXmlSerializable)keyObject).ReadXml(xmlReader);
 				else
-					keyObject = xmlReader.ReadElementContentAs(t, null);
+					keyObject = xmlReader.ReadContentAs(t, null);
 				xmlReader.ReadEndElement();
 				t = ResolveEntryType(xmlReader.GetAttribute("msdata:InstanceType"));
 				xmlReader.ReadStartElement("value");
 				c = t.GetConstructor(new Type[0]);
-				object valueObject = c.Invoke(null);
+				object valueObject = typeof(IXmlSerializable).IsAssignableFrom(t) ? c.Invoke(null) : null;
 				if (valueObject is IXmlSerializable)
 					((IXmlSerializable)valueObject).ReadXml(xmlReader);
 				else
-					valueObject = xmlReader.ReadElementContentAs(t, null);
+					valueObject = xmlReader.ReadContentAs(t, null);
 				m_values.Add(keyObject, valueObject);
 				xmlReader.ReadEndElement();
 				xmlReader.ReadEndElement();
