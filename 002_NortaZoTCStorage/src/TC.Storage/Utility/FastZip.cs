@@ -54,7 +54,7 @@ namespace NortaZo.TC.Storage
             }
             else
             {
-                p = new object[] { zipFileName, sourceDirectory, true, fileFilter };
+                p = new object[] { zipFileName, sourceDirectory, recurse, fileFilter };
                 for (int i = 0; i < types.Length; i++)
                 {
                     types[i] = p[i].GetType();
