@@ -666,7 +666,7 @@ namespace NortaZo.TC.Storage
                 get
                 {
                     TORDAVEXPropertyEntry temp = null;
-                    m_propertyList.TryGetValue(BACstac_Property_ID.PROP_APDU_SEGMENT_TIMEOUT, out temp);
+                    m_propertyList.TryGetValue(BACstac_Property_ID.PROP_APDU_TIMEOUT, out temp);
 
                     if ((temp != null) && (temp.PropValue != null))
                     {
@@ -679,7 +679,7 @@ namespace NortaZo.TC.Storage
                 {
                     TORDAVEXPropertyEntry temp = null;
 
-                    m_propertyList.TryGetValue(BACstac_Property_ID.PROP_APDU_SEGMENT_TIMEOUT, out temp);
+                    m_propertyList.TryGetValue(BACstac_Property_ID.PROP_APDU_TIMEOUT, out temp);
 
                     if (temp != null)
                     {
@@ -687,7 +687,7 @@ namespace NortaZo.TC.Storage
                     }
                     else
                     {
-                        m_propertyList.Add(BACstac_Property_ID.PROP_APDU_SEGMENT_TIMEOUT,
+                        m_propertyList.Add(BACstac_Property_ID.PROP_APDU_TIMEOUT,
                             new TORDAVEXPropertyEntry(PropertySupport.PROP_NOT_SUPPORTED,
                                                  PropertyWriteMode.PROP_READ_ONLY,
                                                  PropertyState.PROP_STATE_INITIALIZED,
