@@ -35,11 +35,13 @@ namespace NortaZo.TC.Storage {
                         return false;
                     }
                 }
-                if (progressIndicator.Canceled) {
+                if (progressIndicator != null && progressIndicator.Canceled) {
                     errorMessage = "Export " + itemName + " was canceled";
                     return false;
                 }
-                progressIndicator.Step(0, "Writing " + itemName + " to " + exportPath);
+                if (progressIndicator != null) {
+                    progressIndicator.Step(0, "Writing " + itemName + " to " + exportPath);
+                }
                 if (!Archive(tempDS, propertiesMatchFileData, exportPath, storageMethod, out errorMessage)) {
                     return false;
                 }

@@ -69,12 +69,21 @@ namespace NortaZo.TC.Storage.Tests
         }
 
         [Fact]
-        public void ObjectsArchiveWithTheCallersProgressUntilCanceledOrAPropertyFails()
+        public void ObjectsArchiveWithOrWithoutTheCallersProgressUntilCanceledOrAPropertyFails()
         {
             Device device = new Device();
-            Progress progress = new Progress();
             string path = PathOf("device.bnd");
             string error;
+            Assert.True(TCStorage.Archive(new List<IBACnetObject> { device }, false, path, StorageMethod.Binary, null, out error), error);
+            BACnetDeviceDS.ObjectListDataTable list;
+            Version version;
+            bool propertiesMatchFileData;
+            Assert.True(TCStorage.RetrieveObjects(path, out list, out version, out propertiesMatchFileData, out error), error);
+            Assert.Equal(1, list.Count);
+            Assert.Equal(28u, list.VendorID);
+            Assert.True(propertiesMatchFileData);
+
+            Progress progress = new Progress();
             Assert.True(TCStorage.Archive(new List<IBACnetObject> { device }, false, path, StorageMethod.Binary, progress, out error), error);
             Assert.Equal(new[] { "0 Retrieving properties from DEV1001", "1 ", "0 Writing DEV1001.DEV1001 to " + path }, progress.Steps);
             BACnetDeviceDS read;
