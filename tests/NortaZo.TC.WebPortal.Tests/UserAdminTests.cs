@@ -232,6 +232,11 @@ namespace NortaZo.TC.WebPortal.Tests
             PortalResponse delete = Portal.Host.Post("WebAdmin.aspx", confirm, new Dictionary<string, string> { { Page + "btnDel", "Delete" } }, query: "del=" + outside);
             Assert.StartsWith("You do not have permissions to remove this user", delete.Text("ContentPlaceHolder1_lError"));
             Assert.Equal("Viewers", GroupsOf("ua_outside"));
+
+            int both = AddUser("ua_both", "Operators", "Viewers");
+            PortalResponse notPermitted = Portal.Host.Get("WebAdmin.aspx", "rem=" + both + "&grp=" + GroupId("Viewers"), session);
+            Assert.StartsWith("You do not have permissions to remove this user", notPermitted.Text("ContentPlaceHolder1_lError"));
+            Assert.Equal("Operators,Viewers", GroupsOf("ua_both"));
         }
     }
 }

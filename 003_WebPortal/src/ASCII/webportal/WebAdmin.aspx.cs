@@ -245,7 +245,7 @@ namespace NortaZo.TC.WebPortal
                 {
                     if (_dal.getAssignCount(UserID) > 1)
                     {
-                        if (_dal.checkPermissions((int)Session["RefID"], UserID))
+                        if (_dal.checkPermissions((int)Session["RefID"], UserID) && isGroupPermitted(GroupID))
                         {
                             _dal.unattachUsers(GroupID, UserID, modName, TordavexModule.Web_Administration);
                         }
@@ -268,6 +268,20 @@ namespace NortaZo.TC.WebPortal
             {
                 lError.Text = e.Message;
             }
+        }
+
+        private bool isGroupPermitted(int GroupID)
+        {
+            if ((int)Session["rk"] >= 3)
+                return true;
+            dsIDName.dtIDNameDataTable groups = new dsIDName.dtIDNameDataTable();
+            _dal.getPermittedGroups(groups, (int)Session["RefID"]);
+            foreach (dsIDName.dtIDNameRow dr in groups.Rows)
+            {
+                if (dr.ID == GroupID)
+                    return true;
+            }
+            return false;
         }
 
         private void deleteUser(int UserID)
