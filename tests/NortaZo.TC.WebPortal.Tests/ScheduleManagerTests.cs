@@ -60,13 +60,13 @@ namespace NortaZo.TC.WebPortal.Tests
         }
 
         // Follows the postback link whose text or argument is given: a tree node, a calendar day, a scheduler link.
-        private static PortalResponse Click(PortalResponse page, string text, string argument = null, string target = "")
+        private static PortalResponse Click(PortalResponse page, string text, string argument = null, string target = "", Dictionary<string, object> session = null)
         {
             foreach (Match link in Regex.Matches(page.Body, "<a href=\"javascript:__doPostBack\\(&#39;([^&]+)&#39;,&#39;([^&]*)&#39;\\)\"[^>]*>(.*?)</a>"))
             {
                 if ((text == null || HttpUtility.HtmlDecode(link.Groups[3].Value) == text) && (argument == null || link.Groups[2].Value == argument) && link.Groups[1].Value.Contains(target))
                 {
-                    return Portal.Host.Post(PAGE, page, new Dictionary<string, string> { { "__EVENTARGUMENT", link.Groups[2].Value } }, link.Groups[1].Value);
+                    return Portal.Host.Post(PAGE, page, new Dictionary<string, string> { { "__EVENTARGUMENT", link.Groups[2].Value } }, link.Groups[1].Value, session);
                 }
             }
             throw new InvalidOperationException("No link " + text + " " + argument);
@@ -108,6 +108,16 @@ namespace NortaZo.TC.WebPortal.Tests
             PortalResponse page = Portal.Host.Get(PAGE, session: Portal.AdminSession());
 
             Assert.Matches(">Manager Tests</a><ul>.*>Chiller Week</a>.*>Chiller Year</a>.*>Damper</a>.*>Lobby Fans</a>.*>Lobby Lights</a></li></ul>", page.Body);
+        }
+
+        [Fact]
+        public void APostbackOfAUserNoLongerLoggedOnIsSentToTheLogOnAndShownNoSchedule()
+        {
+            PortalResponse page = Portal.Host.Get(PAGE, session: Portal.AdminSession());
+            PortalResponse clicked = Click(page, "Damper", session: new Dictionary<string, object> { { "loggedin", false }, { "RefID", null } });
+
+            Assert.Contains("Default.aspx?typ=", clicked.Location);
+            Assert.Empty(Appointments(clicked.Body));
         }
 
         [Fact]

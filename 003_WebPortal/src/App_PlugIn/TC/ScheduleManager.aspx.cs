@@ -31,8 +31,6 @@ namespace NortaZo.TC.WebPortal
         protected void Page_Load(object sender, EventArgs e)
         {
             RadTreeView1 = (RadTreeView)schedulerSidePanels.FindItemByValue("schedulerSidePanelTreeView").FindControl("RadTreeView1");
-            if (!IsPostBack) // When the page first loads...
-            {
                 if (false == LoggedIn) // If the user is not logged in...
                 {   // Check to see if allow anonymous is enabled and if so - setup environment for anonymous sessions
                     checkAnonymousMode();
@@ -66,6 +64,8 @@ namespace NortaZo.TC.WebPortal
                     }
                 }
 
+            if (!IsPostBack) // When the page first loads...
+            {
                 m_selectedScheduleID = -1000;
                 schedulerSelectedDate = DateTime.Today + new TimeSpan(0, 0, 1);
                 scheduleAppointments = new ObservableCollection<ScheduleAppointment>();
@@ -83,7 +83,12 @@ namespace NortaZo.TC.WebPortal
                 RadTreeView1.DataFieldParentID = "ParentId"; // Be explict on what the unique identifier is.
 
                 string errorMessage = String.Empty;
-                this.getScheduleTreeRows(this.UserId, out _scheduleCategoriesAndGroups, out errorMessage);
+                if (!this.getScheduleTreeRows(this.UserId, out _scheduleCategoriesAndGroups, out errorMessage))
+                {
+                    _scheduleCategoriesAndGroups = new List<SchedulerTreeViewRow>();
+                    lblemErrorMessage.Text = errorMessage;
+                    udpErrorMessage.Update();
+                }
                 
                 RadTreeView1.DataSource = _scheduleCategoriesAndGroups;
                 RadTreeView1.DataBind();
