@@ -227,6 +227,11 @@ namespace NortaZo.TC.BACGlobals
                                                 {
                                                     break;
                                                 }
+
+                                                if (nextScheduleItem.Equals(currentSchedule))
+                                                {
+                                                    throw new Exception("The entire weekly schedule is one value.  Use Schedule Default instead.");
+                                                }
                                             }
                                         }
                                     }
@@ -234,6 +239,11 @@ namespace NortaZo.TC.BACGlobals
                                     int daysToAdd = dayOfWeek >= currentSchedule.WeekDay ?
                                         (int)dayOfWeek - (int)currentSchedule.WeekDay :
                                         7 - (int)currentSchedule.WeekDay + (int)dayOfWeek;
+                                    if (daysToAdd == 0 && nextItemInSchedule != null
+                                        && nextItemInSchedule.Time.Time.TimeOfDay <= currentScheduleItem.Time.Time.TimeOfDay)
+                                    {
+                                        daysToAdd = 7;
+                                    }
 
                                     TimeSpan diffInTime = new TimeSpan();
                                     try
