@@ -267,6 +267,15 @@ namespace Telerik.Web.UI
 
         public RadTreeNode ParentNode => Owner == null ? null : Owner.ParentNode;
 
+        // The texts from the root to this node, joined by '/'.
+        public string FullPath => ParentNode == null ? Text : ParentNode.FullPath + "/" + Text;
+
+        public void ExpandParentNodes()
+        {
+            for (RadTreeNode parent = ParentNode; parent != null; parent = parent.ParentNode)
+                parent.Expanded = true;
+        }
+
         public bool Selected
         {
             get { return selected; }
@@ -344,9 +353,9 @@ namespace Telerik.Web.UI
             return GetAllNodes().FirstOrDefault(n => n.Attributes[attributeName] == attributeValue);
         }
 
-        internal IEnumerable<RadTreeNode> GetAllNodes()
+        public IList<RadTreeNode> GetAllNodes()
         {
-            return AllNodes(Nodes);
+            return AllNodes(Nodes).ToList();
         }
 
         internal static IEnumerable<RadTreeNode> AllNodes(RadTreeNodeCollection nodes)

@@ -206,7 +206,8 @@ namespace NortaZo.TC.WebPortal
         {
             ((TCPortalMas)Master).ResetSessionTimeout();
 
-            nodeSelectProcess(e.Node);
+            string clickedNodePath = e.Node.FullPath;
+            string clickedNodeValue = e.Node.Value;
 
             string getScheduleCategoriesGroupsError = string.Empty;
             //Populate the correct portal tablesbased off user login
@@ -214,6 +215,12 @@ namespace NortaZo.TC.WebPortal
 
             RadTreeView1.DataSource = _scheduleCategoriesAndGroups;
             RadTreeView1.DataBind();
+
+            RadTreeNode clickedNode = RadTreeView1.GetAllNodes().FirstOrDefault(n => n.FullPath == clickedNodePath && n.Value == clickedNodeValue) ?? e.Node;
+            clickedNode.ExpandParentNodes();
+            clickedNode.Selected = true;
+
+            nodeSelectProcess(clickedNode);
         }
 
         protected void nodeSelectProcess(RadTreeNode Node) 
