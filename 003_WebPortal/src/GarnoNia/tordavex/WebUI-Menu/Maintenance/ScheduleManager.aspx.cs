@@ -307,13 +307,13 @@ namespace NortaZo.TC.WebPortal
                     int i = 0;
                     foreach (SchedulerTordavexWeeklyAppointment swk in this.m_weeklyScheduleItems)
                     {
-                        if (swk.linkId.Contains("wk") && swk.linkId.Contains(days.ElementAt(0).ToString()))
+                        if (swk.linkId.Contains("wk") && swk.linkId.Contains(tempdate.DayOfWeek.ToString()))
                         {
-                            swk.linkId = "wk." + days.ElementAt(0).ToString() + "." + i.ToString();
+                            swk.linkId = "wk." + tempdate.DayOfWeek.ToString() + "." + i.ToString();
                             i++;
                         }
                     }
-                    _ScheduleDialogAppointment.LinkId = "wk." + days.ElementAt(0).ToString() + "." + i.ToString();
+                    _ScheduleDialogAppointment.LinkId = "wk." + tempdate.DayOfWeek.ToString() + "." + i.ToString();
                     _ScheduleDialogAppointment.SetSubjectString(sdScheduleValue.Value, _dataTypeString, _allowedValues, invalidMessage, out validValue);
                     _ScheduleDialogAppointment.Start = new DateTime(tempdate.Year, tempdate.Month, tempdate.Day,
                         sddtpStartDate.SelectedTime.Value.Hours, sddtpStartDate.SelectedTime.Value.Minutes, sddtpStartDate.SelectedTime.Value.Seconds);
