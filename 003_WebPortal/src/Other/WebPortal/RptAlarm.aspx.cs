@@ -275,7 +275,7 @@ namespace NortaZo.TC.WebPortal
                     }
                     else
                     {//Valid, but since it's null.... set it back to the previous valid date
-                        ALRStartDateCalendar.SelectedDate = (DateTime)Session["StartDate"];
+                        ALRStartDateCalendar.SelectedDate = (Session["StartDate"] as DateTime?) ?? DateTime.Now.Date.Subtract(new TimeSpan(7, 0, 0, 0));
                     }
                 }
                 if (!ALREndDateCalendar.SelectedDate.HasValue)
@@ -297,7 +297,7 @@ namespace NortaZo.TC.WebPortal
                     }
                     else
                     {//Valid, but since it's null.. set it back to the previous valid date
-                        ALREndDateCalendar.SelectedDate = (DateTime)Session["StopDate"];
+                        ALREndDateCalendar.SelectedDate = (Session["StopDate"] as DateTime?) ?? DateTime.Now;
                     }
                 }
                 //If still valid datetime fields, check that the end is after the start
