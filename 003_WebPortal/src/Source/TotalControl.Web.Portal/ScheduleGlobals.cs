@@ -2590,11 +2590,20 @@ namespace NortaZo.TC.WebPortal
                                 statusMessage = response.ToString();
                             }
                         }
+                        if (!result)
+                        {
+                            return false;
+                        }
                     }
                     else
                     {
                         return false;
                     }
+                }
+                else
+                {
+                    statusMessage = "Failed to retrieve the device parameters required to write the file";
+                    return false;
                 }
             }
             catch (Exception e)
