@@ -902,9 +902,11 @@ namespace NortaZo.TC.WebPortal
                     // Custom header image
                     if (!string.IsNullOrEmpty(subHeader))
                     {
-                        System.Drawing.Image img0 = System.Drawing.Image.FromFile(subHeader);
-                        imgCustomImage.Height = img0.Height;
-                        imgCustomImage.Width = img0.Width;
+                        using (System.Drawing.Image img0 = System.Drawing.Image.FromFile(subHeader))
+                        {
+                            imgCustomImage.Height = img0.Height;
+                            imgCustomImage.Width = img0.Width;
+                        }
                     }
                     else
                     {
