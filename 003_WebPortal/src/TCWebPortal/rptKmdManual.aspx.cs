@@ -32,13 +32,16 @@ namespace NortaZo.TC.WebPortal
         /// </summary>
         private ITcData myDAL = new SqlServerData2005(ConfigurationManager.AppSettings["dbServer"],
                 ConfigurationManager.AppSettings["dbName"]);
+        private bool accessDenied;
 
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (!Page.IsPostBack)
             {
-                ReportViewer1.PreRender += new EventHandler(ReportViewer_PreRender);
+                if (!Page.IsPostBack)
+                {
+                    ReportViewer1.PreRender += new EventHandler(ReportViewer_PreRender);
+                }
                 //Display a message if the user has not logged in.
                 if (!LoggedIn)
                 {
@@ -87,6 +90,11 @@ namespace NortaZo.TC.WebPortal
                             }
                         }
                     }
+                }
+
+                if (Page.IsPostBack)
+                {
+                    return;
                 }
 
                 int serviceID = 0;
@@ -159,6 +167,11 @@ namespace NortaZo.TC.WebPortal
 
         protected void bView_Click(object sender, EventArgs e)
         {
+            if (accessDenied)
+            {
+                return;
+            }
+
             (Master as TCPortalMas).ResetSessionTimeout();
 
             string deviceID = null;
@@ -193,6 +206,7 @@ namespace NortaZo.TC.WebPortal
         /// <param name="reason">A message describing why the user was redirected.</param>
         private void deniedPermissionRedirect(string reason)
         {
+            accessDenied = true;
             string redirectUrl = String.Format(CultureInfo.InvariantCulture,
                 "Default.aspx?typ={0}&page=rptKmdManual.aspx", reason);
             Response.Redirect(redirectUrl, false);
