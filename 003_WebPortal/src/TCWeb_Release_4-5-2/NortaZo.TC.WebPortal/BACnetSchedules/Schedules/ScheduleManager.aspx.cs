@@ -31,6 +31,7 @@ namespace NortaZo.TC.WebPortal
                 removeApp.StartDayOfWeek = oldAppointment.OverrideString;
                 removeApp.StartTime = oldAppointment.Start;
                 removeApp.TimeSpan = oldAppointment.End.TimeOfDay - oldAppointment.Start.TimeOfDay;
+                if (removeApp.TimeSpan < System.TimeSpan.Zero) { removeApp.TimeSpan = removeApp.TimeSpan.Add(System.TimeSpan.FromDays(1)); }
                 removeApp.Value = oldAppointment.ScheduleValue;
 
                 DateTime removeEndTime = removeApp.StartTime.Add(removeApp.TimeSpan);
@@ -51,6 +52,7 @@ namespace NortaZo.TC.WebPortal
             newApp.StartDayOfWeek = appointment.OverrideString;
             newApp.StartTime = appointment.Start;
             newApp.TimeSpan = appointment.End.TimeOfDay - appointment.Start.TimeOfDay;
+            if (newApp.TimeSpan < System.TimeSpan.Zero) { newApp.TimeSpan = newApp.TimeSpan.Add(System.TimeSpan.FromDays(1)); }
             newApp.Value = appointment.ScheduleValue;
 
             DateTime newEndTime = newApp.StartTime.Add(newApp.TimeSpan);
