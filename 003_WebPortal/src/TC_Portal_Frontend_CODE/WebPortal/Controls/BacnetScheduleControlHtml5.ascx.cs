@@ -831,7 +831,7 @@ namespace NortaZo.TC.WebPortal.UserControls
             {
                 _tempScheduleDefaultValue = txtDefaultValueText.Text;
                 double d;
-                if ((!_tempScheduleDefaultValue.ToLower().Equals("null")) && (!double.TryParse(_tempScheduleDefaultValue, out d)))
+                if ((ScheduleDataType != BACstac_Data_Type.CHARSTR) && (!_tempScheduleDefaultValue.ToLower().Equals("null")) && (!double.TryParse(_tempScheduleDefaultValue, out d)))
                 {
                     addErrorToCustomValidator(cvEffectivePeriod, "Invalid default value.");
                     txtDefaultValueText.ToolTip = "Invalid default value.";
