@@ -595,7 +595,7 @@ public partial class ScheduleManager : PageBase
             ScheduleAppointmentException newAppointment = new ScheduleAppointmentException(_ExceptionSchedulescheduleID, _ExceptionScheduleexceptionNumber, keyval);
 
             newAppointment.Start = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, prevData.StopTime.Hours, prevData.StopTime.Minutes, prevData.StopTime.Seconds);
-            newAppointment.End = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, newAppointment.Start.AddHours(1).Hour, newAppointment.Start.AddHours(1).Minute, newAppointment.Start.AddHours(1).Second);
+            newAppointment.End = newAppointment.Start.AddHours(1).Date == newAppointment.Start.Date ? newAppointment.Start.AddHours(1) : new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 23, 59, 59);
 
             string defaultValue = "0";
 
@@ -636,7 +636,7 @@ public partial class ScheduleManager : PageBase
             newAppointment.Start = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, startTime.Hour, startTime.Minute, startTime.Second);
 
             //This happens when the time span of the application is a whole day -- Sadness.
-            if (applicationTimeSpan.Days == 1)
+            if (applicationTimeSpan.Days == 1 || stopTime.Date > startTime.Date)
             {
                 newAppointment.End = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 23, 59, 59);
             }
