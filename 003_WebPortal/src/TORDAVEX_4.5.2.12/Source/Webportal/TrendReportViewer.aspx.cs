@@ -834,7 +834,7 @@ namespace NortaZo.TC.WebPortal
         string[] times = tTimeInterval.Text.Split(new char[] { ':' });
         int hours = Convert.ToInt32(times[0]);
         int minutes = Convert.ToInt32(times[1]);
-        if (times.Length > 2 || hours < 0 || hours > 99 || minutes < 0 || minutes > 59)
+        if (times.Length > 2 || hours < 0 || hours > 99 || minutes < 0 || minutes > 59 || (hours == 0 && minutes == 0))
         {
           args.IsValid = false;
           ValidationSummary1.Visible = true;
