@@ -67,13 +67,13 @@ namespace NortaZo.TC.WebPortal
                 int scheduleCounter = 0;
                 foreach (SchedulerTordavexWeeklyAppointment item in m_weeklyScheduleItems)
                 {
-                    if (item.linkId.Contains("wk") && item.linkId.Contains(days.ElementAt(0).ToString()))
+                    if (item.linkId.Contains("wk") && item.linkId.Contains(startDay.DayOfWeek.ToString()))
                     {
-                        item.linkId = "wk." + days.ElementAt(0).ToString() + "." + scheduleCounter.ToString();
+                        item.linkId = "wk." + startDay.DayOfWeek.ToString() + "." + scheduleCounter.ToString();
                         scheduleCounter++;
                     }
                 }
-                _ScheduleDialogAppointment.LinkId = "wk." + days.ElementAt(0).ToString() + "." + scheduleCounter.ToString();
+                _ScheduleDialogAppointment.LinkId = "wk." + startDay.DayOfWeek.ToString() + "." + scheduleCounter.ToString();
                 _ScheduleDialogAppointment.SetSubjectString(
                     sdScheduleValue.Value,
                     _dataTypeString,
@@ -138,13 +138,13 @@ namespace NortaZo.TC.WebPortal
                         int scheduleCounter = 0;
                         foreach (SchedulerTordavexWeeklyAppointment item in m_weeklyScheduleItems)
                         {
-                            if (item.linkId.Contains("wk") && item.linkId.Contains(days.ElementAt(0).ToString()))
+                            if (item.linkId.Contains("wk") && item.linkId.Contains(Enum.GetName(typeof(DayOfWeek), j)))
                             {
-                                item.linkId = "wk." + days.ElementAt(0).ToString() + "." + scheduleCounter.ToString();
+                                item.linkId = "wk." + Enum.GetName(typeof(DayOfWeek), j) + "." + scheduleCounter.ToString();
                                 scheduleCounter++;
                             }
                         }
-                        _ScheduleDialogAppointment.LinkId = "wk." + days.ElementAt(0).ToString() + "." + scheduleCounter.ToString();
+                        _ScheduleDialogAppointment.LinkId = "wk." + Enum.GetName(typeof(DayOfWeek), j) + "." + scheduleCounter.ToString();
                         //end of code that finds correct ID to use
                         _ScheduleDialogAppointment.SetSubjectString(
                             sdScheduleValue.Value,
