@@ -25,14 +25,16 @@ namespace NortaZo.TC.WebPortal
         protected ObjectDataSource ObjectDataSource1;
 
         private ITcData myDAL = new SqlServerData2005(ConfigurationManager.AppSettings["dbServer"], ConfigurationManager.AppSettings["dbName"]);
+        private bool accessDenied;
 
         protected override string ReportName { get { return "BACnet Override"; } }
 
         protected void Page_Load(object sender, EventArgs e)
         {
             if (!Page.IsPostBack)
-            {
                 ReportViewer1.PreRender += new EventHandler(ReportViewer_PreRender);
+
+            {
 
                 if (!LoggedIn)  // Check for anon access
                 {
@@ -70,8 +72,10 @@ namespace NortaZo.TC.WebPortal
                         return;
                     }
                 }
+            }
 
-
+            if (!Page.IsPostBack)
+            {
                 int serviceID = 0;
                 if (Request.QueryString["serviceID"] != null)
                     serviceID = Convert.ToInt32(Request.QueryString["serviceID"]);
@@ -125,6 +129,9 @@ namespace NortaZo.TC.WebPortal
 
         protected void bView_Click(object sender, EventArgs e)
         {
+            if (accessDenied)
+                return;
+
             ((TCPortalMas)Master).ResetSessionTimeout();
 
             string deviceValue = null;
@@ -150,6 +157,7 @@ namespace NortaZo.TC.WebPortal
 
         private void deniedPermissionRedirect(string reason)
         {
+            accessDenied = true;
             string url = string.Format(CultureInfo.InvariantCulture, "Default.aspx?typ={0}&page=RptOverride.aspx", reason);
             Response.Redirect(url, false);
             Context.ApplicationInstance.CompleteRequest();
