@@ -25,13 +25,28 @@ namespace NortaZo.TC.WebPortal.UserControls
         string _scheduleID = string.Empty;
         
         /// <summary>
-        /// Single thread access (by requesting user) only because the session object _ScheduleData
-        /// gets lost between postbacks.
+        /// Kept per user session (keyed by this control) so the values survive between postbacks.
         /// These values initialize the Time Value Pair Modal form on cancelled Edit, Update or Insert
         /// events with failed user input (see setEditFormValues() and timeValueGrid_ItemCommand()).
         /// </summary>
-        static TimeValuePair updatingTvPair;
-        static bool isValidationFailure = false;
+        TimeValuePair updatingTvPair
+        {
+            get
+            {
+                object o = Session["ScheduleViewerTVtable.pair." + UniqueID];
+                return o == null ? default(TimeValuePair) : (TimeValuePair)o;
+            }
+            set { Session["ScheduleViewerTVtable.pair." + UniqueID] = value; }
+        }
+        bool isValidationFailure
+        {
+            get
+            {
+                object o = Session["ScheduleViewerTVtable.failed." + UniqueID];
+                return o != null && (bool)o;
+            }
+            set { Session["ScheduleViewerTVtable.failed." + UniqueID] = value; }
+        }
         #endregion
 
         #region Public Properties
