@@ -206,7 +206,7 @@ namespace NortaZo.TC.WebPortal
     /// ServiceID key.
     ///     DeviceInstance key.
     ///         ObjectIdentifier (object type + instance) key.
-    ///             PropertyId key.
+    ///             PropertyId and PropertyIndex key.
     ///                  Reference to a BacnetCacheEntry.
     ///                  
     /// This nested dictionary structure was chosen to maintain a nested data hierarchy that closely represents a BACnet network.
@@ -240,9 +240,10 @@ namespace NortaZo.TC.WebPortal
             }
 
             // Check for PropertyID
-            if (!objEntry.ContainsKey(entry.PropertyId))
+            System.Collections.Generic.KeyValuePair<BACstac_Property_ID, uint> propKey = new System.Collections.Generic.KeyValuePair<BACstac_Property_ID, uint>(entry.PropertyId, entry.PropertyIndex);
+            if (!objEntry.ContainsKey(propKey))
             {
-                objEntry.Add(entry.PropertyId, entry);
+                objEntry.Add(propKey, entry);
             }
         }
 
@@ -267,7 +268,7 @@ namespace NortaZo.TC.WebPortal
                             if (deviceEntry.TryGetValue(keyObj.ObjectId, out objEntry))
                             {
                                 // Check for PropertyID
-                                if (objEntry.TryGetValue(keyObj.PropertyId, out cacheEntry))
+                                if (objEntry.TryGetValue(new System.Collections.Generic.KeyValuePair<BACstac_Property_ID, uint>(keyObj.PropertyId, keyObj.PropertyIndex), out cacheEntry))
                                 {
                                     return true;
                                 }
@@ -474,12 +475,18 @@ namespace NortaZo.TC.WebPortal
                 return false;
 
             KmdCacheEntry that = (KmdCacheEntry)obj;
-            return that.ServiceID == this.ServiceID && that.MaxStaleness == this.MaxStaleness;
+            return that.ServiceID == this.ServiceID
+                && that.DeviceInstance == this.DeviceInstance
+                && that.ObjectType == this.ObjectType
+                && that.ObjectInstance == this.ObjectInstance
+                && that.PropertyId == this.PropertyId
+                && that.MaxStaleness == this.MaxStaleness;
         }
 
         public override int GetHashCode()
         {
-            return TORDAVEXServiceType.KMDService.GetHashCode() + ServiceID.GetHashCode() + MaxStaleness.GetHashCode();
+            return TORDAVEXServiceType.KMDService.GetHashCode() + ServiceID.GetHashCode() + DeviceInstance.GetHashCode()
+                + ObjectType.GetHashCode() + ObjectInstance.GetHashCode() + PropertyId.GetHashCode() + MaxStaleness.GetHashCode();
         }
 
         /// <summary>
