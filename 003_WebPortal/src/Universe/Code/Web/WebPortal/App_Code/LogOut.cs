@@ -119,6 +119,8 @@ namespace NortaZo.TC.WebPortal
 
                 if (!logoutFromSystemMonitor(userName, hostName, out response, out msg))
                 {
+                    Session.RemoveAll();
+                    redirectToDefault(logoutReason);
                     return;
                 }
                 // Prevent other applications in the same session from prematurely logging out
