@@ -315,7 +315,7 @@ namespace NortaZo.TC.WebPortal
                     setSelectionChanged();
                     if (!String.IsNullOrWhiteSpace(eventArgument))
                     {
-                        string focusControl = "function focusingALSControl(){FocusControl(" + eventArgument + "); Sys.Application.remove_load(focusingALSControl);}Sys.Application.add_load(focusingALSControl);";
+                        string focusControl = "function focusingALSControl(){FocusControl(" + HttpUtility.JavaScriptStringEncode(eventArgument.Trim('\'', '"'), true) + "); Sys.Application.remove_load(focusingALSControl);}Sys.Application.add_load(focusingALSControl);";
                         ScriptManager.RegisterStartupScript(this.Page, this.Page.GetType(), "focusControl", focusControl, true);
                     }
                 }
@@ -834,6 +834,11 @@ namespace NortaZo.TC.WebPortal
 
                     exportProgressDiv.Style["display"] = "none";
                     exportTimer.Enabled = false;
+                    if (Session["ExportError"] != null)
+                    {
+                        Span1.InnerText = Session["ExportError"].ToString();
+                        Session["ExportError"] = null;
+                    }
 
                     resumeTimer();
 
@@ -1143,7 +1148,7 @@ namespace NortaZo.TC.WebPortal
             if (cbxUserNameSearch.Checked.HasValue && cbxUserNameSearch.Checked.Value)
             {
                 searchCriteria.Add("username", comboUserSearch.Text);
-                exportMsg += "Username : " + comboUserSearch.Text + "<br />";
+                exportMsg += "Username : " + HttpUtility.HtmlEncode(comboUserSearch.Text) + "<br />";
             }
 
             if (cbxServiceTypeSearch.Checked.HasValue && cbxServiceTypeSearch.Checked.Value)
@@ -1181,7 +1186,7 @@ namespace NortaZo.TC.WebPortal
                 if (!string.IsNullOrWhiteSpace(tFreePhrase.Text))
                 {
                     searchCriteria.Add("phrase", tFreePhrase.Text);
-                    exportMsg += "Phrase : " + tFreePhrase.Text + "<br />";
+                    exportMsg += "Phrase : " + HttpUtility.HtmlEncode(tFreePhrase.Text) + "<br />";
                 }
             }
 
@@ -1193,14 +1198,14 @@ namespace NortaZo.TC.WebPortal
                 }
 
                 searchCriteria.Add("device", tbDeviceSearch.Text);
-                exportMsg += "Device : " + tbDeviceSearch.Text + "<br />";
+                exportMsg += "Device : " + HttpUtility.HtmlEncode(tbDeviceSearch.Text) + "<br />";
 
                 if (string.IsNullOrWhiteSpace(tbObjectSearch.Text))
                 {
                     tbObjectSearch.Text = "*";
                 }
                 searchCriteria.Add("object", tbObjectSearch.Text);
-                exportMsg += "Object : " + tbObjectSearch.Text + "<br />";
+                exportMsg += "Object : " + HttpUtility.HtmlEncode(tbObjectSearch.Text) + "<br />";
             }
 
             if (searchCriteria.Count > 0)
@@ -1512,6 +1517,8 @@ namespace NortaZo.TC.WebPortal
                 if (!PrepareToSave(userName, serviceType, freePhrase, startDate, endDate, deviceSearchString, objectSearchString,
                                         out totalSteps, out errorMessage))
                 {
+                    Session["Exporting"] = false;
+                    Session["ExportError"] = errorMessage;
                     return;
                 }
 
@@ -1526,6 +1533,8 @@ namespace NortaZo.TC.WebPortal
                 if (!SaveAuditLogData(userName, serviceType, freePhrase, startDate, endDate, deviceSearchString, objectSearchString,
                                         _exportDir, siteName, refDate, refAuditId, jumpToPage, out lastFile, out errorMessage))
                 {
+                    Session["Exporting"] = false;
+                    Session["ExportError"] = errorMessage;
                     return;
                 }
 
@@ -1542,6 +1551,8 @@ namespace NortaZo.TC.WebPortal
                     if (!SaveAuditLogData(userName, serviceType, freePhrase, startDate, endDate, deviceSearchString, objectSearchString,
                                         _exportDir, siteName, refDate, refAuditId, jumpToPage, out lastFile, out errorMessage))
                     {
+                        Session["Exporting"] = false;
+                        Session["ExportError"] = errorMessage;
                         return;
                     }
                     _currentExportStep++;
