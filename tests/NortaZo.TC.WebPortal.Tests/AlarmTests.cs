@@ -155,7 +155,10 @@ namespace NortaZo.TC.WebPortal.Tests
         [Fact]
         public void AcknowledgeMarksTheAlarmAcknowledgedInTheList()
         {
-            PortalResponse acked = ClickAck(Viewer(), 101);
+            PortalResponse page = Viewer();
+            // Meanwhile another session's viewer lists the alarms of other devices.
+            Portal.Host.Get(VIEWER, "ar=true", cookie: Portal.Host.Get(VIEWER, "s=2-0-1002,3-0-2", Session()).Cookie);
+            PortalResponse acked = ClickAck(page, 101);
 
             Assert.Equal("ack_d.gif", AckImage(acked, 101));
             Assert.Equal("#FFF2F2", Colour(acked, 101));

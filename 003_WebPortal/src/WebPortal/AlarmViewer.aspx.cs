@@ -1043,6 +1043,7 @@ namespace NortaZo.TC.WebPortal
                     return;
                 }
 
+                refreshData();
                 DataRow[] found = _alarmDataTable.Select("ID = " + alarmId);
                 if (found != null && found.Length > 0)
                 {
@@ -1064,10 +1065,10 @@ namespace NortaZo.TC.WebPortal
             }
         }
 
-        private static NortaZo.TC.DAL.AlarmViewerDataSet.AlarmQuickViewDataTable _alarmDataTable = 
+        private NortaZo.TC.DAL.AlarmViewerDataSet.AlarmQuickViewDataTable _alarmDataTable = 
             new NortaZo.TC.DAL.AlarmViewerDataSet.AlarmQuickViewDataTable();
 
-        private static NortaZo.TC.DAL.AlarmViewerDataSet.AlarmQuickViewDataTable _alarmHistoryDetailsDataTable = 
+        private NortaZo.TC.DAL.AlarmViewerDataSet.AlarmQuickViewDataTable _alarmHistoryDetailsDataTable = 
             new NortaZo.TC.DAL.AlarmViewerDataSet.AlarmQuickViewDataTable();
     }
 }
