@@ -339,5 +339,25 @@ namespace NortaZo.TC.WebPortal.Tests
                 schedule.Days = days;
             }
         }
+
+        [Fact]
+        public void KmdAnnualRefreshShowsThatTheDeviceNoLongerHasAnyDate()
+        {
+            KmdSchedule schedule = KmdSchedule(2);
+            List<int> days = schedule.Days;
+            try
+            {
+                PortalResponse page = Open(13);
+                Assert.NotEmpty(Selected(page));
+
+                schedule.Days = new List<int>();
+                PortalResponse refreshed = Post(page, new Dictionary<string, string> { { Control + "13$ButtonRefresh", "Refresh" } });
+                Assert.Empty(Selected(refreshed));
+            }
+            finally
+            {
+                schedule.Days = days;
+            }
+        }
     }
 }

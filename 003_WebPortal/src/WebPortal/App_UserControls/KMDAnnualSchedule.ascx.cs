@@ -313,7 +313,7 @@ namespace NortaZo.TC.WebPortal
                             if (kmdRRP.DataType == KMDDataType.KMD_E_SCHEDULE)
                             {
                                 DateTime[] eventList = (DateTime[])kmdRRP.DataValue;
-                                if (eventList.Length > 0)
+                                if (eventList != null)
                                 {
                                     if (eventList.Length > 0)
                                     {
