@@ -110,12 +110,13 @@ namespace NortaZo.TC.WebPortal.Tests
             Assert.Equal("Administrators", GroupsOf("Admin"));
         }
 
-        // The add page with the group chosen (which enables saving), then saved with the fields given.
-        private static PortalResponse SaveNewUser(string user, string password, string confirm)
+        // The add page with the group chosen (which enables saving), then saved with the fields given (after what happens meanwhile).
+        private static PortalResponse SaveNewUser(string user, string password, string confirm, System.Action meanwhile = null)
         {
             PortalResponse page = Portal.Host.Get("NewUser.aspx", session: Portal.AdminSession());
             Assert.Equal("Add User", page.Text("ContentPlaceHolder1_lblHeader"));
             page = Portal.Host.Post("NewUser.aspx", page, new Dictionary<string, string> { { Page + "DD_GROUPS", GroupId("Operators") } }, Page + "DD_GROUPS");
+            meanwhile?.Invoke();
             return Portal.Host.Post("NewUser.aspx", page, new Dictionary<string, string>
             {
                 { Page + "txtFirstName", "Ann" }, { Page + "txtLastName", "O'Brien" }, { Page + "txtUserName", user },
@@ -149,6 +150,23 @@ namespace NortaZo.TC.WebPortal.Tests
             Assert.Contains("The username is already in use, please try another username", refused.Body);
             Assert.Contains("Confirm Password did not match Password, please try again", refused.Body);
             Assert.Equal("1", Query("SELECT count(*) FROM web_user WHERE user_name = 'Admin'"));
+        }
+
+        [Fact]
+        public void NewUserRefusesABlankPasswordAfterAnotherSessionOpenedAnEditPage()
+        {
+            int id = AddUser("ua_other", "Operators");
+            try
+            {
+                PortalResponse refused = SaveNewUser("ua_blank", string.Empty, string.Empty, () => Portal.Host.Get("NewUser.aspx", "id=" + id, Portal.AdminSession()));
+
+                Assert.Contains("Password cannot be blank.", refused.Body);
+                Assert.Equal("0", Query("SELECT count(*) FROM web_user WHERE user_name = 'ua_blank'"));
+            }
+            finally
+            {
+                Portal.Sql("DELETE FROM web_user WHERE user_name IN ('ua_other', 'ua_blank')");
+            }
         }
 
         [Fact]

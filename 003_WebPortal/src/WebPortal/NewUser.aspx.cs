@@ -30,10 +30,10 @@ namespace NortaZo.TC.WebPortal
 
         protected TordavexModule serviceType = TordavexModule.WebPortal;
 
-        private static Boolean bNewUser = true;
+        private Boolean bNewUser = true;
 
         //used to check if security question index changed
-        private static int securityQindex = -1;
+        private int securityQindex = -1;
 
         List<int> UserGroups = new List<int>();
 
@@ -234,6 +234,8 @@ namespace NortaZo.TC.WebPortal
             }
             else
             {
+                bNewUser = Request.QueryString["id"] == null;
+                securityQindex = ViewState["securityQindex"] != null ? (int)ViewState["securityQindex"] : -1;
                 if (hfBSaveStatus.Value.Equals("true"))
                     bSave.Enabled = true;
                 else
@@ -289,6 +291,7 @@ namespace NortaZo.TC.WebPortal
                         pSECQuestion.Style["display"] = "block";
                         this.cbSecurity.Checked = true;
                         securityQindex = Convert.ToInt32(dtUser.Rows[0]["QuestionID"].ToString());
+                        ViewState["securityQindex"] = securityQindex;
                         DD_Question.SelectedIndex = securityQindex;
                     }
                     else
@@ -723,6 +726,52 @@ namespace NortaZo.TC.WebPortal
             Context.ApplicationInstance.CompleteRequest();
         }
 
+        private bool canEditUser(int queryId)
+        {
+            List<int> groups = oGenDAL.getUserGroups(queryId);
+            if (Rank < WEB_ADMIN_ROLE || groups.Count <= 0 || UserId == queryId
+                || oGenDAL.getLoginRank(queryId) >= TC_ADMIN_ROLE)
+            {
+                return false;
+            }
+            if (Rank >= TC_ADMIN_ROLE)
+            {
+                return true;
+            }
+            string checkerror;
+            dsIDName.dtIDNameDataTable allowedGroups;
+            if (!getAllowedGroups(out allowedGroups, out checkerror))
+            {
+                return false;
+            }
+            foreach (dsIDName.dtIDNameRow dr in allowedGroups)
+            {
+                if (dr.RowState != DataRowState.Deleted && groups.Contains(dr.ID))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private bool isAllowedGroup(int groupId)
+        {
+            string checkerror;
+            dsIDName.dtIDNameDataTable allowedGroups;
+            if (!getAllowedGroups(out allowedGroups, out checkerror))
+            {
+                return false;
+            }
+            foreach (dsIDName.dtIDNameRow dr in allowedGroups)
+            {
+                if (dr.RowState != DataRowState.Deleted && dr.ID == groupId)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         public bool checkIfAssigned(int groupId)
         {
             foreach (int t in UserGroups)
@@ -792,13 +841,23 @@ namespace NortaZo.TC.WebPortal
             {
                 case "assignUser":
                     H_gid = (HiddenField)(e.Item.FindControl("H_gid"));
-                    queryId = oGenDAL.getUserID(H_username.Value);
+                    queryId = int.Parse(Request.QueryString["id"]);
+                    if (!canEditUser(queryId) || !isAllowedGroup(int.Parse(H_gid.Value)))
+                    {
+                        invalidUserRedirect();
+                        return;
+                    }
                     oGenDAL.attachUsers(int.Parse(H_gid.Value), queryId, username, serviceType);
                     getGroups(queryId);
                     break;
                 case "detachUser":
                     H_gid = (HiddenField)(e.Item.FindControl("H_gid"));
-                    queryId = oGenDAL.getUserID(H_username.Value);
+                    queryId = int.Parse(Request.QueryString["id"]);
+                    if (!canEditUser(queryId) || !isAllowedGroup(int.Parse(H_gid.Value)))
+                    {
+                        invalidUserRedirect();
+                        return;
+                    }
                     oGenDAL.unattachUsers(int.Parse(H_gid.Value), queryId, username, serviceType);
                     getGroups(queryId);
                     break;
@@ -858,6 +917,16 @@ namespace NortaZo.TC.WebPortal
             
             try
             {
+                if (Request.QueryString["id"] != null)
+                {
+                    int editId = int.Parse(Request.QueryString["id"]);
+                    if (!canEditUser(editId))
+                    {
+                        invalidUserRedirect();
+                        return;
+                    }
+                    H_username.Value = oGenDAL.getUserName(editId);
+                }
                 validateInput();
 
                 if (this.Page.IsValid)
