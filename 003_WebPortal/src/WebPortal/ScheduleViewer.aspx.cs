@@ -181,7 +181,8 @@ namespace NortaZo.TC.WebPortal
                 }
                 catch (Exception ex)
                 {
-                    this.addMessageToPlaceHolder(ex.ToString(), true);
+                    System.Diagnostics.Trace.TraceError(ex.ToString());
+                    this.addMessageToPlaceHolder("Unable to load the schedule. Please select a schedule.", true);
                 }
             }
         }
