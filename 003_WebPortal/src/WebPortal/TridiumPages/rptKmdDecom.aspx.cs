@@ -22,6 +22,7 @@ namespace NortaZo.TC.WebPortal
 
         ITcData myDAL = new SqlServerData2005(System.Configuration.ConfigurationManager.AppSettings["dbServer"],
                                                 System.Configuration.ConfigurationManager.AppSettings["dbName"]);
+        private bool accessDenied;
 
 
         protected override string  ReportName
@@ -34,10 +35,7 @@ namespace NortaZo.TC.WebPortal
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (!Page.IsPostBack)
             {
-                ReportViewer1.PreRender += new EventHandler(ReportViewer_PreRender);
-
                 if (!LoggedIn)
                 {
                     this.checkAnonymousMode();
@@ -73,6 +71,11 @@ namespace NortaZo.TC.WebPortal
                 }
 
                 
+            }
+            if (!Page.IsPostBack)
+            {
+                ReportViewer1.PreRender += new EventHandler(ReportViewer_PreRender);
+
                 #region original code
 
                                 
@@ -139,6 +142,10 @@ namespace NortaZo.TC.WebPortal
 
         protected void bView_Click(object sender, EventArgs e)
         {
+            if (accessDenied)
+            {
+                return;
+            }
             ((TCPortalMas)Master).ResetSessionTimeout();
             // get the serviceID from the query string
             
@@ -165,6 +172,7 @@ namespace NortaZo.TC.WebPortal
 
         private void deniedPermissionRedirect(string reason)
         { 
+            accessDenied = true;
             string redirect = string.Format(CultureInfo.InvariantCulture,
                                             "Default.aspx?typ={0}&page=rptKmdDecom.aspx", reason);
 
