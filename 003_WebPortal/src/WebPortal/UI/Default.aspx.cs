@@ -69,7 +69,7 @@ namespace NortaZo.TC.WebPortal
 								checkAnonymousMode();
 							}
 
-							if (AllowAnonymousAccess)
+							if (AllowAnonymousAccess && isLocalPage(Request.QueryString["page"]))
 							{
 								string url = string.Empty;
 								int iPage;
@@ -210,6 +210,23 @@ namespace NortaZo.TC.WebPortal
 		#region private methods
 		private static object m_lockDefault = new object();
 
+		// Only relative page paths inside this application are accepted as redirect targets
+		private static bool isLocalPage(string page)
+		{
+			if (string.IsNullOrEmpty(page) || page.StartsWith("/") || page.IndexOf('\\') >= 0 || page.IndexOf(':') >= 0 || page.IndexOf("//") >= 0)
+			{
+				return false;
+			}
+			foreach (char c in page)
+			{
+				if (char.IsControl(c) || char.IsWhiteSpace(c))
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
 		// Get Rank, Groups, password hashed and login into web
 		// Display UI with individual in custom UI
 		private void logMeIn()
@@ -294,7 +311,7 @@ namespace NortaZo.TC.WebPortal
 						}
 
 						pageid = Request.QueryString["page"];
-						if (pageid != null)
+						if (pageid != null && isLocalPage(pageid))
 						{
 							string url = string.Empty;
 
