@@ -127,7 +127,7 @@ namespace NortaZo.TC.WebPortal
                            }
                            else
                            {
-                               firstIteamSpan = item.StartTime - newApp.StartTime;
+                               firstIteamSpan = newApp.StartTime.TimeOfDay - item.StartTime.TimeOfDay;
                            }
                            
                            days = newAppStartDay - itemStartDay;
@@ -174,7 +174,7 @@ namespace NortaZo.TC.WebPortal
                            int days = 0;
                            if (item.EndTime.TimeOfDay < newApp.EndTime.TimeOfDay)
                            {
-                               firstIteamSpan = newApp.EndTime.TimeOfDay - item.EndTime.TimeOfDay;
+                               firstIteamSpan = item.EndTime.TimeOfDay - newApp.EndTime.TimeOfDay;
                            }
                            else
                            {
