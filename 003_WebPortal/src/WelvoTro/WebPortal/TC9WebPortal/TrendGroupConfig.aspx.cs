@@ -89,6 +89,8 @@ namespace NortaZo.TC.WebPortal
             }
             else
             {
+                lock (m_colorTable)
+                {
                 m_colorTable.Clear();
                 foreach (var color in m_defaultTrendColors)
                 {
@@ -114,6 +116,7 @@ namespace NortaZo.TC.WebPortal
                         string colorSom = colorName;
                         colorSom += " " + m_colorTable[someColor];
                     }
+                }
                 }
 
                 if (Session["TrendByDevice"] == null)
@@ -614,7 +617,7 @@ namespace NortaZo.TC.WebPortal
                 }
             }
 
-            ColorSelector.SelectedValue = m_colorTable[defaultColor];
+            lock (m_colorTable) ColorSelector.SelectedValue = m_colorTable[defaultColor];
             Session["EditTrend"] = false;
             Session["CategoryNode"] = selectedCategoryNode;
             Session["TrendNode"] = selectedTrendNode;
@@ -714,6 +717,8 @@ namespace NortaZo.TC.WebPortal
                     }
 
                     Color color = Color.FromArgb(dr.Color);
+                    lock (m_colorTable)
+                    {
                     if (!m_colorTable.ContainsKey(dr.Color))
                     {
                         string colorName = "RGB (" + color.R.ToString() + ", " + color.G.ToString() + ", " + color.B.ToString() + ")";
@@ -722,6 +727,7 @@ namespace NortaZo.TC.WebPortal
                     }
 
                     ColorSelector.SelectedValue = m_colorTable[dr.Color];
+                    }
 
                     break;
                 }
@@ -836,7 +842,7 @@ namespace NortaZo.TC.WebPortal
                 if (bEditTrend)
                 {
                     int ColorValue = 0;
-                    foreach (var color in m_colorTable)
+                    lock (m_colorTable) foreach (var color in m_colorTable)
                         if (color.Value == ColorSelector.SelectedValue)
                             ColorValue = color.Key;
 
@@ -880,7 +886,7 @@ namespace NortaZo.TC.WebPortal
                             }
 
                             int ColorValue = 0;
-                            foreach (var color in m_colorTable)
+                            lock (m_colorTable) foreach (var color in m_colorTable)
                                 if (color.Value == ColorSelector.SelectedValue)
                                     ColorValue = color.Key;
                             oGenDAL.CreateTSGroupTrend(iTrendId, iGroupId, ColorValue, cbCustom.Checked, dMin, dMax, sYTitle);
