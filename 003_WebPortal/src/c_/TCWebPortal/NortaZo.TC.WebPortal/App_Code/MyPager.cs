@@ -107,6 +107,7 @@ namespace NortaZo.TC.WebPortal
 			int count = (currentPageOneBased + 10) > tableView.PageCount
 							? tableView.PageCount + 1 - start
 							: currentPageOneBased + 11 - start;
+			ddlPageNumber.Items.Clear();
 			ddlPageNumber.Items.AddRange(Enumerable.Range(start, count).Select(n => new ListItem(n.ToString())).ToArray());
 
 			//select current page in the combobox
