@@ -93,6 +93,8 @@ namespace NortaZo.TC.WebPortal.Tests
             Assert.Equal("<p>", File.ReadAllText(Path.Combine(site, "7.aspx")));
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(site, "Config", "7.config")));
             Assert.Equal(new byte[] { 1, 2, 3, 1, 2, 3, 1, 2, 3 }, File.ReadAllBytes(Path.Combine(site, "Images", "7.png")));
+            Assert.Equal("false", Value(Soap("UnpublishSite", "<siteName></siteName>", cookie), "UnpublishSiteResult"));
+            Assert.True(File.Exists(Path.Combine(site, "7.aspx")));
 
             XElement unpublished = Soap("UnpublishPage", "<siteName>" + Portal.DbName + "</siteName><PageID>7</PageID>", cookie);
             Assert.Equal("true", Value(unpublished, "bRemoved"));
@@ -352,6 +354,10 @@ namespace NortaZo.TC.WebPortal.Tests
             Assert.Equal("true", Value(answer, "Error"));
             Assert.Equal("The Protocol Gateway is not licensed.", Value(answer, "ErrorMessage"));
             Assert.Equal("55.0", Value(Post("ReadDirectValueAndType", Point(AV1, "0.0")), "Message"));
+
+            XElement cancelled = Soap("CancelTimedOverride", "<overrideId>1</overrideId><serviceId>2</serviceId><requestParams>" + AV1 + ",-1</requestParams>", session: Portal.AdminSession());
+            Assert.Equal("true", Value(cancelled, "Error"));
+            Assert.Equal("The Protocol Gateway is not licensed.", Value(cancelled, "Message"));
         }
 
         [Fact]
@@ -376,15 +382,18 @@ namespace NortaZo.TC.WebPortal.Tests
             XElement timeout = Soap("GetSessionTimeout", string.Empty);
             Assert.Equal("true", Value(timeout, "GetSessionTimeoutResult"));
             Assert.Equal("1200", Value(timeout, "sessionTimeout"));
+            Assert.Equal("false", Value(Soap("SetSessionTimeout", "<sessionTimeout>1800</sessionTimeout>"), "SetSessionTimeoutResult"));
+            Assert.Equal("1200", Value(Soap("GetSessionTimeout", string.Empty), "sessionTimeout"));
+            string cookie = LogIn().Split('|')[1];
             try
             {
-                Assert.Equal("true", Value(Soap("SetSessionTimeout", "<sessionTimeout>1800</sessionTimeout>"), "SetSessionTimeoutResult"));
+                Assert.Equal("true", Value(Soap("SetSessionTimeout", "<sessionTimeout>1800</sessionTimeout>", cookie), "SetSessionTimeoutResult"));
                 Assert.Equal("1800", Value(Soap("GetSessionTimeout", string.Empty), "sessionTimeout"));
                 Assert.Contains("timeout=\"30\"", File.ReadAllText(Path.Combine(PortalHost.HostedFolder, "web.config")));
             }
             finally
             {
-                Soap("SetSessionTimeout", "<sessionTimeout>1200</sessionTimeout>");
+                Soap("SetSessionTimeout", "<sessionTimeout>1200</sessionTimeout>", cookie);
             }
         }
     }

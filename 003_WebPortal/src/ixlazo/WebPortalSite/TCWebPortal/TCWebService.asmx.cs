@@ -123,7 +123,10 @@ namespace NortaZo.TC.WebPortal
 				if (!Context.User.Identity.IsAuthenticated)
 					return "Fail to Add Page: failed to authenticate user";
 
-				createFile(Server.MapPath("sites/" + siteName + "/" + Filename), ref FileData);
+				string fullPath = Server.MapPath("sites/" + siteName + "/" + Filename);
+				if (!isInSiteFolder(siteName, fullPath))
+					return "Fail to Add Page: invalid site or file name";
+				createFile(fullPath, ref FileData);
 			}
 			catch (Exception ex)
 			{
@@ -147,7 +150,10 @@ namespace NortaZo.TC.WebPortal
 				if (!Context.User.Identity.IsAuthenticated)
 					return "Fail to AddConfig: failed to authenticate user";
 
-				createFile(Server.MapPath("sites/" + siteName + "/Config/" + Filename), ref FileData);
+				string fullPath = Server.MapPath("sites/" + siteName + "/Config/" + Filename);
+				if (!isInSiteFolder(siteName, fullPath))
+					return "Fail to AddConfig: invalid site or file name";
+				createFile(fullPath, ref FileData);
 			}
 			catch (Exception ex)
 			{
@@ -171,6 +177,8 @@ namespace NortaZo.TC.WebPortal
 					return "Fail to AddImage: Failed to Authenticate user";
 
 				string fullPath = Server.MapPath("sites/" + siteName + "/Images/" + filename);
+				if (!isInSiteFolder(siteName, fullPath))
+					return "Fail to AddImage: invalid site or file name";
 				if (startOfFile && endOfFile)
 				{
 					createFile(fullPath, ref fileData);
@@ -205,6 +213,8 @@ namespace NortaZo.TC.WebPortal
 		{
 			bRemoved = false;
 			if (!Context.User.Identity.IsAuthenticated)
+				return false;
+			if (!isInSiteFolder(siteName, null))
 				return false;
 
 			try
@@ -253,6 +263,8 @@ namespace NortaZo.TC.WebPortal
 
 			try
 			{
+				if (!isInSiteFolder(siteName, null))
+					return false;
 				string[] allfiles = System.IO.Directory.GetFiles(Server.MapPath("sites/" + siteName), "*.*", SearchOption.AllDirectories);
 				foreach (string file in allfiles)
 					deleteFile(file);
@@ -273,8 +285,10 @@ namespace NortaZo.TC.WebPortal
 
 			try
 			{
-				removeCustomSiteBanner(siteName);
 				string filename = "sites/" + siteName + "/Images/custom_banner" + fileTypeExtension;
+				if (!isInSiteFolder(siteName, Server.MapPath(filename)))
+					return false;
+				removeCustomSiteBanner(siteName);
 				createFile(Server.MapPath(filename), ref fileData);
 			}
 			catch (Exception)
@@ -292,6 +306,8 @@ namespace NortaZo.TC.WebPortal
 
 			try
 			{
+				if (!isInSiteFolder(siteName, null))
+					return false;
 				removeCustomSiteBanner(siteName);
 				return true;
 			}
@@ -1647,6 +1663,11 @@ namespace NortaZo.TC.WebPortal
 					userName = Dal.getUserName(refId);
 				}
 
+				if (Dal.getLoginRank(refId) < 1)
+				{
+					return response;
+				}
+
 				/*
 				 * USE KMCBACnetFiles.WriteProperties if the device supports write files
 				 * -----------------------------------
@@ -1781,6 +1802,11 @@ namespace NortaZo.TC.WebPortal
 		{
 			try
 			{
+				if (!Context.User.Identity.IsAuthenticated || Dal.getLoginRank(Dal.getUserID(Context.User.Identity.Name)) < 1)
+				{
+					errorMessage = "Access denied.  Insufficient privileges.";
+					return false;
+				}
 				System.Configuration.Configuration config = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("~");
 				System.Web.Configuration.SystemWebSectionGroup swsg = (System.Web.Configuration.SystemWebSectionGroup)config.GetSectionGroup(@"system.web");
 			    swsg.SessionState.Timeout = TimeSpan.FromSeconds(sessionTimeout);
@@ -1899,8 +1925,11 @@ namespace NortaZo.TC.WebPortal
 						(req.RequestParams == entry.RequestParams || req.RequestParams.StartsWith(entry.RequestParams + ",")))
 					{
 						// update a static value
-						this[entry].response.Message = DataValue;
-						this[entry].lastUpdate = DateTime.Now;
+						if (this[entry].response != null)
+						{
+							this[entry].response.Message = DataValue;
+							this[entry].lastUpdate = DateTime.Now;
+						}
 						bResult = true;
 					}
 				}
@@ -2314,14 +2343,20 @@ namespace NortaZo.TC.WebPortal
 		/// </summary>
 		protected void ReadNow(WebServiceRequestEx key)
 		{
-			lock (readBuffer[key])
+			ReadInformation info = null;
+			lock (readBuffer)
+			{
+				if (!readBuffer.TryGetValue(key, out info))
+					return;
+			}
+			lock (info)
 			{
 				WebServiceResponse response = null;
-				if (readBuffer[key].readStyle == WebReadStyle.DataAndType)
+				if (info.readStyle == WebReadStyle.DataAndType)
 				{
 					response = ReadValueAndTypeAsync(key.ServiceType, key.ServiceID, key.VersionString, key.RequestParams, key.MaxStaleness, key.Format);
 				}
-				else if (readBuffer[key].readStyle == WebReadStyle.PriorityArray)
+				else if (info.readStyle == WebReadStyle.PriorityArray)
 				{
 					response = ReadPrioritiesValueAsync(key.ServiceType, key.ServiceID, key.VersionString, key.RequestParams, key.MaxStaleness);
 				}
@@ -2331,18 +2366,18 @@ namespace NortaZo.TC.WebPortal
 				}
 
 				// Keep the last good value until the retries are used up
-				if ((response.Error && readBuffer[key].RetryCount > m_RetryCount) || !response.Error)
+				if ((response.Error && info.RetryCount > m_RetryCount) || !response.Error)
 				{
-					readBuffer[key].response = response;
+					info.response = response;
 				}
 
 				if (response.Error)
-					readBuffer[key].RetryCount++;
+					info.RetryCount++;
 				else
-					readBuffer[key].RetryCount = 0;
+					info.RetryCount = 0;
 
-				readBuffer[key].lastUpdate = DateTime.Now;
-				readBuffer[key].inprocess = false;
+				info.lastUpdate = DateTime.Now;
+				info.inprocess = false;
 			}
 		}
 
@@ -2527,6 +2562,14 @@ namespace NortaZo.TC.WebPortal
 			string[] files = Directory.GetFiles(folder, "custom_banner.*");
 			foreach (var file in files)
 				deleteFile(file);
+		}
+
+		private bool isInSiteFolder(string siteName, string fullPath)
+		{
+			string sitesRoot = Path.GetFullPath(Server.MapPath("sites")).TrimEnd(Path.DirectorySeparatorChar);
+			string siteRoot = Path.GetFullPath(Server.MapPath("sites/" + siteName)).TrimEnd(Path.DirectorySeparatorChar);
+			return string.Equals(Path.GetDirectoryName(siteRoot), sitesRoot, StringComparison.Ordinal)
+				&& (fullPath == null || Path.GetFullPath(fullPath).StartsWith(siteRoot + Path.DirectorySeparatorChar, StringComparison.Ordinal));
 		}
 		#endregion
 
@@ -3768,6 +3811,8 @@ namespace NortaZo.TC.WebPortal
 			// Send the command to the Protocol Gateway Service
 			if (!sendUpdateProcessRequest(pgsClient, overrideId, out errorMessage))
 			{
+				timedOverrideData.Error = true;
+				timedOverrideData.ErrorMessage = errorMessage;
 				return timedOverrideData;
 			}
 
@@ -3834,6 +3879,10 @@ namespace NortaZo.TC.WebPortal
 					error = true;
 					errorMessage = rsp.ToString();
 				}
+			}
+			else
+			{
+				error = true;
 			}
 
 			return new WebServiceResponse(error, errorMessage);
@@ -4035,6 +4084,7 @@ namespace NortaZo.TC.WebPortal
 						break;
 					case KMDDataType.STRING:
 						writeData = dataValue.ToString();
+						bSuccess = true;
 						break;
 					case KMDDataType.TIME:
 					case KMDDataType.DATETIME:
@@ -4042,6 +4092,7 @@ namespace NortaZo.TC.WebPortal
 						if (DateTime.TryParse(dataValue.ToString(), out dt))
 						{
 							writeData = dt;
+							bSuccess = true;
 						}
 						else
 						{
