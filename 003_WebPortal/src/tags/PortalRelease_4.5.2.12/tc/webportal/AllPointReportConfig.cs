@@ -42,48 +42,49 @@ namespace NortaZo.TC.WebPortal
 
         System.Data.DataTable myTable = new System.Data.DataTable();
         private ITcData oGenDAL = new SqlServerData2005(System.Configuration.ConfigurationManager.AppSettings["dbServer"], System.Configuration.ConfigurationManager.AppSettings["dbName"]);
+        private bool permissionDenied;
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (!LoggedIn)
+            {
+                checkAnonymousMode();
+
+                if (Session["RefID"] == null)
+                {
+                    deniedPermissionRedirect(Common.SitePermissionDeniedMsg);
+                    return;
+                }
+            }
+
+            if (!_dal.hasModulePermissions(TCModules.Tridium, UserId))
+            {
+                if(!AllowAnonymousAccess)
+                {
+                    deniedModulePermissionRedirect();
+                    return;
+                }
+
+                int groupID = -1;
+                if(!_dal.GetGroupID("Anonymous", ref groupID))
+                {
+                    deniedModulePermissionRedirect();
+                    return;
+                }
+
+                bool hasModulePermission = false;
+                string reason = string.Empty;
+                if(!_dal.DoesGroupHaveModulePermission(groupID, TCModules.Tridium, ref hasModulePermission, ref reason) ||
+                    !hasModulePermission)
+                {
+                    deniedModulePermissionRedirect();
+                    return;
+                }
+            }
+
             if (!Page.IsPostBack)
             {
                 this.Title = "TotalControl Web Portal";
-
-                if (!LoggedIn)
-                {
-                    checkAnonymousMode();
-
-                    if (Session["RefID"] == null)
-                    {
-                        deniedPermissionRedirect(Common.SitePermissionDeniedMsg);
-                        return;
-                    }
-                }
-
-                if (!_dal.hasModulePermissions(TCModules.Tridium, UserId))
-                {
-                    if(!AllowAnonymousAccess)
-                    {
-                        deniedModulePermissionRedirect();
-                        return;
-                    }
-
-                    int groupID = -1;
-                    if(!_dal.GetGroupID("Anonymous", ref groupID))
-                    {
-                        deniedModulePermissionRedirect();
-                        return;
-                    }
-
-                    bool hasModulePermission = false;
-                    string reason = string.Empty;
-                    if(!_dal.DoesGroupHaveModulePermission(groupID, TCModules.Tridium, ref hasModulePermission, ref reason) ||
-                        !hasModulePermission)
-                    {
-                        deniedModulePermissionRedirect();
-                        return;
-                    }
-                }
 
                 try
                 {
@@ -102,6 +103,7 @@ namespace NortaZo.TC.WebPortal
                         pSchedule.Visible = false;
                         pMain.Visible = false;
                         pManual.Visible = false;
+                        return;
                     }
                 }
                 catch (Exception ex)
@@ -113,6 +115,7 @@ namespace NortaZo.TC.WebPortal
                     pSchedule.Visible = false;
                     pMain.Visible = false;
                     pManual.Visible = false;
+                    return;
                 }
 
                 //If we have Schedule variable then we want to set up for schedulling
@@ -368,6 +371,8 @@ namespace NortaZo.TC.WebPortal
 
         protected void bCancelContinue_Click(object sender, EventArgs e)
         {
+            if (permissionDenied)
+                return;
             try
             {
                 //Retrieve SME configuration data
@@ -424,6 +429,8 @@ namespace NortaZo.TC.WebPortal
 
         protected void bManualContinue_Click(object sender, EventArgs e)
         {
+            if (permissionDenied)
+                return;
             try
             {
                 //Retrieve SME configuration data
@@ -480,6 +487,8 @@ namespace NortaZo.TC.WebPortal
 
         protected void bScheduleSubmit_Click(object sender, EventArgs e)
         {
+            if (permissionDenied)
+                return;
             try
             {
                 if (rbNoSched.Checked)
@@ -650,6 +659,7 @@ namespace NortaZo.TC.WebPortal
 
         private void deniedPermissionRedirect(string reason)
         {
+            permissionDenied = true;
             string url = string.Format(CultureInfo.InvariantCulture, "Default.aspx?typ={0}&page=AllPointReportConfig.aspx", reason);
             Response.Redirect(url, false);
             Context.ApplicationInstance.CompleteRequest();
