@@ -23,10 +23,10 @@ namespace NortaZo.TC.WebPortal
         protected System.Web.UI.WebControls.ObjectDataSource ObjectDataSource1;
 
         private ITcData m_Dal = new SqlServerData2005(System.Configuration.ConfigurationManager.AppSettings["dbServer"], System.Configuration.ConfigurationManager.AppSettings["dbName"]);
+        private bool m_AccessDenied = false;
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (!Page.IsPostBack)
             {
                 if (!LoggedIn)
                 {
@@ -61,6 +61,11 @@ namespace NortaZo.TC.WebPortal
                         deniedModulePermissionRedirect();
                         return;
                     }
+                }
+
+                if (Page.IsPostBack)
+                {
+                    return;
                 }
 
                 int serviceID = 0;
@@ -159,6 +164,11 @@ namespace NortaZo.TC.WebPortal
 
         protected void updateReportView()
         {
+            if (m_AccessDenied)
+            {
+                return;
+            }
+
             string deviceID = null;
             if (ddlDeviceList.SelectedIndex != 0)
             {
@@ -181,6 +191,7 @@ namespace NortaZo.TC.WebPortal
 
         private void deniedPermissionRedirect(string reason)
         {
+            m_AccessDenied = true;
             string url = string.Format(CultureInfo.InvariantCulture, "Default.aspx?typ={0}&page=RptCommission.aspx", reason);
             Response.Redirect(url, false);
             Context.ApplicationInstance.CompleteRequest();
