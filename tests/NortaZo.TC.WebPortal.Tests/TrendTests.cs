@@ -169,6 +169,38 @@ namespace NortaZo.TC.WebPortal.Tests
         }
 
         [Fact]
+        public void ViewerCarriesAChangeOfValueTrendsValueIntoTheLaterRowsOfTheDataTable()
+        {
+            Portal.Sql("UPDATE ts_trend SET store_cov = true WHERE trend_id = 100");
+            Trend(101, "Outside Air");
+            Sample(100, now.AddHours(-3), 70.5);
+            Sample(101, now.AddHours(-2), 41.5);
+
+            PortalResponse group = Select("TrendViewer.aspx", Open("TrendViewer.aspx"), "TreeView1", "Zones");
+            PortalResponse data = Click("TrendViewer.aspx", group, "btnViewReport");
+
+            Assert.Contains("<td>" + Date(now.AddHours(-2)) + "</td><td>70.5*</td><td>41.5</td>", data.Body);
+        }
+
+        [Fact]
+        public void ViewerOpenedByLinkShowsNoDataOfATrendOutsideTheLinkedGroup()
+        {
+            Portal.Sql("INSERT INTO ts_group (group_id, name, title, high_value, low_value, cat_id) VALUES (101, 'Plant', 'deg F', 0, 0, 100);"
+                + "INSERT INTO ts_trend (trend_id, name, service_id, trend_type, value_type) VALUES (102, 'Boiler Temp', 2, 1, 64);"
+                + "INSERT INTO ts_group_trend (group_id, trend_id, color, use_custom_y) VALUES (101, 102, 0, false);"
+                + "INSERT INTO ts_trend_user_group SELECT 101, id FROM web_group WHERE name = 'Administrators'");
+            Sample(102, now.AddHours(-2), 180.5);
+
+            foreach (string query in new[] { "TrendId=102&TrendGroupId=100", "TrendId=102&TrendGroupId=999" })
+            {
+                PortalResponse data = Portal.Host.Post("TrendViewer.aspx", Open("TrendViewer.aspx", query), new Dictionary<string, string> { { PREFIX + "btnViewReport", "x" } },
+                    session: Portal.AdminSession(), query: query);
+                Assert.DoesNotContain("180.5", data.Body);
+                Assert.DoesNotContain("Boiler Temp Value", data.Body);
+            }
+        }
+
+        [Fact]
         public void ViewerExportsTheSamplesAsCsv()
         {
             Sample(100, now.AddHours(-2), 70.5);
@@ -230,6 +262,11 @@ namespace NortaZo.TC.WebPortal.Tests
 
             Assert.Equal(new[] { "70.5", "", "72", "" }, ReportRows(report).Select(row => row[1]));
             Assert.Contains("<th>paramTrendName1</th><td>Zone Temp</td>", report.Body);
+
+            PortalResponse refused = Click("TrendReportViewer.aspx", Open("TrendReportViewer.aspx"), "btnViewTrendReport", "tStartDate", Date(start), "tEndDate", Date(start.AddHours(3)),
+                "tTimeInterval", "00:00", "ddTrend", "100");
+            Assert.Contains("The interval requires hours and minutes: hh:mm.", refused.Body);
+            Assert.Empty(ReportRows(refused));
         }
 
         [Fact]

@@ -2489,7 +2489,7 @@ public partial class TrendViewer : PageBase
         response.AddHeader("Content-Disposition", "attachment;filename=" + sTitle.Replace(" ", "_") + ".csv");
         response.ContentType = "application/octet-stream";
         string myString = csv.ToString();
-        System.Text.ASCIIEncoding encoder = new System.Text.ASCIIEncoding();
+        System.Text.UTF8Encoding encoder = new System.Text.UTF8Encoding();
         byte[] preBytes = encoder.GetBytes(myString);
 
         response.AddHeader("Content-Length", preBytes.Length.ToString());
@@ -2847,7 +2847,7 @@ public partial class TrendViewer : PageBase
     try
     {
       System.Data.DataView dv = new System.Data.DataView(TrendTable);
-      dv.RowFilter = "RowNumber = 1";
+      dv.RowFilter = string.Empty;
       dv.Sort = "TimeStamp, RowNumber";
 
       int c = 0;
@@ -3045,7 +3045,15 @@ public partial class TrendViewer : PageBase
       else if (Request.QueryString["TrendId"] != null
        && Request.QueryString["TrendGroupId"] != null)
       {
-        m_trendIDs.Add(int.Parse(Request.QueryString["TrendId"]));
+        int queryTrendId = int.Parse(Request.QueryString["TrendId"]);
+        int queryGroupId = int.Parse(Request.QueryString["TrendGroupId"]);
+        TrendDS.tsGroupTrend_Custom1DataTable queryTrends = new TrendDS.tsGroupTrend_Custom1DataTable();
+        _dal.ReadTrendsCustom(queryTrends);
+        if (queryTrends.Select("TrendID = " + queryTrendId + " AND GroupID = " + queryGroupId).Length == 0)
+        {
+          return;
+        }
+        m_trendIDs.Add(queryTrendId);
       }
       else
       {
