@@ -192,7 +192,12 @@ namespace NortaZo.TC.BACGlobals
 
         public override string ToString()
         {
-            return Time.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
+            if (Hour > 23)
+            {
+                return "*";
+            }
+            string text = Time.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
+            return Hundredths > 0 && Hundredths < 100 ? text + "." + Hundredths.ToString("00", CultureInfo.InvariantCulture) : text;
         }
     }
 
