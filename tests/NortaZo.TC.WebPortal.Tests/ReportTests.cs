@@ -204,6 +204,38 @@ namespace NortaZo.TC.WebPortal.Tests
             }
         }
 
+        [Theory]
+        [InlineData("RptAllPoint.aspx", "serviceID=2")]
+        [InlineData("RptOutOfService.aspx", "serviceID=2")]
+        [InlineData("RptOverride.aspx", "serviceID=2")]
+        [InlineData("RptRuntime.aspx", "serviceID=2")]
+        [InlineData("rptKmdAllPoint.aspx", "serviceID=3")]
+        [InlineData("rptKmdDecom.aspx", "serviceID=3")]
+        [InlineData("rptKmdManual.aspx", "serviceID=3")]
+        [InlineData("RptCommission.aspx", "serviceID=3")]
+        [InlineData("RptCommissionList.aspx", "serviceID=3")]
+        public void ReportIsNotRefilledForAPostbackOfAUserWithoutTheReportsModule(string page, string query)
+        {
+            PortalResponse report = Get(page, query);
+            Portal.Sql("INSERT INTO bacnet_all_point VALUES (2, 1001, 'AHU-1', 'AV9', 'Late Point', '1.0', true, " + Commanded(8, "1.0") + ", 3600);"
+                + "INSERT INTO kmd_all_point VALUES (3, 1, 'Boiler Plant', 36, 'OUTPUT9', 'Late Point', '1', 'On/Off', true, true);"
+                + "INSERT INTO web_user (id, user_name, pwd_hash, pwd_expires) VALUES (90, 'guest', '', '2099-12-31'); INSERT INTO user_group SELECT 90, id FROM web_group WHERE name = 'Anonymous'");
+            try
+            {
+                Dictionary<string, object> session = Portal.AdminSession();
+                session["RefID"] = 90;
+                PortalResponse refused = Portal.Host.Post(page, report, new Dictionary<string, string> { { "ctl00$ContentPlaceHolder1$bView", "View Report" } }, session: session, query: query);
+
+                Assert.Equal(302, refused.Status);
+                Assert.DoesNotContain("Late Point", refused.Body);
+                Assert.Contains("Late Point", Post(page, query, report, new Dictionary<string, string> { { "ctl00$ContentPlaceHolder1$bView", "View Report" } }).Body);
+            }
+            finally
+            {
+                Portal.Sql("DELETE FROM web_user WHERE id = 90");
+            }
+        }
+
         // The status text of the service on the snapshot settings page.
         private static string Status(int serviceId)
         {

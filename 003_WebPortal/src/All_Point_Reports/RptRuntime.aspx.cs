@@ -18,6 +18,7 @@ namespace NortaZo.TC.WebPortal
             new SqlServerData2005(
                 ConfigurationManager.AppSettings["dbServer"],
                 ConfigurationManager.AppSettings["dbName"]);
+        private bool accessDenied;
 
 
         #region Properties
@@ -33,10 +34,12 @@ namespace NortaZo.TC.WebPortal
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (!Page.IsPostBack)
             {
-                //Bind up the report viewer pre-render event
-                ReportViewer1.PreRender += ReportViewer_PreRender;
+                if (!Page.IsPostBack)
+                {
+                    //Bind up the report viewer pre-render event
+                    ReportViewer1.PreRender += ReportViewer_PreRender;
+                }
 
                 // check for permissions logged in or not and access to this page
                 if (LoggedIn == false)
@@ -81,6 +84,11 @@ namespace NortaZo.TC.WebPortal
                             return;
                         }
                     }
+                }
+
+                if (Page.IsPostBack)
+                {
+                    return;
                 }
 
                 //Get serviceID for use later
@@ -150,6 +158,11 @@ namespace NortaZo.TC.WebPortal
 
         protected void bView_Click(object sender, EventArgs e)
         {
+            if (accessDenied)
+            {
+                return;
+            }
+
             ((TCPortalMas)Master).ResetSessionTimeout();
             string deviceSearch = null;
 
@@ -186,6 +199,7 @@ namespace NortaZo.TC.WebPortal
 
         void deniedPermissionRedirect(string reason)
         {
+            accessDenied = true;
             string strReturnUrl = string.Format(CultureInfo.InvariantCulture, "Default.aspx?typ={0}&page=RptRuntime.aspx", reason);
             Response.Redirect(strReturnUrl, false);
             Context.ApplicationInstance.CompleteRequest();

@@ -36,9 +36,11 @@ namespace NortaZo.TC.WebPortal
             CalendarExtender1.Format = Common.GetBrowserCulture(Request).DateTimeFormat.ShortDatePattern + "  h:mm:ss tt";
             CalendarExtender2.Format = Common.GetBrowserCulture(Request).DateTimeFormat.ShortDatePattern + "  h:mm:ss tt";
 
-            if (!IsPostBack)
             {
-                ReportViewer1.PreRender += ReportViewer_PreRender;
+                if (!IsPostBack)
+                {
+                    ReportViewer1.PreRender += ReportViewer_PreRender;
+                }
 
                 if (!LoggedIn)
                 {
@@ -74,6 +76,11 @@ namespace NortaZo.TC.WebPortal
                             return;
                         }
                     }
+                }
+
+                if (IsPostBack)
+                {
+                    return;
                 }
 
                 if (Request.QueryString["Search"] != null)
@@ -122,12 +129,22 @@ namespace NortaZo.TC.WebPortal
 
         protected void bView_Click(object sender, EventArgs e)
         {
+            if (accessDenied)
+            {
+                return;
+            }
+
             ((TCPortalMas)Master).ResetSessionTimeout();
             refillReport();
         }
 
         protected void btnRefresh_Click(object sender, EventArgs e)
         {
+            if (accessDenied)
+            {
+                return;
+            }
+
             ((TCPortalMas)Master).ResetSessionTimeout();
 
             DateTime startdate = DateTime.Now;
@@ -155,6 +172,11 @@ namespace NortaZo.TC.WebPortal
 
         protected void CheckBox1_CheckedChanged(object sender, EventArgs e)
         {
+            if (accessDenied)
+            {
+                return;
+            }
+
             ((TCPortalMas)Master).ResetSessionTimeout();
 
             bool ckdateok = true;
@@ -192,6 +214,7 @@ namespace NortaZo.TC.WebPortal
 
         private void deniedPermissionRedirect(string reason)
         {
+            accessDenied = true;
             string strRedirectURL = string.Format(CultureInfo.InvariantCulture, "Default.aspx?typ={0}&page=RptAuditReport.aspx", reason);
             Response.Redirect(strRedirectURL, false);
             Context.ApplicationInstance.CompleteRequest();
@@ -199,6 +222,7 @@ namespace NortaZo.TC.WebPortal
 
         private ITcData myDAL = new SqlServerData2005(ConfigurationManager.AppSettings["dbServer"],
             ConfigurationManager.AppSettings["dbName"]);
+        private bool accessDenied;
 
     }
 

@@ -28,10 +28,10 @@ namespace NortaZo.TC.WebPortal
         #region page members
 
         private ITcData myDAL = new SqlServerData2005(ConfigurationManager.AppSettings["dbServer"], ConfigurationManager.AppSettings["dbName"]);
+        private bool accessDenied;
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (!this.Page.IsPostBack)
             {
 
                 if (!this.LoggedIn)
@@ -72,6 +72,11 @@ namespace NortaZo.TC.WebPortal
 
                 }
 
+
+                if (this.Page.IsPostBack)
+                {
+                    return;
+                }
 
                 int serviceIDFilter = 0;
                 if (Request.QueryString["serviceID"] != null)
@@ -150,6 +155,11 @@ namespace NortaZo.TC.WebPortal
 
         protected void bView_Click(object sender, EventArgs e)
         {
+            if (accessDenied)
+            {
+                return;
+            }
+
             ((TCPortalMas)this.Master).ResetSessionTimeout();
 
             this.updateReportView();
@@ -184,6 +194,11 @@ namespace NortaZo.TC.WebPortal
 
         protected void ddlDeviceList_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (accessDenied)
+            {
+                return;
+            }
+
             updateReportView();
         }
 
@@ -196,6 +211,7 @@ namespace NortaZo.TC.WebPortal
 
         private void deniedPermissionRedirect(string reason)
         {
+            accessDenied = true;
             string url = string.Format(CultureInfo.InvariantCulture, "Default.aspx?typ={0}&page=RptCommissionList.aspx", reason);
             this.Response.Redirect(url, false);
             this.Context.ApplicationInstance.CompleteRequest();

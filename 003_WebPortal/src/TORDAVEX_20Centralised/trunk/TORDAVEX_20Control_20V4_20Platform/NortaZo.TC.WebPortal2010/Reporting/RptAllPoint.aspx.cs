@@ -30,6 +30,7 @@ namespace NortaZo.TC.WebPortal
              ConfigurationManager.AppSettings["dbServer"],
              ConfigurationManager.AppSettings["dbName"]
              );
+        private bool accessDenied;
 
         override protected string ReportName
         {
@@ -38,8 +39,10 @@ namespace NortaZo.TC.WebPortal
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (! Page.IsPostBack)  {
-                ReportViewer1.PreRender += ReportViewer_PreRender;
+            {
+                if (! Page.IsPostBack) {
+                    ReportViewer1.PreRender += ReportViewer_PreRender;
+                }
 
                 // is a user logged in?
                 if ( ! LoggedIn ) {
@@ -78,6 +81,10 @@ namespace NortaZo.TC.WebPortal
                         
                          
                     }
+                }
+
+                if (Page.IsPostBack) {
+                    return;
                 }
 
                 int serviceID = 0;
@@ -156,6 +163,11 @@ namespace NortaZo.TC.WebPortal
         // on report view button click
         protected void bView_Click(object sender, EventArgs e)
         {
+            if (accessDenied)
+            {
+                return;
+            }
+
             // to keep the session alive
             ((TCPortalMas)Master).ResetSessionTimeout();
 
@@ -192,6 +204,7 @@ namespace NortaZo.TC.WebPortal
 
         private void deniedPermissionRedirect(string reason)
         {
+            accessDenied = true;
             string targetURL = String.Format(  CultureInfo.InvariantCulture, 
                                                 "Default.aspx?typ={0}&page=RptAllPoint.aspx",
                                                 reason );

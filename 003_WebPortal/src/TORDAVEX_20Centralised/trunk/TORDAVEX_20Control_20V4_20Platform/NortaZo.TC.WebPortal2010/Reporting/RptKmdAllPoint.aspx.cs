@@ -27,6 +27,7 @@ namespace NortaZo.TC.WebPortal
              ConfigurationManager.AppSettings["dbServer"],
              ConfigurationManager.AppSettings["dbName"]
              );
+        private bool accessDenied;
 
         override protected string ReportName
         {
@@ -35,8 +36,10 @@ namespace NortaZo.TC.WebPortal
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (! Page.IsPostBack)  {
-                ReportViewer1.PreRender += ReportViewer_PreRender;
+            {
+                if (! Page.IsPostBack) {
+                    ReportViewer1.PreRender += ReportViewer_PreRender;
+                }
 
                 // is a user logged in?
                 if ( ! LoggedIn ) {
@@ -72,6 +75,10 @@ namespace NortaZo.TC.WebPortal
                             return;
                         }
                     }
+                }
+
+                if (Page.IsPostBack) {
+                    return;
                 }
 
                 int serviceID = 0;
@@ -131,6 +138,10 @@ namespace NortaZo.TC.WebPortal
         }
         protected void bView_Click(object sender, EventArgs e)
         {
+            if (accessDenied) {
+                return;
+            }
+
             ((TCPortalMas)Master).ResetSessionTimeout();
 
             string deviceID = null;
@@ -156,6 +167,7 @@ namespace NortaZo.TC.WebPortal
 
         private void deniedPermissionRedirect(string reason)
         {
+            accessDenied = true;
             string targetURL = String.Format(  CultureInfo.InvariantCulture, 
                                                 "Default.aspx?typ={0}&page=rptKmdAllPoint.aspx",
                                                 reason );
