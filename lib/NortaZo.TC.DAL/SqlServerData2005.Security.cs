@@ -9,7 +9,7 @@ namespace NortaZo.TC.DAL
     {
         public bool login(string userName, byte[] passwordHash)
         {
-            return get("SELECT EXISTS(SELECT 1 FROM web_user WHERE user_name = @p0 AND pwd_hash = @p1)", false, userName, passwordHash);
+            return get("SELECT EXISTS(SELECT 1 FROM web_user WHERE user_name = @p0 AND pwd_hash = @p1)", false, literal(userName), passwordHash);
         }
 
         public bool getPwdExpirationDate(string userName, out DateTime expirationDate)

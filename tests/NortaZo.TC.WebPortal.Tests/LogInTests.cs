@@ -32,6 +32,16 @@ namespace NortaZo.TC.WebPortal.Tests
         public void RightPasswordReachesTheLicenceCheckWhichRefuses()
         {
             Assert.Equal("No web licenses are available.", LogIn("Admin", "tcadmin").Text("ContentPlaceHolder1_lblError"));
+
+            Portal.Sql("INSERT INTO web_user (id, user_name, pwd_hash, pwd_expires) SELECT 91, 'O''Brien', pwd_hash, '2099-12-31' FROM web_user WHERE user_name = 'Admin'; INSERT INTO user_group SELECT 91, id FROM web_group WHERE name = 'Operators'");
+            try
+            {
+                Assert.Equal("No web licenses are available.", LogIn("O'Brien", "tcadmin").Text("ContentPlaceHolder1_lblError"));
+            }
+            finally
+            {
+                Portal.Sql("DELETE FROM web_user WHERE id = 91");
+            }
         }
 
         [Fact]
