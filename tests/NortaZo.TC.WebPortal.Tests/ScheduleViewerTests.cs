@@ -102,6 +102,11 @@ namespace NortaZo.TC.WebPortal.Tests
             PortalResponse clicked = Post(page, new Dictionary<string, string>(), Control + "schViewerTreeView", node);
             Assert.Equal("Boiler Occupancy", clicked.Text("ContentPlaceHolder1_lsName"));
             Assert.Equal("06:00-18:00 - - -", Day(clicked, "Mon"));
+
+            PortalResponse loggedOff = Portal.Host.Post("ScheduleViewer.aspx", page, new Dictionary<string, string> { { "__EVENTARGUMENT", node } }, Control + "schViewerTreeView",
+                new Dictionary<string, object> { { "loggedin", false }, { "RefID", null } });
+            Assert.Contains("Default.aspx?typ=", loggedOff.Location);
+            Assert.Empty(loggedOff.Text("ContentPlaceHolder1_lsName"));
         }
 
         [Fact]

@@ -38,11 +38,6 @@ namespace NortaZo.TC.WebPortal
         #region Page Events
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (!Page.IsPostBack)
-            {
-                // Set Titile of the Window
-                Title = "TotalControl Web Portal";
-
                 // check if  login in user with rights to access this page
                 if (LoggedIn == false)
                 {
@@ -83,6 +78,11 @@ namespace NortaZo.TC.WebPortal
                         }
                     }
                 }
+
+            if (!Page.IsPostBack)
+            {
+                // Set Titile of the Window
+                Title = "TotalControl Web Portal";
 
                 // Get the Virtual SchedulesIDs defined for this User
                 List<int> exclusionList = userExclusionList();
