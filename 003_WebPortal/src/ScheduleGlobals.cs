@@ -393,7 +393,7 @@ namespace NortaZo.TC.WebPortal
             WebScheduleDataSet.CategoryDataTable catTable = new WebScheduleDataSet.CategoryDataTable();
             WebScheduleDataSet.VirtualScheduleDataTable vsTable = new WebScheduleDataSet.VirtualScheduleDataTable();
             WebScheduleDataSet.scheduleUserGroupDataTable sugTable = new WebScheduleDataSet.scheduleUserGroupDataTable();
-            List<int> memberFate = new List<int>();
+            List<int> userGroupScheduleIds = new List<int>();
 
             try
             {
@@ -409,15 +409,15 @@ namespace NortaZo.TC.WebPortal
 
             foreach (WebScheduleDataSet.scheduleUserGroupRow row in sugTable)
             {
-                if (!memberFate.Contains(row.scheduleId))
+                if (!userGroupScheduleIds.Contains(row.scheduleId))
                 {
-                    memberFate.Add(row.scheduleId);
+                    userGroupScheduleIds.Add(row.scheduleId);
                 }
             }
 
             foreach (WebScheduleDataSet.VirtualScheduleRow row in vsTable)
             {
-                if (!memberFate.Contains(row.ID) && DAL.ReadVirtualScheduleMembersCount(row.ID) > 0)
+                if (!userGroupScheduleIds.Contains(row.ID) && DAL.ReadVirtualScheduleMembersCount(row.ID) > 0)
                 {
                     scheduleGroups.Add(new SchedulerTreeViewRow(row.ID, row.CatID, row.ID, row.Name,
                                                             row.NumTV, row.NumExc, 1, 0, row.ScheduleType));

@@ -578,24 +578,24 @@ namespace NortaZo.TC.WebPortal
                                 {
                                     //Need to create a new ScheduleAppointmentException for each Schedule Exception Appointment
                                     //that exists. Make sure to overwrite their linkId
-                                    foreach (ScheduleAppointmentException sewe in exSchedule.Appointments)
+                                    foreach (ScheduleAppointmentException exceptionAppointment in exSchedule.Appointments)
                                     {
-                                        ScheduleAppointmentException sae = new ScheduleAppointmentException(exKey, exSchedule.Number, sewe.LinkId);
+                                        ScheduleAppointmentException sae = new ScheduleAppointmentException(exKey, exSchedule.Number, exceptionAppointment.LinkId);
                                         //Default to the excpetion schedule's date
                                         sae.Start = new DateTime(currentDate.Year, currentDate.Month, currentDate.Day,
-                                            sewe.Start.Hour, sewe.Start.Minute, sewe.Start.Second);
+                                            exceptionAppointment.Start.Hour, exceptionAppointment.Start.Minute, exceptionAppointment.Start.Second);
                                         sae.End = new DateTime(currentDate.Year, currentDate.Month, currentDate.Day,
-                                            sewe.End.Hour, sewe.End.Minute, sewe.End.Second);
+                                            exceptionAppointment.End.Hour, exceptionAppointment.End.Minute, exceptionAppointment.End.Second);
 
                                         bool validValue = true;
-                                        sae.SetSubjectString(sewe.ScheduleValue, this.ScheduleDataTypeString, this.m_AllowedValues, this.invalidMessage, out validValue);
+                                        sae.SetSubjectString(exceptionAppointment.ScheduleValue, this.ScheduleDataTypeString, this.m_AllowedValues, this.invalidMessage, out validValue);
                                         if (sae.Start.Day != sae.End.Day)
                                         {
-                                            sae.TooltipString = sae.Start + " - " + sae.End + "\nValue: " + (validValue ? sae.Subject : (sewe.ScheduleValue + " " + this.invalidToolTipMessage));
+                                            sae.TooltipString = sae.Start + " - " + sae.End + "\nValue: " + (validValue ? sae.Subject : (exceptionAppointment.ScheduleValue + " " + this.invalidToolTipMessage));
                                         }
                                         else
                                         {
-                                            sae.TooltipString = sae.Start.TimeOfDay + " - " + sae.End.TimeOfDay + "\nValue: " + (validValue ? sae.Subject : (sewe.ScheduleValue + " " + this.invalidToolTipMessage));
+                                            sae.TooltipString = sae.Start.TimeOfDay + " - " + sae.End.TimeOfDay + "\nValue: " + (validValue ? sae.Subject : (exceptionAppointment.ScheduleValue + " " + this.invalidToolTipMessage));
                                         }
                                         listOfExceptionAppointments.Add(sae);
                                     }
@@ -610,24 +610,24 @@ namespace NortaZo.TC.WebPortal
                                 {
                                     //Need to create a new ScheduleAppointmentException for each Schedule Exception Appointment
                                     //that exists. Make sure to overwrite their linkId
-                                    foreach (ScheduleAppointmentException sewe in exSchedule.Appointments)
+                                    foreach (ScheduleAppointmentException exceptionAppointment in exSchedule.Appointments)
                                     {
-                                        ScheduleAppointmentException sae = new ScheduleAppointmentException(exKey, exSchedule.Number, sewe.LinkId);
+                                        ScheduleAppointmentException sae = new ScheduleAppointmentException(exKey, exSchedule.Number, exceptionAppointment.LinkId);
                                         //Default to the excpetion schedule's date
                                         sae.Start = new DateTime(currentDate.Year, currentDate.Month, currentDate.Day,
-                                            sewe.Start.Hour, sewe.Start.Minute, sewe.Start.Second);
+                                            exceptionAppointment.Start.Hour, exceptionAppointment.Start.Minute, exceptionAppointment.Start.Second);
                                         sae.End = new DateTime(currentDate.Year, currentDate.Month, currentDate.Day,
-                                            sewe.End.Hour, sewe.End.Minute, sewe.End.Second);
+                                            exceptionAppointment.End.Hour, exceptionAppointment.End.Minute, exceptionAppointment.End.Second);
 
                                         bool validValue = true;
-                                        sae.SetSubjectString(sewe.ScheduleValue, this.ScheduleDataTypeString, this.m_AllowedValues, invalidMessage, out validValue);
+                                        sae.SetSubjectString(exceptionAppointment.ScheduleValue, this.ScheduleDataTypeString, this.m_AllowedValues, invalidMessage, out validValue);
                                         if (sae.Start.Day != sae.End.Day)
                                         {
-                                            sae.TooltipString = sae.Start + " - " + sae.End + "\nValue: " + (validValue ? sae.Subject : (sewe.ScheduleValue + " " + this.invalidToolTipMessage));
+                                            sae.TooltipString = sae.Start + " - " + sae.End + "\nValue: " + (validValue ? sae.Subject : (exceptionAppointment.ScheduleValue + " " + this.invalidToolTipMessage));
                                         }
                                         else
                                         {
-                                            sae.TooltipString = sae.Start.TimeOfDay + " - " + sae.End.TimeOfDay + "\nValue: " + (validValue ? sae.Subject : (sewe.ScheduleValue + " " + this.invalidToolTipMessage));
+                                            sae.TooltipString = sae.Start.TimeOfDay + " - " + sae.End.TimeOfDay + "\nValue: " + (validValue ? sae.Subject : (exceptionAppointment.ScheduleValue + " " + this.invalidToolTipMessage));
                                         }
                                         listOfExceptionAppointments.Add(sae);
                                     }
@@ -639,23 +639,23 @@ namespace NortaZo.TC.WebPortal
                                 BACnetWeekNDay exWeekNDay = exSchedule.PeriodEntry as BACnetWeekNDay;
                                 if (scheduleGlobals.IsDateInRange(currentDate, exWeekNDay))
                                 {
-                                    foreach (ScheduleAppointmentException sewe in exSchedule.Appointments)
+                                    foreach (ScheduleAppointmentException exceptionAppointment in exSchedule.Appointments)
                                     {
-                                        ScheduleAppointmentException sae = new ScheduleAppointmentException(exKey, exSchedule.Number, sewe.LinkId);
+                                        ScheduleAppointmentException sae = new ScheduleAppointmentException(exKey, exSchedule.Number, exceptionAppointment.LinkId);
                                         //Default to the excpetion schedule's date
                                         sae.Start = new DateTime(currentDate.Year, currentDate.Month, currentDate.Day,
-                                            sewe.Start.Hour, sewe.Start.Minute, sewe.Start.Second);
+                                            exceptionAppointment.Start.Hour, exceptionAppointment.Start.Minute, exceptionAppointment.Start.Second);
                                         sae.End = new DateTime(currentDate.Year, currentDate.Month, currentDate.Day,
-                                            sewe.End.Hour, sewe.End.Minute, sewe.End.Second);
+                                            exceptionAppointment.End.Hour, exceptionAppointment.End.Minute, exceptionAppointment.End.Second);
                                         bool validValue = true;
-                                        sae.SetSubjectString(sewe.ScheduleValue, this.ScheduleDataTypeString, this.m_AllowedValues, invalidMessage, out validValue);
+                                        sae.SetSubjectString(exceptionAppointment.ScheduleValue, this.ScheduleDataTypeString, this.m_AllowedValues, invalidMessage, out validValue);
                                         if (sae.Start.Day != sae.End.Day)
                                         {
-                                            sae.TooltipString = sae.Start + " - " + sae.End + "\nValue: " + (validValue ? sae.Subject : (sewe.ScheduleValue + " " + this.invalidToolTipMessage));
+                                            sae.TooltipString = sae.Start + " - " + sae.End + "\nValue: " + (validValue ? sae.Subject : (exceptionAppointment.ScheduleValue + " " + this.invalidToolTipMessage));
                                         }
                                         else
                                         {
-                                            sae.TooltipString = sae.Start.TimeOfDay + " - " + sae.End.TimeOfDay + "\nValue: " + (validValue ? sae.Subject : (sewe.ScheduleValue + " " + this.invalidToolTipMessage));
+                                            sae.TooltipString = sae.Start.TimeOfDay + " - " + sae.End.TimeOfDay + "\nValue: " + (validValue ? sae.Subject : (exceptionAppointment.ScheduleValue + " " + this.invalidToolTipMessage));
                                         }
                                         listOfExceptionAppointments.Add(sae);
                                     }

@@ -286,15 +286,15 @@ namespace NortaZo.TC.WebPortal
                 string linkID = this.ScheduleDialogOldAppointment.LinkId;
                 var objectToUpdate = this.m_weeklyScheduleItems.Where(x => x.linkId.ToString() == linkID).ToList<SchedulerTordavexWeeklyAppointment>();
 
-                foreach (SchedulerTordavexWeeklyAppointment waltz in objectToUpdate)
+                foreach (SchedulerTordavexWeeklyAppointment weeklyItem in objectToUpdate)
                 {
-                    this.m_weeklyScheduleItems.Remove(waltz);
+                    this.m_weeklyScheduleItems.Remove(weeklyItem);
                 }
                 var objectToUpdate2 = this.m_weeklyScheduleAppointments.Where(x => x.LinkId.ToString() == linkID).ToList<ScheduleAppointmentWeekly>();
 
-                foreach (ScheduleAppointmentWeekly waltz in objectToUpdate2)
+                foreach (ScheduleAppointmentWeekly weeklyAppointment in objectToUpdate2)
                 {
-                    this.m_weeklyScheduleAppointments.Remove(waltz);
+                    this.m_weeklyScheduleAppointments.Remove(weeklyAppointment);
                 }
 
             }

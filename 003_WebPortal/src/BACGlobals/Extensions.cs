@@ -38,8 +38,8 @@ namespace NortaZo.TC.BACGlobals
                                     currentItem.Time.Time.Month, currentItem.Time.Time.Day, endTime.Hour,
                                     endTime.Minute, endTime.Second);
                                 TimeSpan diffInTime = nextSchedItemDate.AddSeconds(0).Subtract(currentItem.Time.Time);
-                                DateTime scheduleEostDateTime = startTime.Add(diffInTime);
-                                appList.Add(new AppointmentInfo(currentItem.SingleDataValue.ToString(), currentItem.Time.Time, scheduleEostDateTime, "", null));
+                                DateTime scheduleEndDateTime = startTime.Add(diffInTime);
+                                appList.Add(new AppointmentInfo(currentItem.SingleDataValue.ToString(), currentItem.Time.Time, scheduleEndDateTime, "", null));
                             }
                             else
                             {
