@@ -111,11 +111,6 @@ namespace NortaZo.TC.WebPortal
                         m_colorTable.Add(someColor, colorName);
                         ColorSelector.Items.Add(colorName);
                     }
-                    else
-                    {
-                        string colorSom = colorName;
-                        colorSom += " " + m_colorTable[someColor];
-                    }
                 }
                 }
 
