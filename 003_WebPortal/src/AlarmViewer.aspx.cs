@@ -115,7 +115,7 @@ namespace NortaZo.TC.WebPortal
 
             _alarmDataTable.Clear();
 
-            // TFS#25688 - default to 1000 recent alarms if called from navigation bar
+            // default to 1000 recent alarms if called from navigation bar
             if (Session["AlarmsURL"] == null)
                 _dal.GetLatestAlarmsExcludeByUserGroup(_alarmDataTable, UserId, 1000);
             else
@@ -1052,7 +1052,7 @@ namespace NortaZo.TC.WebPortal
                     {
                         ackAlarm(alarmId);
                         // hack to speed up alarm updates for drop case - some service logic issues
-                        // seem to prevent a rapid update locally: TFS#24652
+                        // seem to prevent a rapid update locally
                         Timer1.Enabled = true;
                         Timer1.Interval = 3000;
                     }

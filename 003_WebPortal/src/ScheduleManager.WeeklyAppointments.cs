@@ -69,7 +69,6 @@ namespace NortaZo.TC.WebPortal
                     //Chart5 pass linkId
                     app.LinkId = weeklyItem.linkId;
 
-                    //TFS 3784
                     if (!app.Start.Day.Equals(app.End.Day))
                     {
                         app.TooltipString = app.Start.ToString() + " - " + app.End.ToString() + "\nValue: " + app.Subject;
@@ -114,7 +113,6 @@ namespace NortaZo.TC.WebPortal
                             app.End = app.Start.Add(weeklyItem.TimeSpan);
                             bool isValidPointValue = true;
                             app.SetSubjectString(weeklyItem.Value, ScheduleDataTypeString, m_AllowedValues, invalidMessage, out isValidPointValue);
-                            //TFS 3784
                             if (!app.Start.Day.Equals(app.End.Day))
                             {
                                 app.TooltipString = app.Start.ToString() + " - " + app.End.ToString() + "\nValue: " + (isValidPointValue ? app.Subject : weeklyItem.Value + " " + invalidToolTipMessage);
