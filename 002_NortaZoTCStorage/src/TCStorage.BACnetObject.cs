@@ -26,7 +26,7 @@ namespace NortaZo.TC.Storage
                 m_firmwareRevision = "0";
                 m_defaultBindProperty = BACstac_Property_ID.PRESENT_VALUE;
                 m_deviceObject = deviceObject;
-                m_propertyList.Add(BACstac_Property_ID.OBJECT_IDENTIFIER, new TORDAVEXPropertyEntry(PropertySupport.SUPPORTED, PropertyWriteMode.NOWRITE, PropertyState.Valid, new BACObjectIdentifier(objectType, objectInstance), (object)BACstac_Data_Type.BACstac_Data_Type_OBJECT_ID));
+                m_propertyList.Add(BACstac_Property_ID.OBJECT_IDENTIFIER, new TORDAVEXPropertyEntry(PropertySupport.SUPPORTED, PropertyWriteMode.NOWRITE, PropertyState.Valid, new BACObjectIdentifier(objectType, objectInstance), BACstac_Data_Type.BACstac_Data_Type_OBJECT_ID));
                 
                 for (int i = 0; i < propertyRows.Length; i++)
                 {
@@ -205,7 +205,7 @@ namespace NortaZo.TC.Storage
                     }
                     else
                     {
-                        m_propertyList.Add(BACstac_Property_ID.OBJECT_NAME, new TORDAVEXPropertyEntry(PropertySupport.SUPPORTED, PropertyWriteMode.NOWRITE, PropertyState.Valid, (object)value, (object)BACstac_Data_Type.BACstac_Data_Type_CHARACTER_STRING));
+                        m_propertyList.Add(BACstac_Property_ID.OBJECT_NAME, new TORDAVEXPropertyEntry(PropertySupport.SUPPORTED, PropertyWriteMode.NOWRITE, PropertyState.Valid, value, BACstac_Data_Type.BACstac_Data_Type_CHARACTER_STRING));
                     }
                 }
             }
@@ -235,7 +235,7 @@ namespace NortaZo.TC.Storage
                     }
                     else
                     {
-                        m_propertyList.Add(BACstac_Property_ID.DESCRIPTION, new TORDAVEXPropertyEntry(PropertySupport.SUPPORTED, PropertyWriteMode.NOWRITE, PropertyState.Valid, (object)value, (object)BACstac_Data_Type.BACstac_Data_Type_CHARACTER_STRING));
+                        m_propertyList.Add(BACstac_Property_ID.DESCRIPTION, new TORDAVEXPropertyEntry(PropertySupport.SUPPORTED, PropertyWriteMode.NOWRITE, PropertyState.Valid, value, BACstac_Data_Type.BACstac_Data_Type_CHARACTER_STRING));
                     }
                 }
             }
@@ -653,7 +653,7 @@ namespace NortaZo.TC.Storage
                     }
                     else
                     {
-                        m_propertyList.Add(BACstac_Property_ID.READ_ONLY, new TORDAVEXPropertyEntry(PropertySupport.SUPPORTED, PropertyWriteMode.NOWRITE, PropertyState.Valid, (object)value, (object)BACstac_Data_Type.BACstac_Data_Type_BOOLEAN));
+                        m_propertyList.Add(BACstac_Property_ID.READ_ONLY, new TORDAVEXPropertyEntry(PropertySupport.SUPPORTED, PropertyWriteMode.NOWRITE, PropertyState.Valid, value, BACstac_Data_Type.BACstac_Data_Type_BOOLEAN));
                     }
                 }
             }

@@ -409,7 +409,7 @@ namespace NortaZo.TC.Storage
                     //change: CW_SEQUENCE to SEQUENCE_NUMBER
                     foreach (BACnetDeviceDS.ObjectPropertyRow propRow in objProp)
                     {
-                        if (propRow.PropertyID.Equals((TORDAVEXPropertyIdentifier)(int)TORDAVEXPropertyIdentifier.CwSequence))
+                        if (propRow.PropertyID.Equals(TORDAVEXPropertyIdentifier.CwSequence))
                         {
                             propRow.PropertyID = (TORDAVEXPropertyIdentifier)541; //SEQUENCE_NUMBER
                             break;

@@ -207,7 +207,7 @@ namespace NortaZo.TC.WebPortal
                 {
                     requestMsg = new TORDAVEXRequestAlarmReport(notificationAPIVersion, startDate, stopDate, devicesFilter, UserId);
                 }
-                Response response = client.ExecuteSynchronousRequest((Request)requestMsg, 30000);
+                Response response = client.ExecuteSynchronousRequest(requestMsg, SynchronousServiceClient.DEFAULT_TIMEOUT);
                 if ( response is TORDAVEXResponseAlarmReport)
                 {
                     TORDAVEXResponseAlarmReport responseMsg = (TORDAVEXResponseAlarmReport)response;
