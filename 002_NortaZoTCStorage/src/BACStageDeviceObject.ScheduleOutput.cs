@@ -568,9 +568,8 @@ schedule.Add("ExAny" + (i + 1) + "Year2=0");
 //Add Status Flags at the very end
 schedule.Add("STATUSFLAGS=" + statusFlags);
 }
-catch (Exception ex)
+catch (Exception)
 {
-string x = ex.Message;
 }
 return (schedule);
 }

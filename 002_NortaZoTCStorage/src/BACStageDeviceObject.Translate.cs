@@ -173,9 +173,8 @@ namespace NortaZo.TC.Storage
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string mess = ex.Message;
             }
             return rtnList;            
         }

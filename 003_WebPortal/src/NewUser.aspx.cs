@@ -66,7 +66,6 @@ namespace NortaZo.TC.WebPortal
                 bSave.Enabled = false;
                 hfBSaveStatus.Value = "false";
 
-                DataTable userPages = new DataTable();
                 string checkLink = string.Empty;
 
                 securityQindex = -1;

@@ -518,7 +518,6 @@ namespace NortaZo.TC.WebPortal
                 }
                 txtSidePanelPropertiesDefaultValue.ToolTip = isValid ? "" : invalidToolTipMessage;
 
-                List<SchedulerScheduleProperty> properties = new List<SchedulerScheduleProperty>();
                 if (m_effectivePeriodProp != null)
                 {
                     this.txtSidePanelPropertiesStartDate.Text = m_effectivePeriodProp.StartDate.ToString();
