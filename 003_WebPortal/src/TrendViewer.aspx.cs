@@ -50,7 +50,7 @@ public partial class TrendViewer : PageBase
   private DateTime m_stopTime = DateTime.Now;
 
   private System.Collections.ArrayList m_trendIDs;
-  private bool[] m_COVColumns = new bool[8];
+  private bool[] m_COVColumns = new bool[MAXTRENDS];
 
   private bool m_rowsTruncated = false;
   private CultureInfo _cultureInfo;
