@@ -74,47 +74,13 @@ namespace NortaZo.TC.WebPortal
                 {
                     int queryId = int.Parse(Request.QueryString["id"]);
 
-                    //Make sure user exists in DB and is not the logged in user
-                    UserGroups = oGenDAL.getUserGroups(queryId);
-                    if (UserGroups.Count <= 0 ||
-                        UserId == queryId)
+                    //Make sure user exists in DB, is neither the logged in user nor another command admin,
+                    //and that the logged in user has permission to view it
+                    if (!canEditUser(queryId))
                     {
                         invalidUserRedirect();
                         return;
                     }
-
-                    //check if queryId is another command admin
-                    if(oGenDAL.getLoginRank(queryId) >= TC_ADMIN_ROLE)
-                    {
-                        invalidUserRedirect();
-                        return;
-                    }
-                    
-                    //Finally check that current logged in user has permission to view desired user (if query id is valid) 
-                    if(Rank < TC_ADMIN_ROLE)
-                    {
-                        string checkerror = string.Empty;
-                        dsIDName.dtIDNameDataTable allowedGroups = null;
-                        getAllowedGroups(out allowedGroups, out checkerror);
-
-                        bool found = false;
-                        foreach (dsIDName.dtIDNameRow dr in allowedGroups)
-                        {
-                            if (UserGroups.Contains(dr.ID))
-                            {
-                                found = true;
-                                break;
-                            }
-                        }
-
-                        if (!found)
-                        {
-                            invalidUserRedirect();
-                            return;
-                        }
-                    
-                    }
-                    
 
                     H_username.Value = oGenDAL.getUserName(queryId);
                     lblHeader.Text = "Edit User";
