@@ -185,23 +185,32 @@ namespace NortaZo.TC.WebPortal.Tests
             }
         }
 
-        [Fact]
-        public void ReportIsRefusedToAUserWithoutTheReportsModule()
+        // Runs the test with the session of a user (guest, id 90) whose only group is Anonymous, which has no reports module.
+        private static void AsGuest(Action<Dictionary<string, object>> test)
         {
             Portal.Sql("INSERT INTO web_user (id, user_name, pwd_hash, pwd_expires) VALUES (90, 'guest', '', '2099-12-31'); INSERT INTO user_group SELECT 90, id FROM web_group WHERE name = 'Anonymous'");
             try
             {
                 Dictionary<string, object> session = Portal.AdminSession();
                 session["RefID"] = 90;
-                PortalResponse report = Portal.Host.Get("RptAllPoint.aspx", "serviceID=2", session);
-
-                Assert.DoesNotContain("reportData", report.Body);
-                Assert.DoesNotContain("AHU-1", report.Body);
+                test(session);
             }
             finally
             {
                 Portal.Sql("DELETE FROM web_user WHERE id = 90");
             }
+        }
+
+        [Fact]
+        public void ReportIsRefusedToAUserWithoutTheReportsModule()
+        {
+            AsGuest(session =>
+            {
+                PortalResponse report = Portal.Host.Get("RptAllPoint.aspx", "serviceID=2", session);
+
+                Assert.DoesNotContain("reportData", report.Body);
+                Assert.DoesNotContain("AHU-1", report.Body);
+            });
         }
 
         [Theory]
@@ -218,22 +227,16 @@ namespace NortaZo.TC.WebPortal.Tests
         {
             PortalResponse report = Get(page, query);
             Portal.Sql("INSERT INTO bacnet_all_point VALUES (2, 1001, 'AHU-1', 'AV9', 'Late Point', '1.0', true, " + Commanded(8, "1.0") + ", 3600);"
-                + "INSERT INTO kmd_all_point VALUES (3, 1, 'Boiler Plant', 36, 'OUTPUT9', 'Late Point', '1', 'On/Off', true, true);"
-                + "INSERT INTO web_user (id, user_name, pwd_hash, pwd_expires) VALUES (90, 'guest', '', '2099-12-31'); INSERT INTO user_group SELECT 90, id FROM web_group WHERE name = 'Anonymous'");
-            try
+                + "INSERT INTO kmd_all_point VALUES (3, 1, 'Boiler Plant', 36, 'OUTPUT9', 'Late Point', '1', 'On/Off', true, true)");
+            Dictionary<string, string> view = new Dictionary<string, string> { { "ctl00$ContentPlaceHolder1$bView", "View Report" } };
+            AsGuest(session =>
             {
-                Dictionary<string, object> session = Portal.AdminSession();
-                session["RefID"] = 90;
-                PortalResponse refused = Portal.Host.Post(page, report, new Dictionary<string, string> { { "ctl00$ContentPlaceHolder1$bView", "View Report" } }, session: session, query: query);
+                PortalResponse refused = Portal.Host.Post(page, report, view, session: session, query: query);
 
                 Assert.Equal(302, refused.Status);
                 Assert.DoesNotContain("Late Point", refused.Body);
-                Assert.Contains("Late Point", Post(page, query, report, new Dictionary<string, string> { { "ctl00$ContentPlaceHolder1$bView", "View Report" } }).Body);
-            }
-            finally
-            {
-                Portal.Sql("DELETE FROM web_user WHERE id = 90");
-            }
+                Assert.Contains("Late Point", Post(page, query, report, view).Body);
+            });
         }
 
         // The status text of the service on the snapshot settings page.
