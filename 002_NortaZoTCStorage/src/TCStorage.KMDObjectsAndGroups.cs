@@ -319,7 +319,7 @@ namespace NortaZo.TC.Storage
 			public TCStorageKMDInterProtocolObject(uint objectInstance,
 												   KMDGlobals.IKMDDeviceObject deviceObject,
 												   KMDDeviceDS.ObjectPropertyRow[] propertyRows)
-				: base(KMDGlobals.KMDObjectType.SYSTEM_GROUP,
+				: base(KMDGlobals.KMDObjectType.INTER_PROTOCOL,
 					   objectInstance, deviceObject, propertyRows)
 			{
 			}

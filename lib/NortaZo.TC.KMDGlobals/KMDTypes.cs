@@ -48,7 +48,8 @@ namespace NortaZo.TC.KMDGlobals
         NETSENSOROBJECT = NETWORK_SENSOR,
         DEVICE = 49,
         DEVICEOBJECT = DEVICE,
-        KMDDEVICE = DEVICE
+        KMDDEVICE = DEVICE,
+        INTER_PROTOCOL = 50
     }
 
     public enum KMDPropertyID
