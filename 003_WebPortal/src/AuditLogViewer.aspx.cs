@@ -7,6 +7,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
+using System.Web.SessionState;
 using NortaZo.TC.DAL;
 using NortaZo.TC.Globals;
 using System.Data;
@@ -39,31 +40,46 @@ namespace NortaZo.TC.WebPortal
         private const string purgeClose = "AuditLogViewer.aspx?PurgeClose=0";
         private const string exportClose = "AuditLogViewer.aspx?ExportClose=0";
 
-        private static int numberofPages = 0;
-        private static int currentPage = 1;
+        // What the viewer and its export keep between requests is the user's own: it is kept in the user's session,
+        // and the export's thread, which runs on after its request ended, uses the session the export was started from.
+        [ThreadStatic]
+        private static HttpSessionState exportSession;
+
+        private static HttpSessionState UserSession
+        {
+            get { return HttpContext.Current != null && HttpContext.Current.Session != null ? HttpContext.Current.Session : exportSession; }
+        }
+
+        private static T userState<T>(string key, T initial)
+        {
+            return UserSession[key] == null ? initial : (T)UserSession[key];
+        }
+
+        private static int numberofPages { get { return userState("AuditLog.numberofPages", 0); } set { UserSession["AuditLog.numberofPages"] = value; } }
+        private static int currentPage { get { return userState("AuditLog.currentPage", 1); } set { UserSession["AuditLog.currentPage"] = value; } }
 
         private bool manualTimerChange = false;
 
-        private static BindingList<AuditLogReportObject> _ReportList;
-        private static DateTime _reportStartDate = new DateTime();
-        private static DateTime _reportEndDate = new DateTime();
+        private static BindingList<AuditLogReportObject> _ReportList { get { return userState<BindingList<AuditLogReportObject>>("AuditLog._ReportList", null); } set { UserSession["AuditLog._ReportList"] = value; } }
+        private static DateTime _reportStartDate { get { return userState("AuditLog._reportStartDate", new DateTime()); } set { UserSession["AuditLog._reportStartDate"] = value; } }
+        private static DateTime _reportEndDate { get { return userState("AuditLog._reportEndDate", new DateTime()); } set { UserSession["AuditLog._reportEndDate"] = value; } }
 
         private Hashtable _auditsExpandedState;
 
         private bool _refreshing = false;
-        private static bool selectionChanged = false;
+        private static bool selectionChanged { get { return userState("AuditLog.selectionChanged", false); } set { UserSession["AuditLog.selectionChanged"] = value; } }
 
         #region Search Parameters
-        private static DateTime viewerStartDate = new DateTime(1980, 1, 1);
-        private static DateTime viewerEndDate = new DateTime(2099, 12, 31);
+        private static DateTime viewerStartDate { get { return userState("AuditLog.viewerStartDate", new DateTime(1980, 1, 1)); } set { UserSession["AuditLog.viewerStartDate"] = value; } }
+        private static DateTime viewerEndDate { get { return userState("AuditLog.viewerEndDate", new DateTime(2099, 12, 31)); } set { UserSession["AuditLog.viewerEndDate"] = value; } }
         #endregion
 
         #region Export
-        private static string _exportDir = string.Empty;
-        private static bool _exportDone = false;
-        private static int _currentExportStep;
-        private static int _totalExportSteps;
-        private static bool _exportReady;
+        private static string _exportDir { get { return userState("AuditLog._exportDir", string.Empty); } set { UserSession["AuditLog._exportDir"] = value; } }
+        private static bool _exportDone { get { return userState("AuditLog._exportDone", false); } set { UserSession["AuditLog._exportDone"] = value; } }
+        private static int _currentExportStep { get { return userState("AuditLog._currentExportStep", 0); } set { UserSession["AuditLog._currentExportStep"] = value; } }
+        private static int _totalExportSteps { get { return userState("AuditLog._totalExportSteps", 0); } set { UserSession["AuditLog._totalExportSteps"] = value; } }
+        private static bool _exportReady { get { return userState("AuditLog._exportReady", false); } set { UserSession["AuditLog._exportReady"] = value; } }
         #endregion
 
         #region Purge
@@ -302,7 +318,8 @@ namespace NortaZo.TC.WebPortal
                 else if (eventArgument.Equals("doExport"))
                 {
                     string errorMessage = String.Empty;
-                    new Action(ExportAuditLogData).BeginInvoke(null, null);
+                    HttpSessionState session = Session;
+                    new Action(() => { exportSession = session; ExportAuditLogData(); exportSession = null; }).BeginInvoke(null, null);
                     return;
                 }
                 else if (eventArgument.Equals("doRefresh"))
@@ -423,17 +440,25 @@ namespace NortaZo.TC.WebPortal
             {
                 _ReportList = new BindingList<AuditLogReportObject>();
 
+                int pageCount;
+                BindingList<AuditLogReportObject> reportList;
+                DateTime reportStartDate, reportEndDate;
                 RetrieveAuditLogDataDelegate caller = new RetrieveAuditLogDataDelegate(processRetrieveAuditLogData);
                 IAsyncResult cookie = caller.BeginInvoke(count, userName, serviceType, startDate, endDate, freePhrase,
                                                             deviceSearchString, objectSearchString, 
                                                             mostRecentFirst, next,
                                                             refAuditId, refDate, jumpToPageNum,
-                                                            out numberofPages, out _ReportList, 
-                                                            out _reportStartDate, out _reportEndDate, 
+                                                            out pageCount, out reportList, 
+                                                            out reportStartDate, out reportEndDate, 
                                                             out errorMessage, null, null);
 
                 //retrieve the result
-                if (!caller.EndInvoke(out numberofPages, out _ReportList, out _reportStartDate, out _reportEndDate, out errorMessage, cookie))
+                bool retrieved = caller.EndInvoke(out pageCount, out reportList, out reportStartDate, out reportEndDate, out errorMessage, cookie);
+                numberofPages = pageCount;
+                _ReportList = reportList;
+                _reportStartDate = reportStartDate;
+                _reportEndDate = reportEndDate;
+                if (!retrieved)
                 {
                     return false;
                 }

@@ -102,6 +102,10 @@ namespace NortaZo.TC.WebPortal.Tests
             Assert.Equal(newestFirst(26, 45), Entries(page));
             Assert.Contains("Page 1 of 3", page.Body);
 
+            // another user's search meanwhile does not change the pages this one goes through
+            PortalResponse other = Post(Click(Open(), "btnMenuSearch"), Control + "cbxPhraseSearch", new Dictionary<string, string> { { Control + "cbxPhraseSearch", "on" } });
+            Assert.Equal(11, Entries(Click(other, "btnSearch", new Dictionary<string, string> { { Control + "tFreePhrase", "Entry 1" } })).Count);
+
             page = Post(Post(page, Control + "RadGrid1$ctl00$p$btnNext1"), Control + "RadGrid1$ctl00$p$btnNext1");
             Assert.Equal(newestFirst(1, 5), Entries(page));
             Assert.Contains("Page 3 of 3", page.Body);
@@ -155,6 +159,7 @@ namespace NortaZo.TC.WebPortal.Tests
             page = Click(page, "btnExport");
             page = Post(page, Control + "btnPostbackDownload", argument: "doExport");
             page = Tick(page, "exportTimer", "doExportPostBack('doDownload')");
+            Assert.DoesNotContain(".csv", System.Text.Encoding.ASCII.GetString(Post(Open(), Control + "btnPostbackDownload", argument: "doDownload").Data));
             PortalResponse download = Post(page, Control + "btnPostbackDownload", argument: "doDownload");
 
             using (ZipArchive zip = new ZipArchive(new MemoryStream(download.Data)))
