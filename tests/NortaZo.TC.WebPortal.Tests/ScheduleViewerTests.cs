@@ -134,9 +134,11 @@ namespace NortaZo.TC.WebPortal.Tests
                 Assert.Empty(Rows(page, "WeeklyScheduleTVSaturday"));
                 Assert.Matches("<td[^>]*>1</td><td[^>]*>12/25/\\*</td>", page.Body);
 
+                Post(Open(11), new Dictionary<string, string> { { Control + "bacnetUC$btnExceptionSchedules", "Exception Schedules" } }); // another session turns to its exceptions
                 PortalResponse editing = Post(page, new Dictionary<string, string>(), Link(page, "WeeklyScheduleTVMonday$timeValueGrid$ctl00$r0$btnEditTimeValue"));
                 string form = Control + "bacnetUC$WeeklyScheduleTVMonday$timeValueGrid$ctl00$e0$EditFormControl$";
                 Assert.Equal("7", editing.Fields()[form + "cmbHour"]);
+                Assert.Matches("WeeklyTVTables\" style=\"display:block;[^>]*>", editing.Body);
                 PortalResponse edited = Post(editing, new Dictionary<string, string> { { form + "cmbHour", "6" }, { form + "cmbMinute", "30" }, { form + "txtValue", "54.5" }, { form + "btnSubmit", "OK" } });
                 Assert.Equal(new[] { "6:30 AM 54.5", "6:00 PM 60" }, Rows(edited, "WeeklyScheduleTVMonday"));
 
@@ -185,10 +187,13 @@ namespace NortaZo.TC.WebPortal.Tests
             string dialogControl = Control + "bacnetUC$", before = schedule.Properties["SCHEDULE_DEFAULT"];
             try
             {
-                PortalResponse dialog = Post(Open(17), new Dictionary<string, string> { { dialogControl + "btnEditPeriod.x", "1" }, { dialogControl + "btnEditPeriod.y", "1" } });
+                PortalResponse page = Open(17);
+                Open(11); // another session opens another schedule meanwhile
+                PortalResponse dialog = Post(page, new Dictionary<string, string> { { dialogControl + "btnEditPeriod.x", "1" }, { dialogControl + "btnEditPeriod.y", "1" } });
                 Dictionary<string, string> fields = dialog.Fields();
                 Assert.Equal(new[] { "Every Month", "Every Day", "Every Year", "Every Month" },
                     new[] { fields[dialogControl + "ddlStartMonth"], fields[dialogControl + "ddlStartDay"], fields[dialogControl + "cmbStartYear"], fields[dialogControl + "ddlEndMonth"] });
+                Assert.Equal(page.Text("ContentPlaceHolder1_bacnetUC_lblDefaultValue"), fields[dialogControl + "txtDefaultValueText"]);
 
                 PortalResponse refused = Post(dialog, new Dictionary<string, string> { { dialogControl + "ddlStartMonth", "February" }, { dialogControl + "ddlStartDay", "30" },
                     { dialogControl + "cmbStartYear", "2027" }, { dialogControl + "txtDefaultValueText", "45" }, { dialogControl + "btnEffectivePeriodSubmit", "OK" } });
@@ -226,6 +231,8 @@ namespace NortaZo.TC.WebPortal.Tests
                 Assert.Equal("AM", editing.Fields()[form + "cmbAmPm"]);
                 PortalResponse edited = Post(editing, new Dictionary<string, string> { { form + "cmbHour", "1" }, { form + "btnSubmit", "OK" } });
                 Assert.Equal(new[] { "1:00 AM 60" }, Rows(edited, "TimeValues"));
+                PortalResponse other = Open(11);
+                Post(other, new Dictionary<string, string>(), Link(other, "btnAddException")); // another session starts a new exception meanwhile
 
                 PortalResponse changed = Post(edited, new Dictionary<string, string> { { Control + "bacnetUC$cmbExceptionSingleMonth", "Every Month" }, { Control + "bacnetUC$btnEditExceptionSubmit", "OK" } });
                 PortalResponse saved = Post(changed, new Dictionary<string, string> { { Control + "bacnetUC$btnExceptionSubmit", "Submit" } });

@@ -25,39 +25,54 @@ namespace NortaZo.TC.WebPortal.UserControls
 
         public string updatedExceptionXML = "";
 
-        public static string viewTopMenu = "block";
-        public static string viewWeeklySchedule = "block";
-        public static string viewExceptionSchedule = "none";
-        public static string viewScheduleSaveLoading = "none";
+        public static string viewTopMenu { get { return SessionValue("viewTopMenu", () => "block"); } set { SetSessionValue("viewTopMenu", value); } }
+        public static string viewWeeklySchedule { get { return SessionValue("viewWeeklySchedule", () => "block"); } set { SetSessionValue("viewWeeklySchedule", value); } }
+        public static string viewExceptionSchedule { get { return SessionValue("viewExceptionSchedule", () => "none"); } set { SetSessionValue("viewExceptionSchedule", value); } }
+        public static string viewScheduleSaveLoading { get { return SessionValue("viewScheduleSaveLoading", () => "none"); } set { SetSessionValue("viewScheduleSaveLoading", value); } }
 
-        public static string ToggleBtnText = "Exception Schedules";
+        public static string ToggleBtnText { get { return SessionValue("ToggleBtnText", () => "Exception Schedules"); } set { SetSessionValue("ToggleBtnText", value); } }
 
-        public static BACDate _effectivePeriodStartDate = new BACDate();
-        public static BACDate _effectivePeriodEndDate = new BACDate();
-        public static BACDate _tempEffectivePeriodStartDate = new BACDate();
-        public static BACDate _tempEffectivePeriodEndDate = new BACDate();
+        public static BACDate _effectivePeriodStartDate { get { return SessionValue("_effectivePeriodStartDate", () => new BACDate()); } set { SetSessionValue("_effectivePeriodStartDate", value); } }
+        public static BACDate _effectivePeriodEndDate { get { return SessionValue("_effectivePeriodEndDate", () => new BACDate()); } set { SetSessionValue("_effectivePeriodEndDate", value); } }
+        public static BACDate _tempEffectivePeriodStartDate { get { return SessionValue("_tempEffectivePeriodStartDate", () => new BACDate()); } set { SetSessionValue("_tempEffectivePeriodStartDate", value); } }
+        public static BACDate _tempEffectivePeriodEndDate { get { return SessionValue("_tempEffectivePeriodEndDate", () => new BACDate()); } set { SetSessionValue("_tempEffectivePeriodEndDate", value); } }
 
-        public static BACstac_Data_Type _scheduleDefaultValueType = 0;
-        public static string _scheduleDefaultValue = "";
-        public static string _tempScheduleDefaultValue = "";
+        public static BACstac_Data_Type _scheduleDefaultValueType { get { return SessionValue("_scheduleDefaultValueType", () => (BACstac_Data_Type)0); } set { SetSessionValue("_scheduleDefaultValueType", value); } }
+        public static string _scheduleDefaultValue { get { return SessionValue("_scheduleDefaultValue", () => ""); } set { SetSessionValue("_scheduleDefaultValue", value); } }
+        public static string _tempScheduleDefaultValue { get { return SessionValue("_tempScheduleDefaultValue", () => ""); } set { SetSessionValue("_tempScheduleDefaultValue", value); } }
 
         private BACstac_Data_Type _scheduleDataType;
 
         public BACstac_Data_Type _weeklyScheduleDataType;
 
-        public static int exceptionNumber;
-        public static int _tempExceptionPriority;
-        public static BACDate _tempExceptionStartDate = new BACDate();
-        public static BACDate _tempExceptionEndDate = new BACDate();
-        public static BACDate _tempExceptionBACSingleDate = new BACDate();
+        public static int exceptionNumber { get { return SessionValue("exceptionNumber", () => 0); } set { SetSessionValue("exceptionNumber", value); } }
+        public static int _tempExceptionPriority { get { return SessionValue("_tempExceptionPriority", () => 0); } set { SetSessionValue("_tempExceptionPriority", value); } }
+        public static BACDate _tempExceptionStartDate { get { return SessionValue("_tempExceptionStartDate", () => new BACDate()); } set { SetSessionValue("_tempExceptionStartDate", value); } }
+        public static BACDate _tempExceptionEndDate { get { return SessionValue("_tempExceptionEndDate", () => new BACDate()); } set { SetSessionValue("_tempExceptionEndDate", value); } }
+        public static BACDate _tempExceptionBACSingleDate { get { return SessionValue("_tempExceptionBACSingleDate", () => new BACDate()); } set { SetSessionValue("_tempExceptionBACSingleDate", value); } }
 
-        public static BACstac_Week_Of_Month _tempExceptionOccurrence;
-        public static BACstac_Day_Of_Week _tempExceptionWeekday;
-        public static BACstac_Month _tempExceptionMonth;
+        public static BACstac_Week_Of_Month _tempExceptionOccurrence { get { return SessionValue("_tempExceptionOccurrence", () => (BACstac_Week_Of_Month)0); } set { SetSessionValue("_tempExceptionOccurrence", value); } }
+        public static BACstac_Day_Of_Week _tempExceptionWeekday { get { return SessionValue("_tempExceptionWeekday", () => (BACstac_Day_Of_Week)0); } set { SetSessionValue("_tempExceptionWeekday", value); } }
+        public static BACstac_Month _tempExceptionMonth { get { return SessionValue("_tempExceptionMonth", () => (BACstac_Month)0); } set { SetSessionValue("_tempExceptionMonth", value); } }
 
         public WebServiceResponse _effectivePeriod = new WebServiceResponse();
 
-        protected static TCWebService WebService = new TCWebService();
+        protected TCWebService WebService = new TCWebService();
+
+        // The control's state from one postback to the next is the user's own: it is kept in the user's session.
+        private static T SessionValue<T>(string name, Func<T> initial)
+        {
+            if (HttpContext.Current.Session["BacnetScheduleControlHtml5." + name] == null)
+            {
+                HttpContext.Current.Session["BacnetScheduleControlHtml5." + name] = initial();
+            }
+            return (T)HttpContext.Current.Session["BacnetScheduleControlHtml5." + name];
+        }
+
+        private static void SetSessionValue<T>(string name, T value)
+        {
+            HttpContext.Current.Session["BacnetScheduleControlHtml5." + name] = value;
+        }
 
         public string ScheduleID
         {
