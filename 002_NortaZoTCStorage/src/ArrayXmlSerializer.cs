@@ -44,15 +44,10 @@ namespace NortaZo.TC.Storage
             while (xmlReader.NodeType != XmlNodeType.EndElement)
             {
                 // Read the Type data
-                string typeAttribute = xmlReader.GetAttribute("msdata:InstanceType");
-                int typeSplitAt = typeAttribute.IndexOf(",");
-                string typeName = typeAttribute.Substring(0, typeSplitAt).Trim();
-                string assemblyName = typeAttribute.Substring(typeSplitAt + 1).Trim();
+                Type elementType = HashtableXmlSerializer.ResolveEntryType(xmlReader.GetAttribute("msdata:InstanceType"));
                 xmlReader.ReadStartElement("arrayItem");
 
                 // Create the element object
-                Assembly elementAssembly = Assembly.Load(assemblyName);
-                Type elementType = elementAssembly.GetType(typeName);
                 ConstructorInfo parameterlessConstructor = elementType.GetConstructor(new Type[0]);
                 object elementObject = parameterlessConstructor != null ? parameterlessConstructor.Invoke(null) : null;
 

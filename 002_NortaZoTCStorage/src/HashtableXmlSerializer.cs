@@ -145,7 +145,7 @@ namespace NortaZo.TC.Storage
 		/// Resolves an entry type name and accepts only basic types or types
 		/// implementing <b>IXmlSerializable</b>.
 		/// </summary>
-		private static Type ResolveEntryType(string type)
+		internal static Type ResolveEntryType(string type)
 		{
 			int i = type.IndexOf(",");
 			string typeName = type.Substring(0, i).Trim();

@@ -110,6 +110,10 @@ namespace NortaZo.TC.Storage.Tests
             Point[] points = Assert.IsType<Point[]>(readArray.Values);
             Assert.Equal(6, points[1].X);
             Assert.Equal(new[] { 1, 2, 3 }, Assert.IsType<int[]>(RoundTrip<ArrayXmlSerializer>(new ArrayXmlSerializer(new[] { 1, 2, 3 })).Values));
+
+            // A plain type that neither is basic nor writes itself is refused by both.
+            Assert.Throws<XmlException>(() => RoundTrip<HashtableXmlSerializer>(new HashtableXmlSerializer(new Hashtable { { "site", new Uri("http://example.com/") } })));
+            Assert.Throws<XmlException>(() => RoundTrip<ArrayXmlSerializer>(new ArrayXmlSerializer(new[] { new Uri("http://example.com/") })));
         }
     }
 }
