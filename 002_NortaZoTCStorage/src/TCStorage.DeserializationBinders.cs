@@ -86,6 +86,8 @@ namespace NortaZo.TC.Storage
                         "DeserializationBinderTC.BindToType()", (IDictionary<string, object>)null);
                 }
 
+                ObjectListTypeBinder.CheckType(assemblyName, typeName);
+
                 //Get the type using the typeName and assemblyName
                 Type typeToDeserialize = Type.GetType(String.Format("{0}, {1}",
                     typeName, assemblyName));

@@ -323,6 +323,7 @@ namespace NortaZo.TC.Storage
 				fr = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 
 				System.Runtime.Serialization.Formatters.Binary.BinaryFormatter b = new BinaryFormatter();
+				b.Binder = new ObjectListTypeBinder();
 
 				//set binary format
 				b.TypeFormat = System.Runtime.Serialization.Formatters.FormatterTypeStyle.XsdString;
@@ -548,6 +549,7 @@ namespace NortaZo.TC.Storage
 				//open up binary file for reading
 				fr =  new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 				BinaryFormatter b = new BinaryFormatter();
+				b.Binder = new ObjectListTypeBinder();
 
 				//set binary format
 				b.TypeFormat = System.Runtime.Serialization.Formatters.FormatterTypeStyle.XsdString;

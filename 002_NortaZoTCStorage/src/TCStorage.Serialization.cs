@@ -27,6 +27,8 @@ namespace NortaZo.TC.Storage
 
         private sealed class ObjectListTypeBinder : SerializationBinder
         {
+            private const string ListOfProductType = "System.Collections.Generic.List`1[[NortaZo.TC.";
+
             private static readonly HashSet<string> _coreTypes = new HashSet<string>
                 {
                     "System.Collections.Hashtable",
@@ -41,11 +43,22 @@ namespace NortaZo.TC.Storage
 
             public override Type BindToType(string assemblyName, string typeName)
             {
+                CheckType(assemblyName, typeName);
+                return null;
+            }
+
+            /// <summary>
+            /// Admits only the types the device files hold (also for the binders of older versions).
+            /// </summary>
+            internal static void CheckType(string assemblyName, string typeName)
+            {
                 if (typeName.StartsWith("NortaZo.TC.", StringComparison.Ordinal)
+                    || (typeName.StartsWith(ListOfProductType, StringComparison.Ordinal) && typeName.EndsWith("]]", StringComparison.Ordinal)
+                        && typeName.IndexOfAny(new[] { '[', ']' }, ListOfProductType.Length) == typeName.Length - 2 && assemblyName.StartsWith("mscorlib,", StringComparison.Ordinal))
                     || (typeName.StartsWith("System.Data.", StringComparison.Ordinal) && assemblyName.StartsWith("System.Data,", StringComparison.Ordinal))
                     || (_coreTypes.Contains(typeName) && assemblyName.StartsWith("mscorlib,", StringComparison.Ordinal)))
                 {
-                    return null;
+                    return;
                 }
                 throw new SerializationException("Unexpected type in file: " + typeName);
             }
@@ -157,6 +170,7 @@ namespace NortaZo.TC.Storage
                 }
 
                 BinaryFormatter deserializer = new BinaryFormatter();
+                deserializer.Binder = new ObjectListTypeBinder();
 
                 Version v = new Version((string)deserializer.Deserialize(fs));
                 if (v > Assembly.GetExecutingAssembly().GetName().Version)

@@ -37,6 +37,13 @@ namespace NortaZo.TC.Storage.Tests
             TORDAVEXPropertyEntry name;
             Assert.True(device.GetPropertyValue(BACstac_Property_ID.OBJECT_NAME, out name, out error), error);
             Assert.Equal("Boiler room", name.PropValue);
+
+            // A value of a type the library does not write is refused.
+            ds = MakeDevice();
+            AddProperty(ds, BACstac_Object_Type.ANALOG_VALUE, 1, BACstac_Property_ID.DESCRIPTION, BACstac_Data_Type.BACNET_CHARACTER_STRING, new Uri("http://example.com/"));
+            Assert.True(TCStorage.Archive(ds, true, path, StorageMethod.Binary, out error), error);
+            Assert.False(TCStorage.RetrieveObjectsAndProperties(path, out ds, out propertiesMatchFileData, out error));
+            Assert.Contains("Unexpected type in file: System.Uri", error);
         }
 
         private class Progress : IProgressIndicator
@@ -144,6 +151,13 @@ namespace NortaZo.TC.Storage.Tests
             TORDAVEXPropertyEntry name;
             Assert.True(device.GetPropertyValue(KMDPropertyID.PROP_OBJECT_NAME, out name, out error), error);
             Assert.Equal("Main panel", name.PropValue);
+
+            // A value of a type the library does not write is refused.
+            ds.ObjectProperty.AddObjectPropertyRow((uint)KMDObjectType.VARIABLE, 3, KMDPropertyID.PROP_DESCRIPTION, KMDDataType.CHARACTER_STRING, new Uri("http://example.com/"), 0, 0);
+            Assert.True(TCStorage.Archive(ds, path, StorageMethod.Binary));
+            KMDDeviceDS read;
+            Assert.False(TCStorage.RetrieveKMDObjectsAndProperties(path, out read, out error));
+            Assert.Contains("Unexpected type in file: System.Uri", error);
         }
 
         [Fact]
