@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using NortaZo.TC.Globals;
 
@@ -9,9 +12,19 @@ namespace NortaZo.TC.ServiceClients
     /// How clients and TORDAVEX services talk over TCP: each message is a 4-byte length followed by the
     /// [Serializable] object written with BinaryFormatter. A client sends requests; the service answers them in
     /// the order they came, on the same connection, and between answers pushes the events the client subscribed for.
+    /// A message is read through an allow-list of the types messages are made of; any other type it names is refused.
     /// </summary>
     public static class ServiceWire
     {
+        // The assemblies of the message classes (the alarm report carries the DAL's typed alarm table) and the framework
+        // types the messages carry besides primitives and arrays (a DataTable's serialized form holds a Version).
+        private static readonly string[] messageAssemblies = { "NortaZo.TC.Globals", "NortaZo.TC.BACGlobals", "NortaZo.TC.KMDGlobals",
+            "NortaZo.TC.IntegrationGlobals", "NortaZo.TC.ServiceClients", "NortaZo.TC.DAL" };
+        private static readonly string[] frameworkTypes = { "System.String", "System.DateTime", "System.DayOfWeek", "System.Version", "System.Data.DataTable",
+            "System.Collections.Generic.List`1", "System.Collections.Generic.Dictionary`2", "System.Collections.Generic.KeyValuePair`2",
+            "System.Collections.Generic.GenericEqualityComparer`1", "System.Collections.Generic.EnumEqualityComparer`1",
+            "System.Collections.Generic.ObjectEqualityComparer`1" };
+
         public static void Write(Stream stream, object message)
         {
             MemoryStream body = new MemoryStream();
@@ -27,7 +40,7 @@ namespace NortaZo.TC.ServiceClients
         {
             byte[] length = readExactly(stream, 4);
             byte[] body = length == null ? null : readExactly(stream, BitConverter.ToInt32(length, 0));
-            return body == null ? null : new BinaryFormatter().Deserialize(new MemoryStream(body));
+            return body == null ? null : new BinaryFormatter { Binder = new MessageBinder() }.Deserialize(new MemoryStream(body));
         }
 
         private static byte[] readExactly(Stream stream, int count)
@@ -42,6 +55,33 @@ namespace NortaZo.TC.ServiceClients
                 }
             }
             return buffer;
+        }
+
+        private static bool isMessageType(Type type)
+        {
+            if (type.HasElementType)
+            {
+                return isMessageType(type.GetElementType());
+            }
+            if (type.IsGenericType)
+            {
+                return frameworkTypes.Contains(type.GetGenericTypeDefinition().FullName) && type.GetGenericArguments().All(isMessageType);
+            }
+            return type.IsPrimitive || frameworkTypes.Contains(type.FullName) || messageAssemblies.Contains(type.Assembly.GetName().Name);
+        }
+
+        private class MessageBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName,
+                    name => name.Name == "mscorlib" || name.Name == "System.Data" || messageAssemblies.Contains(name.Name) ? Assembly.Load(name) : null, null);
+                if (type == null || !isMessageType(type))
+                {
+                    throw new SerializationException("A message names the type " + typeName + ", which is none of the messages' types.");
+                }
+                return type;
+            }
         }
     }
 

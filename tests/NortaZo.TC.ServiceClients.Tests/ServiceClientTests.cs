@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Specialized;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.Serialization;
+using System.Text;
 using System.Threading;
 using NortaZo.TC.Globals;
 using NortaZo.TC.ServiceClients;
@@ -111,14 +114,26 @@ namespace NortaZo.TC.ServiceClients.Tests
                 Assert.True(answered.WaitOne(10000));
                 Assert.Equal("Test Site", Assert.IsType<TORDAVEXSiteInfoResponse>(answer).SiteName);
 
-                Assert.True(client.SubscribeForEvent(4, typeof(TestEvent), serviceEvent => { received = serviceEvent; pushed.Set(); }));
-                m_Server.Push(new TestEvent());
+                Assert.True(client.SubscribeForEvent(4, typeof(TORDAVEXEventNewAlarmReceived), serviceEvent => { received = serviceEvent; pushed.Set(); }));
+                m_Server.Push(new TORDAVEXEventNewAlarmReceived());
                 Assert.True(pushed.WaitOne(10000));
-                Assert.IsType<TestEvent>(received);
+                Assert.IsType<TORDAVEXEventNewAlarmReceived>(received);
             }
             finally
             {
                 client.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void AMessageOfATypeOutsideTheMessagesIsRefused()
+        {
+            foreach (object message in new object[] { new StringBuilder("text"), new TestEvent() })
+            {
+                MemoryStream frame = new MemoryStream();
+                ServiceWire.Write(frame, message);
+                frame.Position = 0;
+                Assert.Throws<SerializationException>(() => ServiceWire.Read(frame));
             }
         }
 
