@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Data;
 using Npgsql;
 
@@ -21,11 +22,13 @@ namespace NortaZo.TC.DAL
         }
 
         /// <summary>
-        /// How the site database is reached: database dbName on the PostgreSQL server dbServer, as role totalcontrol.
+        /// How the site database is reached: database dbName on the PostgreSQL server dbServer, as role totalcontrol with the
+        /// password of the application's setting "dbPassword" (without it, PostgreSQL's PGPASSWORD or password file).
         /// </summary>
         public static string ConnectionString(string dbServer, string dbName)
         {
-            return new NpgsqlConnectionStringBuilder { Host = dbServer, Database = dbName, Username = "totalcontrol", Password = "totalcontrol" }.ToString();
+            return new NpgsqlConnectionStringBuilder { Host = dbServer, Database = dbName, Username = "totalcontrol",
+                Password = ConfigurationManager.AppSettings["dbPassword"] ?? Environment.GetEnvironmentVariable("PGPASSWORD") }.ToString();
         }
 
         public string DBName

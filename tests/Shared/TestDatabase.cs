@@ -13,6 +13,12 @@ namespace NortaZo.TC.Tests
     {
         public const string Server = "127.0.0.1";
 
+        static TestDatabase()
+        {
+            // The password of the role scripts/postgres.sh creates; the DAL takes it from PGPASSWORD, as no "dbPassword" setting is here.
+            Environment.SetEnvironmentVariable("PGPASSWORD", "totalcontrol");
+        }
+
         public static void Create(string dbName)
         {
             Execute("postgres", "DROP DATABASE IF EXISTS \"" + dbName + "\" WITH (FORCE)");
