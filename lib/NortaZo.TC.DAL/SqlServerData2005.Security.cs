@@ -9,7 +9,7 @@ namespace NortaZo.TC.DAL
     {
         public bool login(string userName, byte[] passwordHash)
         {
-            return get("SELECT EXISTS(SELECT 1 FROM web_user WHERE user_name = @p0 AND pwd_hash = @p1)", false, literal(userName), passwordHash);
+            return SqlServerSecurityData.MatchesStoredHash(get<byte[]>("SELECT pwd_hash FROM web_user WHERE user_name = @p0", null, literal(userName)), passwordHash);
         }
 
         public bool getPwdExpirationDate(string userName, out DateTime expirationDate)

@@ -61,7 +61,8 @@ namespace NortaZo.TC.DAL
         public void createUser(string firstName, string lastName, string userName, byte[] passwordHash, int? questionId, byte[] answerHash, int defaultPage, string modifiedBy, TordavexModule module)
         {
             scalar("INSERT INTO web_user (first_name, last_name, user_name, pwd_hash, pwd_expires, question_id, answer_hash, default_page) " +
-                   "VALUES (@p0, @p1, @p2, @p3, '9999-12-31', @p4, @p5, @p6)", literal(firstName), literal(lastName), literal(userName), passwordHash, questionId, answerHash, defaultPage);
+                   "VALUES (@p0, @p1, @p2, @p3, '9999-12-31', @p4, @p5, @p6)", literal(firstName), literal(lastName), literal(userName),
+                   SqlServerSecurityData.StoredHash(passwordHash), questionId, SqlServerSecurityData.StoredHash(answerHash), defaultPage);
             audit(module, modifiedBy, "Added user '" + literal(userName) + "'.");
         }
 
@@ -90,7 +91,8 @@ namespace NortaZo.TC.DAL
         {
             scalar("UPDATE web_user SET first_name = @p1, last_name = @p2, user_name = @p3, pwd_hash = coalesce(@p4, pwd_hash), " +
                    "question_id = CASE WHEN @p5 THEN @p6 ELSE question_id END, answer_hash = CASE WHEN @p5 THEN @p7 ELSE answer_hash END WHERE user_name = @p0",
-                   literal(oldUserName), literal(firstName), literal(lastName), literal(userName), passwordHash, setQuestion, questionId, answerHash);
+                   literal(oldUserName), literal(firstName), literal(lastName), literal(userName), SqlServerSecurityData.StoredHash(passwordHash), setQuestion, questionId,
+                   SqlServerSecurityData.StoredHash(answerHash));
             audit(module, modifiedBy, "Edited user '" + literal(userName) + "'.");
         }
 

@@ -38,7 +38,8 @@ CREATE TABLE group_module (
     PRIMARY KEY (group_id, module)
 );
 
--- Web users; pwd_hash is SqlServerSecurityData.HashText of the password; default_page 0 is the site default.
+-- Web users; pwd_hash is a random 16-byte salt followed by the 32-byte PBKDF2 (HMAC-SHA256, 100000 iterations) with
+-- that salt of SqlServerSecurityData.HashText of the password; default_page 0 is the site default.
 CREATE TABLE web_user (
     id serial PRIMARY KEY,
     user_name text NOT NULL UNIQUE,
@@ -104,9 +105,9 @@ INSERT INTO group_module
     UNION ALL SELECT g.id, m.module FROM web_group g, (VALUES (1), (2), (4), (5)) AS m(module) WHERE g.name IN ('Operators', 'Viewers')
     UNION ALL SELECT g.id, 2 FROM web_group g WHERE g.name = 'Anonymous';
 
--- The administrator account: user Admin, password tcadmin.
+-- The administrator account: user Admin, password tcadmin (stored with its own salt, as pwd_hash says).
 INSERT INTO web_user (user_name, first_name, last_name, pwd_hash, pwd_expires)
-    VALUES ('Admin', 'Site', 'Administrator', decode('cf066aaed5c63a21998dd9f7abfd854e83b7a89d79f5f0b09a529a294dcc3f57', 'hex'), '2099-12-31');
+    VALUES ('Admin', 'Site', 'Administrator', decode('98c2dc42698b8f9efabbbd579f0c7377f0ad015a598a921392bf8fc06c7c5de40e4f6b43076be1da72fab69e8c20d796', 'hex'), '2099-12-31');
 
 INSERT INTO user_group SELECT u.id, g.id FROM web_user u, web_group g WHERE u.user_name = 'Admin' AND g.name = 'Administrators';
 

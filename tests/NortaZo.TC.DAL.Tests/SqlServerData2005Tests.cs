@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Npgsql;
 using NortaZo.TC.DAL;
 using NortaZo.TC.Globals;
 using NortaZo.TC.Tests;
@@ -59,6 +60,22 @@ namespace NortaZo.TC.DAL.Tests
             Assert.False(m_Dal.login("nobody", SqlServerSecurityData.HashText("tcadmin")));
             Assert.False(m_Dal.getPwdExpirationDate("nobody", out expires));
             Assert.Equal(-1, m_Dal.getUserID("nobody"));
+        }
+
+        [Fact]
+        public void LogIn_UsersWithTheSamePasswordAreStoredWithDifferentValues()
+        {
+            m_Dal.createUser("First", "User", "same1", SqlServerSecurityData.HashText("secret"), null, null, 0, "Admin", TordavexModule.Web_Administration);
+            m_Dal.createUser("Second", "User", "same2", SqlServerSecurityData.HashText("secret"), null, null, 0, "Admin", TordavexModule.Web_Administration);
+
+            Assert.True(m_Dal.login("same1", SqlServerSecurityData.HashText("secret")));
+            Assert.True(m_Dal.login("same2", SqlServerSecurityData.HashText("secret")));
+            using (NpgsqlConnection connection = new NpgsqlConnection(SqlServerData2005.ConnectionString(TestDatabase.Server, SiteDatabase.Name)))
+            using (NpgsqlCommand count = new NpgsqlCommand("SELECT count(DISTINCT pwd_hash) FROM web_user WHERE user_name IN ('same1', 'same2')", connection))
+            {
+                connection.Open();
+                Assert.Equal(2L, count.ExecuteScalar());
+            }
         }
 
         [Fact]

@@ -129,8 +129,9 @@ namespace NortaZo.TC.WebPortal.Tests
         {
             PortalResponse saved = SaveNewUser("ua_new", "secret1", "secret1");
 
-            string id = Query("SELECT id FROM web_user WHERE user_name = 'ua_new' AND first_name = 'Ann' AND last_name = 'O''Brien' AND pwd_hash = sha256('secret1')");
+            string id = Query("SELECT id FROM web_user WHERE user_name = 'ua_new' AND first_name = 'Ann' AND last_name = 'O''Brien'");
             Assert.NotNull(id);
+            Assert.True(new SqlServerData2005(TestDatabase.Server, Portal.DbName).login("ua_new", SqlServerSecurityData.HashText("secret1")));
             Assert.Equal("Operators", GroupsOf("ua_new"));
             Assert.Equal(302, saved.Status);
             Assert.EndsWith("NewUser.aspx?id=" + id + "&suc=1", saved.Location);
@@ -190,7 +191,8 @@ namespace NortaZo.TC.WebPortal.Tests
 
             Assert.Equal(302, saved.Status);
             Assert.EndsWith("NewUser.aspx?id=" + id + "&suc=2", saved.Location);
-            Assert.Equal("ua_edited|Bea|true|2031-05-20|31", Query("SELECT user_name || '|' || first_name || '|' || (pwd_hash = sha256('newpass')) || '|' || pwd_expires || '|' || default_page FROM web_user WHERE id = " + id));
+            Assert.Equal("ua_edited|Bea|2031-05-20|31", Query("SELECT user_name || '|' || first_name || '|' || pwd_expires || '|' || default_page FROM web_user WHERE id = " + id));
+            Assert.True(new SqlServerData2005(TestDatabase.Server, Portal.DbName).login("ua_edited", SqlServerSecurityData.HashText("newpass")));
             Assert.Equal("Admin", Query("SELECT user_name FROM audit_log WHERE message = 'Edited user ''ua_edited'': Password Expiration Date was changed.'"));
             PortalResponse edited = Portal.Host.Get("NewUser.aspx", "id=" + id + "&suc=2", Portal.AdminSession());
             Assert.StartsWith("User has been edited successfully", edited.Text("ContentPlaceHolder1_lSuccess"));
